@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour; marker component.
+/// </summary>
+public class ProgressIcon : MonoBehaviour
+{
+}

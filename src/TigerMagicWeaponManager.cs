@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// All behaviour comes from CloseCombatWeaponManager.
+/// </summary>
+public class TigerMagicWeaponManager : CloseCombatWeaponManager {
+}
