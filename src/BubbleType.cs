@@ -1,0 +1,10 @@
+public enum BubbleType
+{
+	CanUpgrade,
+	HasResource,
+	CanBuyWeapon,
+	CanHatch,
+	CanEvolve,
+	CanWeld,
+	RingReady
+}

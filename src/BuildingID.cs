@@ -1,0 +1,8 @@
+public enum BuildingID
+{
+	WeaponShop,
+	MonsterShop,
+	RingShop,
+	Academy,
+	GoldVault
+}

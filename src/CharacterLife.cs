@@ -1,0 +1,6 @@
+public enum CharacterLife
+{
+	Alive,
+	Dead,
+	Mounted
+}

@@ -1,0 +1,5 @@
+public enum EvtaZoAdsType
+{
+	FollowTwitter,
+	LikeFacebook
+}

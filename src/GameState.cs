@@ -1,0 +1,7 @@
+public enum GameState
+{
+	Town,
+	Map,
+	SinglePlayerRace,
+	MultiPlayerRace
+}

@@ -1,0 +1,8 @@
+public enum PurchaseType
+{
+	Purchase,
+	Upgrade,
+	InstantUpgrade,
+	SpeedUp,
+	Evolve
+}

@@ -1,0 +1,10 @@
+public enum RaceState
+{
+	WaitingForRace,
+	LoadingLevel,
+	LoadingCharacters,
+	WaitingForCountdown,
+	CountingDown,
+	Racing,
+	PostRace
+}

@@ -1,0 +1,10 @@
+public enum RaceType
+{
+	Campaign,
+	CampaignBoss,
+	StageSinglePlayer,
+	Dungeon,
+	Thief,
+	League,
+	Friend
+}

@@ -1,0 +1,7 @@
+public enum SlowedReactionID
+{
+	// 0: no slowed reaction; CharacterState skips Default.
+	Default,
+	Trip,
+	Electrocuted
+}

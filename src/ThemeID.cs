@@ -1,0 +1,7 @@
+public enum ThemeID
+{
+	Meadow,
+	PirateBay,
+	Desert,
+	DarkWorld
+}

@@ -1,0 +1,7 @@
+public enum WeaponZOrder
+{
+	// Each value indexes GHConst.WEAPON_ZEDS.
+	BehindStage,
+	Stage,
+	InfrontAll
+}
