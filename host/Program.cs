@@ -47,6 +47,8 @@ namespace Host
 				if (args[i] == "--data") data = args[i + 1];
 			}
 			if (!string.IsNullOrEmpty(server)) ServerUrl = server;
+			// ServerController reads the address from the environment.
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerUrl);
 			Application.persistentDataPath = string.IsNullOrEmpty(data) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-data") : data;
 		}
 	}

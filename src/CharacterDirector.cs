@@ -937,7 +937,7 @@ public class CharacterDirector : Photon.MonoBehaviour
 	#region BoostPlatform Network RPCs
 	
 	#region CountDown Boost
-	public void EnableCountDownBoost(bool enabled)
+	public void EnableCountDownBoost(bool enabled = true)
 	{
 		canDoCountDownBoost = enabled;
 	}

@@ -96,7 +96,7 @@ public class CharacterSpeedModifier : Photon.MonoBehaviour
 	}
 
 	[RPC]
-	public void AddSpeedModifier(int modifierType, float boostAmount, float accelerationRate, float duration, PhotonMessageInfo info)
+	public void AddSpeedModifier(int modifierType, float boostAmount, float accelerationRate, float duration, PhotonMessageInfo info = null)
 	{
 		ModifierType type = (ModifierType)modifierType;
 

@@ -9,6 +9,9 @@ public class RingShopModel : UpgradableBuildings
 {
     public static RingShopModel instance;
 
+    // The CheckCanUpgrade results RingShopBuilding reads (the bits of UpgradableBuildings.CheckCanUpgrade).
+    public static class CanUpgradeResult { public const int Yes = 0; public const int AtMaxLevel = 4; public const int LevelLocked = 8; }
+
     // The only info saved across sessions client side is
     // Which Ring the player is currently welding
     public Ring weldingRing { get; private set; }

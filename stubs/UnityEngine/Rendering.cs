@@ -25,6 +25,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Shader shader;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
@@ -37,11 +38,14 @@ namespace UnityEngine
 			name = source.name; shader = source.shader; mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
 			foreach (KeyValuePair<string, Color> p in source.colors) colors[p.Key] = p.Value;
+			foreach (KeyValuePair<string, float> p in source.floats) floats[p.Key] = p.Value;
 		}
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string property, Color c) { colors[property] = c; }
 		public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
-		public bool HasProperty(string property) { return colors.ContainsKey(property); }
+		public bool HasProperty(string property) { return colors.ContainsKey(property) || floats.ContainsKey(property); }
+		public void SetFloat(string property, float f) { floats[property] = f; }
+		public float GetFloat(string property) { float f; return floats.TryGetValue(property, out f) ? f : 0f; }
 	}
 
 	public abstract class Renderer : Component

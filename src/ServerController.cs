@@ -1,0 +1,563 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// The game's client of its server. Each call posts its parameters and the player's auth token as
+/// one JSON object to the server address followed by the call name (for example
+/// http://127.0.0.1:5080/GetServerTime), then hands the JSON reply to the caller's success delegate,
+/// or the error code and message to its failure delegate, each with the sender id the caller gave.
+/// </summary>
+public class ServerController : MonoBehaviour {
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// ServerController instance                                                   //
+	/////////////////////////////////////////////////////////////////////////////////
+	public static ServerController instance;
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Delegates                                                                   //
+	/////////////////////////////////////////////////////////////////////////////////
+	public delegate void ConnectionSuccessfulDelegate(Dictionary<string, object> iResult, object iSenderID);
+	public delegate void ConnectionFailedDelegate(string iErrorCode, string iErrorMessage, Dictionary<string, object> iResult, object iSenderID);
+	/// <summary>
+	/// A diamond purchase endpoint (speed-up or instant upgrade) handed to a purchase panel; the
+	/// panel calls it with the diamond cost it showed the player.
+	/// </summary>
+	public delegate void ServerCallDelegate(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID);
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Constants                                                                   //
+	/////////////////////////////////////////////////////////////////////////////////
+	/// <summary>
+	/// Used when the GAME_SERVER_URL setting is empty; the host sets it from its --server option.
+	/// </summary>
+	public const string DEFAULT_SERVER_URL = "http://127.0.0.1:5080/";
+	/// <summary>
+	/// The error message the server gives for an unknown or replaced auth token.
+	/// </summary>
+	public const string INVALID_TOKEN = "INVALID_TOKEN";
+	/// <summary>
+	/// The error code handed to the failure delegate when no reply came at all.
+	/// </summary>
+	public const string CONNECTION_FAILED = "CONNECTION_FAILED";
+	
+	private string serverURL;
+	/// <summary>
+	/// False until the server time sync succeeds, and false again after a call gets no reply.
+	/// </summary>
+	private bool hasInternet;
+	/// <summary>
+	/// When each call (name and body) was last sent, in seconds since start-up.
+	/// </summary>
+	private Dictionary<string, float> lastCallTimes = new Dictionary<string, float>();
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// MonoBehaviour methods                                                       //
+	/////////////////////////////////////////////////////////////////////////////////
+	void Awake() {
+		instance = this;
+		
+		serverURL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		if(string.IsNullOrEmpty(serverURL)) {
+			serverURL = DEFAULT_SERVER_URL;
+		}
+		if(!serverURL.EndsWith("/")) {
+			serverURL += "/";
+		}
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Connection state                                                            //
+	/////////////////////////////////////////////////////////////////////////////////
+	public bool HasInternet() {
+		return hasInternet;
+	}
+	
+	public void SetHasInternet() {
+		hasInternet = true;
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Reading replies                                                             //
+	/////////////////////////////////////////////////////////////////////////////////
+	/// <summary>
+	/// A missing or null key gives 0.
+	/// </summary>
+	public static int GetIntFromResponseData(string iKey, Dictionary<string, object> iResult) {
+		if(iResult == null || !iResult.ContainsKey(iKey) || iResult[iKey] == null) {
+			return 0;
+		}
+		return (int)double.Parse(iResult[iKey].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+	}
+	
+	/// <summary>
+	/// A missing or null key gives false.
+	/// </summary>
+	public static bool GetBoolFromResponseData(string iKey, Dictionary<string, object> iResult) {
+		if(iResult == null || !iResult.ContainsKey(iKey) || iResult[iKey] == null) {
+			return false;
+		}
+		return bool.Parse(iResult[iKey].ToString());
+	}
+	
+	/// <summary>
+	/// A missing or null key gives null.
+	/// </summary>
+	public static string GetStringFromResponseData(string iKey, Dictionary<string, object> iResult) {
+		if(iResult == null || !iResult.ContainsKey(iKey) || iResult[iKey] == null) {
+			return null;
+		}
+		return iResult[iKey].ToString();
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Sending calls                                                               //
+	/////////////////////////////////////////////////////////////////////////////////
+	/// <summary>
+	/// Adds the auth token, drops the call if the same call with the same parameters was sent less
+	/// than ServerVarsModel.minSecondToMakeSameServerCall seconds ago, and starts the request after
+	/// iDelay seconds.
+	/// </summary>
+	private void SendServerCall(string iCallName, Dictionary<string, object> iParameters, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID, float iDelay = 0f) {
+		// PlayerModel can still be missing when the first time sync goes out.
+		iParameters["auth_token"] = PlayerModel.instance != null ? PlayerModel.instance.authToken : null;
+		string body = MiniJSON2.Json.Serialize(iParameters);
+		
+		string callKey = iCallName + body;
+		float now = Time.realtimeSinceStartup;
+		if(lastCallTimes.ContainsKey(callKey) && now - lastCallTimes[callKey] < ServerVarsModel.minSecondToMakeSameServerCall) {
+			Debug.Log("Server call " + iCallName + " repeated too soon, dropped.");
+			return;
+		}
+		lastCallTimes[callKey] = now;
+		
+		StartCoroutine(ServerCallAction(iCallName, body, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, iDelay));
+	}
+	
+	private IEnumerator ServerCallAction(string iCallName, string iBody, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID, float iDelay) {
+		if(iDelay > 0f) {
+			yield return new WaitForSeconds(iDelay);
+		}
+		
+		Dictionary<string, string> headers = new Dictionary<string, string>();
+		headers["Content-Type"] = "application/json";
+		WWW www = new WWW(serverURL + iCallName, System.Text.Encoding.UTF8.GetBytes(iBody), headers);
+		yield return www;
+		
+		Dictionary<string, object> result = MiniJSON2.Json.Deserialize(www.text) as Dictionary<string, object>;
+		
+		// No reply from the server at all: the connection is gone.
+		if(result == null) {
+			hasInternet = false;
+			Debug.LogError("Server call " + iCallName + " got no reply: " + www.error);
+			if(iConnectionFailedHandler != null) {
+				iConnectionFailedHandler(CONNECTION_FAILED, www.error, null, iSenderID);
+			}
+			yield break;
+		}
+		
+		// The server refused the call: its reply carries the error code and message.
+		if(www.error != null) {
+			string errorCode = GetStringFromResponseData("error_code", result);
+			string errorMessage = GetStringFromResponseData("error_message", result);
+			Debug.Log("Server call " + iCallName + " failed: " + errorCode + " " + errorMessage);
+			
+			if(errorMessage == INVALID_TOKEN && LoadingModel.instance != null) {
+				LoadingModel.instance.HandleInvalidToken();
+			}
+			if(iConnectionFailedHandler != null) {
+				iConnectionFailedHandler(errorCode, errorMessage, result, iSenderID);
+			}
+			yield break;
+		}
+		
+		if(iConnectionSuccessfulHandler != null) {
+			iConnectionSuccessfulHandler(result, iSenderID);
+		}
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Server time                                                                 //
+	/////////////////////////////////////////////////////////////////////////////////
+	public void GetServerTime(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("GetServerTime", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Account                                                                     //
+	/////////////////////////////////////////////////////////////////////////////////
+	public void CheckIfPlayerExists(string iDeviceID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["device_id"] = iDeviceID;
+		SendServerCall("CheckIfPlayerExists", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// With a token of an account that has no password yet, that account is registered; otherwise
+	/// a new account is made. Empty name and password make a temporary account.
+	/// </summary>
+	public void RegisterUserAccount(float iDelay, string iPassword, string iEmail, string iLoginName, int iAvatarID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["password"] = iPassword;
+		parameters["email"] = iEmail;
+		parameters["login_name"] = iLoginName;
+		parameters["avatar_id"] = iAvatarID;
+		parameters["device_id"] = PlayerModel.GetAdvertisingID();
+		SendServerCall("RegisterUserAccount", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, iDelay);
+	}
+	
+	public void LoginUserAccount(float iDelay, string iLoginName, string iPassword, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["login_name"] = iLoginName;
+		parameters["password"] = iPassword;
+		parameters["device_id"] = PlayerModel.GetAdvertisingID();
+		SendServerCall("LoginUserAccount", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, iDelay);
+	}
+	
+	/// <summary>
+	/// Succeeds when the name is free; fails with 409 when it is taken.
+	/// </summary>
+	public void CheckUserNameTaken(string iLoginName, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["login_name"] = iLoginName;
+		SendServerCall("CheckUserNameTaken", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void ChangeLoginName(string iLoginName, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["login_name"] = iLoginName;
+		SendServerCall("ChangeLoginName", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpdateUserEmail(float iDelay, string iEmail, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["email"] = iEmail;
+		SendServerCall("UpdateUserEmail", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, iDelay);
+	}
+	
+	public void UpdateUserPassword(float iDelay, string iOldPassword, string iNewPassword, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["old_password"] = iOldPassword;
+		parameters["new_password"] = iNewPassword;
+		SendServerCall("UpdateUserPassword", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, iDelay);
+	}
+	
+	public void UpdateAvatar(int iAvatarID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["avatar_id"] = iAvatarID;
+		SendServerCall("UpdateAvatar", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpdateGeolocation(bool iShowFlag, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["show_flag"] = iShowFlag;
+		SendServerCall("UpdateGeolocation", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void FacebookDisplayRealName(bool iDisplayRealName, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["display_real_name"] = iDisplayRealName;
+		SendServerCall("FacebookDisplayRealName", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Player                                                                      //
+	/////////////////////////////////////////////////////////////////////////////////
+	/// <summary>
+	/// The reply has one key for each model asked for ("shops", "weapons", "monsters", "stats",
+	/// "player", "rings", "achievements", "thieves").
+	/// </summary>
+	public void SyncPlayerModels(string[] iModels, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["models"] = iModels;
+		SendServerCall("SyncPlayerModels", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void SpendDiamonds(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["diamond_cost"] = iDiamondCost;
+		SendServerCall("SpendDiamonds", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void PurchaseCustomization(CharacterCustomization iCustomization, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["customization"] = (int)iCustomization;
+		SendServerCall("PurchaseCustomization", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void EquipCustomization(CharacterCustomization iCustomization, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["customization"] = (int)iCustomization;
+		SendServerCall("EquipCustomization", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void WinThiefRace(string iThiefID, int iStars, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler = null, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["thief_id"] = iThiefID;
+		parameters["stars"] = iStars;
+		SendServerCall("WinThiefRace", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void LoseThiefRace(string iThiefID, int iStars, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler = null, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["thief_id"] = iThiefID;
+		parameters["stars"] = iStars;
+		SendServerCall("LoseThiefRace", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// iStart is the first rank wanted (1 is the top player) and iCount how many.
+	/// </summary>
+	public void GetLegendaryLeaderboard(int iStart, int iCount, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["start"] = iStart;
+		parameters["count"] = iCount;
+		SendServerCall("GetLegendaryLeaderboard", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void ReportCrash(DateTime iTime, string iMessage, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["time"] = iTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+		parameters["message"] = iMessage;
+		SendServerCall("ReportCrash", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Buildings: upgrade, upgrade complete, instant upgrade, speed-up             //
+	/////////////////////////////////////////////////////////////////////////////////
+	public void UpgradeWeaponShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeWeaponShop", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeWeaponShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeWeaponShopComplete", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeWeaponShopInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("UpgradeWeaponShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void SpeedUpWeaponShop(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("SpeedUpWeaponShop", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeMonsterShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeMonsterShop", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeMonsterShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeMonsterShopComplete", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeMonsterShopInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("UpgradeMonsterShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void SpeedUpMonsterShop(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("SpeedUpMonsterShop", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeGoldVault(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeGoldVault", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeGoldVaultComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeGoldVaultComplete", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeGoldVaultInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("UpgradeGoldVaultInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void SpeedUpGoldVault(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("SpeedUpGoldVault", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// Stores the gold waiting in the vault; with iClaimCollected it moves to the player.
+	/// </summary>
+	public void UpdateGold(int iCollectedAmount, bool iClaimCollected, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["collected_amount"] = iCollectedAmount;
+		parameters["claim_collected"] = iClaimCollected;
+		SendServerCall("UpdateGold", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpdateEnergy(int iEnergy, int iEnergyPacks, int iEnergyPackParts, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["energy"] = iEnergy;
+		parameters["energy_packs"] = iEnergyPacks;
+		parameters["energy_pack_parts"] = iEnergyPackParts;
+		SendServerCall("UpdateEnergy", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeRingShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeRingShop", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeRingShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeRingShopComplete", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeRingShopInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("UpgradeRingShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void SpeedUpRingShop(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("SpeedUpRingShop", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeAcademy(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeAcademy", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeAcademyComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("UpgradeAcademyComplete", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeAcademyInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("UpgradeAcademyInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void SpeedUpAcademy(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("SpeedUpAcademy", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	private void SendDiamondCall(string iCallName, int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["diamond_cost"] = iDiamondCost;
+		SendServerCall(iCallName, parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Weapons                                                                     //
+	/////////////////////////////////////////////////////////////////////////////////
+	public void BuyWeapon(WeaponID iWeaponID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["weapon_type"] = (int)iWeaponID;
+		SendServerCall("BuyWeapon", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeWeapon(string iWeaponUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendItemCall("UpgradeWeapon", "weapon_id", iWeaponUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeWeaponComplete(string iWeaponUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendItemCall("UpgradeWeaponComplete", "weapon_id", iWeaponUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// Finishes at once the weapon upgrade the weapon shop is running.
+	/// </summary>
+	public void UpgradeWeaponInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		SendDiamondCall("UpgradeWeaponInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void EquipWeapon(string iWeaponUUID, WeaponType iWeaponType, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["weapon_id"] = iWeaponUUID;
+		parameters["weapon_slot"] = iWeaponType.ToString();
+		SendServerCall("EquipWeapon", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// iSelections maps weapon slot names (WeaponType) to weapon UUIDs.
+	/// </summary>
+	public void EquipWeapons(Dictionary<string, string> iSelections, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["weapons"] = iSelections;
+		SendServerCall("EquipWeapons", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	private void SendItemCall(string iCallName, string iKey, string iUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters[iKey] = iUUID;
+		SendServerCall(iCallName, parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Monsters                                                                    //
+	/////////////////////////////////////////////////////////////////////////////////
+	public void BuyMonster(MonsterID iMonsterID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["monster_type"] = (int)iMonsterID;
+		SendServerCall("BuyMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void HatchMonster(MonsterID iMonsterID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["monster_type"] = (int)iMonsterID;
+		SendServerCall("HatchMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeMonster(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendItemCall("UpgradeMonster", "monster_id", iMonsterUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeMonsterComplete(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendItemCall("UpgradeMonsterComplete", "monster_id", iMonsterUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void EvolveMonster(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendItemCall("EvolveMonster", "monster_id", iMonsterUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void SelectMonster(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendItemCall("SelectMonster", "monster_id", iMonsterUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// Stores the beans waiting in the monster shop; with iClaimCollected they move to the player.
+	/// </summary>
+	public void UpdateBeans(int iCollectedAmount, bool iClaimCollected, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["collected_amount"] = iCollectedAmount;
+		parameters["claim_collected"] = iClaimCollected;
+		SendServerCall("UpdateBeans", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Academy stats                                                               //
+	/////////////////////////////////////////////////////////////////////////////////
+	public void UpgradeStat(AcademyType iAcademyType, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["stat_type"] = (int)iAcademyType;
+		SendServerCall("UpgradeStat", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void UpgradeStatComplete(AcademyType iAcademyType, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["stat_type"] = (int)iAcademyType;
+		SendServerCall("UpgradeStatComplete", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Rings                                                                       //
+	/////////////////////////////////////////////////////////////////////////////////
+	/// <summary>
+	/// The gem is sent as its key, "red_1" for a level 1 red gem, as the gem counts are keyed.
+	/// </summary>
+	public void WeldRing(GemColor iGemColor, int iGemLevel, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["gem_key"] = iGemColor.ToString().ToLowerInvariant() + "_" + iGemLevel;
+		SendServerCall("WeldRing", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void CollectRing(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("CollectRing", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void EquipRing(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("EquipRing", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void SalvageRing(string iRingUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendItemCall("SalvageRing", "ring_id", iRingUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	public void AttachGlowstoneToRing(string iRingUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendItemCall("AttachGlowstoneToRing", "ring_id", iRingUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+}
