@@ -77,9 +77,19 @@ namespace Host
 			return sb.ToString();
 		}
 
+		/// <summary>Whether an enabled camera shows this point (panels hide by moving off screen).</summary>
+		static bool OnScreen(Vector3 p)
+		{
+			foreach (Camera c in Camera.allCameras) {
+				Vector3 v = c.WorldToViewportPoint(p);
+				if (v.x >= -0.05f && v.x <= 1.05f && v.y >= -0.05f && v.y <= 1.05f) return true;
+			}
+			return false;
+		}
+
 		static void Describe(Transform t, List<string> lines)
 		{
-			if (!t.gameObject.activeInHierarchy) return;
+			if (!t.gameObject.activeInHierarchy || !OnScreen(t.position)) return;
 			SpriteText text = t.GetComponent<SpriteText>();
 			if (text != null && text.enabled && !string.IsNullOrEmpty(text.Text)) lines.Add(t.name + ": \"" + text.PlainText.Replace("\n", " / ") + "\"");
 			tk2dButton button = t.GetComponent<tk2dButton>();

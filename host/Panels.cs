@@ -16,37 +16,33 @@ namespace Host
 			{ "Prefabs/BetaLanguagePanel", typeof(BetaLanguagePanelScript) },
 			{ "Prefabs/TutorialScreen", typeof(TutorialScreenScript) },
 
-			// Each line below goes in when its class leaves <Compile Remove> in src/Game.csproj.
 			// #6 start-up
-			// { "Prefabs/StartingCharacterPanel", typeof(StartingCharacterPanel) },
-			// { "Prefabs/UserLoginPanel", typeof(UserLoginPanelScript) },
-			// { "Prefabs/TempAccountPanel", typeof(TempAccountPanelScript) },
+			{ "Prefabs/StartingCharacterPanel", typeof(StartingCharacterPanel) },
+			{ "Prefabs/UserLoginPanel", typeof(UserLoginPanelScript) },
+			{ "Prefabs/TempAccountPanel", typeof(TempAccountPanelScript) },
 			// #7 account and options
-			// { "Prefabs/AccountSettingsPanel", typeof(AccountSettingsPanelScript) },
-			// { "Prefabs/ChangeUsernamePanel", typeof(ChangeUsernamePanelScript) },
-			// { "Prefabs/ChangePasswordPanel", typeof(ChangePasswordPanelScript) },
-			// { "Prefabs/ChangeEmailPanel", typeof(ChangeEmailPanelScript) },
-			// { "Prefabs/ChangeAvatarPanel", typeof(ChangeAvatarPanelScript) },
-			// { "Prefabs/OptionsPrefab", typeof(OptionsPanelScript) },
+			{ "Prefabs/AccountSettingsPanel", typeof(AccountSettingsPanelScript) },
+			{ "Prefabs/ChangeUsernamePanel", typeof(ChangeUsernamePanelScript) },
+			{ "Prefabs/ChangePasswordPanel", typeof(ChangePasswordPanelScript) },
+			{ "Prefabs/ChangeEmailPanel", typeof(ChangeEmailPanelScript) },
+			{ "Prefabs/ChangeAvatarPanel", typeof(ChangeAvatarPanelScript) },
+			{ "Prefabs/OptionsPrefab", typeof(OptionsPanelScript) },
 			// #8 town
-			// { "Prefabs/BuildingUpgradePanel", typeof(BuildingUpgradePanelScript) },
-			// { "Prefabs/EnergyPackEarnedPanel", typeof(EnergyPackEarnedPanelScript) },
+			{ "Prefabs/BuildingUpgradePanel", typeof(BuildingUpgradePanelScript) },
+			{ "Prefabs/EnergyPackEarnedPanel", typeof(EnergyPackEarnedPanelScript) },
 			// #9 weapon shop
-			// { "Prefabs/WeaponInfoPanel", typeof(WeaponInfoPanelScript) },
-			// { "Prefabs/WeaponUpgradePanel", typeof(WeaponUpgradePanelScript) },
+			{ "Prefabs/WeaponInfoPanel", typeof(WeaponInfoPanelScript) },
+			{ "Prefabs/WeaponUpgradePanel", typeof(WeaponUpgradePanelScript) },
 			// #10 monster shop
-			// { "Prefabs/MonsterInfoPanel", typeof(MonsterInfoPanelScript) },
-			// { "Prefabs/MonsterUpgradePanel", typeof(MonsterUpgradePanelScript) },
-			// { "Prefabs/MonsterHatchPanel", typeof(MonsterHatchPanel) },
+			{ "Prefabs/MonsterInfoPanel", typeof(MonsterInfoPanelScript) },
+			{ "Prefabs/MonsterUpgradePanel", typeof(MonsterUpgradePanelScript) },
+			{ "Prefabs/MonsterHatchPanel", typeof(MonsterHatchPanel) },
 			// #12 academy
-			// { "Prefabs/AcademyInfoPanel", typeof(AcademyInfoPanelScript) },
-			// { "Prefabs/AcademyUpgradePanel", typeof(AcademyUpgradePanelScript) },
-			// #13 customization and player info (classes of a later wave)
-			// { "Prefabs/EmoticonCustomizationPanel", typeof(EmoticonCustomizationPanel) },
-			// { "Prefabs/PlayerInfoPanel", typeof(PlayerInfoPanel) },
+			{ "Prefabs/AcademyInfoPanel", typeof(AcademyInfoPanelScript) },
+			{ "Prefabs/AcademyUpgradePanel", typeof(AcademyUpgradePanelScript) },
 			// #16 thieves
-			// { "Prefabs/ThiefPanel", typeof(ThiefPanelScript) },
-			// { "Prefabs/ThiefEndRacePanel", typeof(ThiefEndRacePanelScript) },
+			{ "Prefabs/ThiefPanel", typeof(ThiefPanelScript) },
+			{ "Prefabs/ThiefEndRacePanel", typeof(ThiefEndRacePanelScript) },
 		};
 
 		public static void Register()

@@ -4,5 +4,8 @@ public enum BuildingID
 	MonsterShop,
 	RingShop,
 	Academy,
-	GoldVault
+	GoldVault,
+	// The two buildings that are not upgraded, named for their titles (BUILDING_TITLE_ + id).
+	PlayerCustomization,
+	Achievement
 }

@@ -18,6 +18,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		static readonly List<Component> pending = new List<Component>();
 		static int buildDepth;
 		static string pendingLevel;
@@ -32,6 +33,8 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 		public static void RegisterPrefab(string path, Action<GameObject> build) { prefabs[path] = build; loaded.Remove(path); }
 		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
+		/// <summary>An asset (a blank shader, clip, material...) that Resources.Load gives for a path.</summary>
+		public static void RegisterAsset(string path, Object asset) { assets[path] = asset; }
 
 		/// <summary>Destroys every object, kept ones too, and forgets loaded prefabs: a new start of the player.</summary>
 		public static void Reset()
@@ -242,16 +245,22 @@ namespace UnityEngine
 		internal static Object Load(string path, Type type)
 		{
 			Object o;
+			if (assets.TryGetValue(path, out o)) return o;
 			if (!loaded.TryGetValue(path, out o) || o.destroyed) {
 				o = null;
 				Action<GameObject> build;
 				string leaf = path.Substring(path.LastIndexOf('/') + 1);
 				if (prefabs.TryGetValue(path, out build)) {
+					// A prefab is built whole on its own, even when a scene being built asks for it.
 					bool was = buildingTemplate;
+					int depth = buildDepth;
+					List<Component> outer = new List<Component>(pending);
+					pending.Clear();
+					buildDepth = 0;
 					buildingTemplate = true;
 					BeginBuild();
 					GameObject root = new GameObject(leaf);
-					try { build(root); } finally { EndBuild(); buildingTemplate = was; }
+					try { build(root); } finally { EndBuild(); buildingTemplate = was; buildDepth = depth; pending.AddRange(outer); }
 					o = root;
 				} else {
 					string text = Resources.ReadText(path);

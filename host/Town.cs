@@ -1,0 +1,59 @@
+// The town of the play scene: TownManager and each building with its panel, bubble, timer and the references the
+// editor would have set between them.
+using UnityEngine;
+
+namespace Host
+{
+	public static class Town
+	{
+		public static void Register()
+		{
+			Engine.RegisterPrefab("Prefabs/TownCharacter", root => root.AddComponent<TownCharacter>());
+			Engine.RegisterPrefab("Prefabs/FlyingResourceIcon", root => root.AddComponent<FlyingResourceIconScript>());
+		}
+
+		public static void Build(Transform hud)
+		{
+			GameObject town = new GameObject("Town");
+			TownManager townManager = town.AddComponent<TownManager>();
+			townManager.goldVaultBuilding = Building<GoldVaultBuilding, TownPanel>(town.transform, "GoldVault", BuildingID.GoldVault, hud);
+			townManager.goldVaultBuilding.collectResourceScript = Collector(townManager.goldVaultBuilding.transform);
+			townManager.academyBuilding = Building<AcademyBuilding, AcademyPanel>(town.transform, "Academy", BuildingID.Academy, hud);
+			Academy.Wire(townManager.academyBuilding);
+			townManager.monsterShopBuilding = Building<MonsterShopBuilding, MonsterShopPanel>(town.transform, "MonsterShop", BuildingID.MonsterShop, hud);
+			townManager.monsterShopBuilding.collectResourceScript = Collector(townManager.monsterShopBuilding.transform);
+			MonsterShop.Wire(townManager.monsterShopBuilding);
+			townManager.ringShopBuilding = Building<RingShopBuilding, RingShopPanel>(town.transform, "RingShop", BuildingID.RingShop, hud);
+			RingShop.Wire(townManager.ringShopBuilding);
+			WeaponShop.Wire(Building<WeaponShopBuilding, WeaponShopPanel>(town.transform, "WeaponShop", BuildingID.WeaponShop, hud));
+			PlayerCustomizationBuilding customization = Building<PlayerCustomizationBuilding, PlayerCustomizationPanel>(town.transform, "PlayerCustomization", BuildingID.PlayerCustomization, hud);
+			customization.statPanel = Scenes.Part<PlayerStatsPanel>(hud, "PlayerStatsPanel");
+			customization.playerRingsPanel = (RingShopPanel)townManager.ringShopBuilding.townPanel;
+			Customization.Wire(customization);
+			Building<AchievementBuilding, TownPanel>(town.transform, "Achievement", BuildingID.Achievement, hud);
+			Scenes.Part<WalkingCharacters>(town.transform, "WalkingCharacters").townCharacterPrefab = Resources.Load("Prefabs/TownCharacter") as GameObject;
+		}
+
+		/// <summary>A building with its panel (on the HUD), bubble and timer.</summary>
+		public static B Building<B, P>(Transform town, string name, BuildingID id, Transform hud) where B : TownBuilding where P : TownPanel
+		{
+			B building = Scenes.Part<B>(town, name + "Building");
+			building.buildingID = id;
+			building.townPanel = Scenes.Part<P>(hud, name + "Panel");
+			building.bubble = Scenes.Part<FloatingBubbleScript>(building.transform, "bubble");
+			building.buildingTimer = Scenes.Part<UpgradeTimer>(building.transform, "buildingTimer").gameObject;
+			GameObject sprite = Scenes.Child(building.transform, "buildingSprite");
+			sprite.AddComponent<MeshRenderer>();
+			sprite.AddComponent<UpgradeBuildingScript>().child = new UpgradeBuildingScript[0];
+			building.buildingSprites = new GameObject[] { sprite };
+			return building;
+		}
+
+		static CollectResourceScript Collector(Transform building)
+		{
+			CollectResourceScript collect = Scenes.Part<CollectResourceScript>(building, "collectResource");
+			collect.FlyingIconPrefab = Resources.Load("Prefabs/FlyingResourceIcon") as GameObject;
+			return collect;
+		}
+	}
+}

@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The game as the host starts it (its scene and prefab table, its settings), against the server stand-in on a
+	/// free loopback port and a save folder of its own.
+	/// </summary>
+	public sealed class TestGame : IDisposable
+	{
+		public readonly GameServerProcess Server;
+		public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		readonly bool ownsServer;
+
+		public TestGame(GameServerProcess server = null)
+		{
+			ownsServer = server == null;
+			Server = server ?? new GameServerProcess();
+		}
+
+		/// <summary>A start of the game: what `dotnet run --project host` does before its first frame.</summary>
+		public void Start()
+		{
+			Engine.Reset();
+			PhotonNetwork.Disconnect();
+			PlayerPrefs.Reload();
+			Settings.Apply(new[] { "--server", Server.Url, "--data", DataDir });
+			Scenes.Register();
+			Engine.LoadScene("LoadingScene");
+		}
+
+		public void Run(float seconds) { Engine.Run(seconds, HostConsole.Step); }
+
+		/// <summary>Runs frames until the condition holds; false if it did not within the time.</summary>
+		public bool RunUntil(Func<bool> condition, float seconds = 20f)
+		{
+			for (float t = 0; t < seconds; t += HostConsole.Step) {
+				if (condition()) return true;
+				Engine.Step(HostConsole.Step);
+			}
+			return condition();
+		}
+
+		GameObject lastPressed;
+
+		/// <summary>
+		/// Presses the button on the active object of that name, waiting for it to show first (and, when the last
+		/// press had the same name, for a new one, since a closing panel stays a while).
+		/// </summary>
+		public void Press(string name)
+		{
+			GameObject previous = lastPressed != null && lastPressed.name == name ? lastPressed : null;
+			Assert.True(RunUntil(() => GameObject.Find(name) != null && GameObject.Find(name) != previous, 10f), "no button " + name);
+			Run(0.1f);
+			lastPressed = GameObject.Find(name);
+			Assert.True(HostConsole.Press(name), "could not press " + name);
+			Run(0.5f);
+		}
+
+		/// <summary>What a new player does: the intro, a starting character, then the synced game.</summary>
+		public void StartAsNewPlayer()
+		{
+			Start();
+			Press("continueButton");
+			Press("continueButton");
+			Press("characterButton1");
+			Press("confirmationYesButton");
+			Assert.True(RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced && ThiefModel.allThieves != null), "the new player was not synced");
+			Run(1f);
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			if (ownsServer) Server.Dispose();
+			try { Directory.Delete(DataDir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+		}
+	}
+}
