@@ -27,9 +27,14 @@ namespace Game.Tests
 			new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
 		}
 
+		bool stopped;
+
 		public void Dispose()
 		{
+			if (stopped) return;
+			stopped = true;
 			if (!process.HasExited) process.Kill();
+			process.WaitForExit();
 			process.Dispose();
 		}
 	}
