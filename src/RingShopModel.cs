@@ -471,10 +471,9 @@ public class RingShopModel : UpgradableBuildings
         }
         else
         {
-            // If welded_at does not parse, the end time falls back to a per-building-level
-            // duration in hours: at level 2 the weld ends 4 hours from now. Level must be between
-            // 1 and weldTimes.Length or this index throws.
-            BusyEndTime = GameModel.instance.GetCurrentTime() + System.TimeSpan.FromHours(weldTimes[level - 1]);
+            // If welded_at does not parse, the end time falls back to the gem level's duration
+            // in hours: a level 2 ring ends 4 hours from now.
+            BusyEndTime = GameModel.instance.GetCurrentTime() + System.TimeSpan.FromHours(weldTimes[gem.level - 1]);
         }
         UpdateTimer();
         if (gemCountUpdateDelegate != null)

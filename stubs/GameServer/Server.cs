@@ -90,6 +90,15 @@ namespace GameServer
 					gems[color + "_" + level] = 0;
 				}
 			}
+			// The stand-in's setting GAME_SERVER_START_GEMS (for example "red_1=21,glowstones=1"): the gems and
+			// glowstones a new player's record starts with, as the real server gives them from star chests.
+			string start = Environment.GetEnvironmentVariable("GAME_SERVER_START_GEMS") ?? "";
+			foreach (string entry in start.Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] pair = entry.Split('=');
+				if (pair[0] == "glowstones") glowstones = int.Parse(pair[1]);
+				else gems[pair[0]] = int.Parse(pair[1]);
+			}
 		}
 	}
 
@@ -740,7 +749,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The ring goes and one gem of its kind comes back.
+		/// The ring goes and one gem of its colour a level up comes back (the salvage button shows it); a level 3
+		/// ring gives a glowstone.
 		/// </summary>
 		static Dictionary<string, object> SalvageRing(Player player, Dictionary<string, object> request)
 		{
@@ -752,7 +762,15 @@ namespace GameServer
 				shop.weldingRing = null;
 				shop.welding = false;
 			}
-			player.gems[ring.gemKey]++;
+			int level = int.Parse(ring.gemKey.Substring(ring.gemKey.IndexOf('_') + 1));
+			if (level < MAX_GEM_LEVEL)
+			{
+				player.gems[ring.gemKey.Substring(0, ring.gemKey.IndexOf('_') + 1) + (level + 1)]++;
+			}
+			else
+			{
+				player.glowstones++;
+			}
 			Dictionary<string, object> reply = Reply("gems", new Dictionary<string, int>(player.gems));
 			reply["glowstones"] = player.glowstones;
 			return reply;
