@@ -10,6 +10,8 @@ namespace UnityEngine
 	{
 		public string name;
 		internal bool destroyed;
+		static int lastID;
+		internal readonly int id = ++lastID;
 
 		public static bool operator ==(Object a, Object b)
 		{
@@ -23,7 +25,7 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : (o == null && IsNull(this)); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return base.GetHashCode(); }
+		public int GetInstanceID() { return id; }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)

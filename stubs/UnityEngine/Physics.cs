@@ -256,14 +256,18 @@ namespace UnityEngine
 		{
 			foreach (Object o in Engine.FindAll(typeof(Rigidbody))) ((Rigidbody)o).Integrate(dt);
 			List<Collider> all = All();
+			// Only a trigger or a body (a rigidbody or a character controller) gets contacts, so each pair holds one.
+			List<Collider> movers = all.FindAll(c => c.isTrigger || c is CharacterController || c.attachedRigidbody != null);
+			List<Bounds> bounds = all.ConvertAll(c => c.bounds);
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-			for (int i = 0; i < all.Count; i++)
-				for (int j = i + 1; j < all.Count; j++) {
-					Collider a = all[i], b = all[j];
-					if (a.gameObject == b.gameObject || !Overlap(a.bounds, b.bounds)) continue;
-					if (!a.isTrigger && !b.isTrigger && a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-					now.Add((a, b));
+			foreach (Collider a in movers) {
+				Bounds ab = a.bounds;
+				for (int j = 0; j < all.Count; j++) {
+					Collider b = all[j];
+					if (a == b || a.gameObject == b.gameObject || !Overlap(ab, bounds[j])) continue;
+					now.Add(a.id < b.id ? (a, b) : (b, a));
 				}
+			}
 			foreach ((Collider a, Collider b) p in now)
 				if (!touching.Contains(p)) Contact(p.a, p.b, "Enter");
 			foreach ((Collider a, Collider b) p in new List<(Collider, Collider)>(touching))
