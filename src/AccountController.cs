@@ -33,6 +33,11 @@ public class AccountController : MonoBehaviour
 	/// </summary>
 	private const int TEMP_ACCOUNT_AVATAR_ID = 1;
 
+	/// <summary>
+	/// The starting character the temporary account is made for.
+	/// </summary>
+	private CharacterID tempAccountCharacterID;
+
 	void Awake()
 	{
 		instance = this;
@@ -40,8 +45,8 @@ public class AccountController : MonoBehaviour
 
 	/// <summary>
 	/// Registers a temporary account for this device, with no name, password or e-mail yet; the
-	/// server gives it a login name and a token. With the token set, the loading model's sync
-	/// goes ahead. iCallback hears how it went.
+	/// server gives it a login name and a token, and then keeps iCharacterID as its character.
+	/// With the token set, the loading model's sync goes ahead. iCallback hears how it went.
 	/// </summary>
 	public void CreateTempAccount(AccountCallback iCallback, CharacterID iCharacterID)
 	{
@@ -49,12 +54,15 @@ public class AccountController : MonoBehaviour
 		{
 			Debug.Log("Creating a temp account for " + iCharacterID);
 		}
+		tempAccountCharacterID = iCharacterID;
 		ServerController.instance.RegisterUserAccount(0f, string.Empty, string.Empty, string.Empty, TEMP_ACCOUNT_AVATAR_ID, new ServerController.ConnectionSuccessfulDelegate(CreateTempAccountSuccessfulHandler), new ServerController.ConnectionFailedDelegate(CreateTempAccountFailedHandler), iCallback);
 	}
 
 	private void CreateTempAccountSuccessfulHandler(Dictionary<string, object> iResult, object iSenderID)
 	{
 		SetAccount(iResult);
+		// The server keeps the starting character, so the next start-up syncs it back.
+		ServerController.instance.EquipCustomization(PlayerCustomizationModel.GetCharacterCustomizationList(tempAccountCharacterID)[0], null);
 		// The new account is saved once its first sync is in.
 		PlayerModel.instance.SaveGameAfterSynced();
 		AnalyticsModel.instance.LogAccountRegistered(true);
