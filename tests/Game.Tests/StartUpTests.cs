@@ -63,6 +63,7 @@ namespace Game.Tests
 				Assert.Equal(token, PlayerModel.instance.authToken);
 				Assert.Equal(CharacterID.Cliff, PlayerCustomizationModel.instance.currentCharacter);
 				Assert.Empty(PanelModel.allPanels);
+				Assert.Empty(Engine.errors.Where(e => !OtherArea(e)));
 			}
 		}
 
@@ -98,6 +99,7 @@ namespace Game.Tests
 					Assert.True(game.RunUntil(() => PlayerModel.instance.playerSynced && ThiefModel.allThieves != null));
 					Assert.Equal("alice", PlayerModel.instance.loginName);
 					Assert.Null(UnityEngine.Object.FindObjectOfType<UserLoginPanelScript>());
+					Assert.Empty(Engine.errors.Where(e => !OtherArea(e)));
 				}
 			}
 		}
