@@ -28,7 +28,6 @@ namespace Host
 			{ "Prefabs/ChangeAvatarPanel", typeof(ChangeAvatarPanelScript) },
 			{ "Prefabs/OptionsPrefab", typeof(OptionsPanelScript) },
 			// #8 town
-			{ "Prefabs/BuildingUpgradePanel", typeof(BuildingUpgradePanelScript) },
 			{ "Prefabs/EnergyPackEarnedPanel", typeof(EnergyPackEarnedPanelScript) },
 			// #9 weapon shop
 			{ "Prefabs/WeaponInfoPanel", typeof(WeaponInfoPanelScript) },

@@ -9,7 +9,14 @@ namespace Host
 		public static void Register()
 		{
 			Engine.RegisterPrefab("Prefabs/TownCharacter", root => root.AddComponent<TownCharacter>());
-			Engine.RegisterPrefab("Prefabs/FlyingResourceIcon", root => root.AddComponent<FlyingResourceIconScript>());
+			Engine.RegisterPrefab("Prefabs/FlyingResourceIcon", root => FlyingIcon(root, CurrencyType.Gold));
+			Engine.RegisterPrefab("Prefabs/HUD/FlyingEnergyPackPrefab", root => FlyingIcon(root, CurrencyType.Energy));
+			Engine.RegisterPrefab("Prefabs/PurchaseButton", root => { root.AddComponent<tk2dButton>(); root.AddComponent<PurchaseButtonScript>(); });
+			Engine.RegisterPrefab("Prefabs/BuildingUpgradePanel", root => {
+				BuildingUpgradePanelScript panel = root.AddComponent<BuildingUpgradePanelScript>();
+				panel.upgradeButtonPrefab = Resources.Load("Prefabs/PurchaseButton") as GameObject;
+				panel.instantButtonPrefab = Resources.Load("Prefabs/PurchaseButton") as GameObject;
+			});
 		}
 
 		public static void Build(Transform hud)
@@ -18,6 +25,7 @@ namespace Host
 			TownManager townManager = town.AddComponent<TownManager>();
 			townManager.goldVaultBuilding = Building<GoldVaultBuilding, TownPanel>(town.transform, "GoldVault", BuildingID.GoldVault, hud);
 			townManager.goldVaultBuilding.collectResourceScript = Collector(townManager.goldVaultBuilding.transform);
+			townManager.goldVaultBuilding.upgradeable = true;
 			townManager.academyBuilding = Building<AcademyBuilding, AcademyPanel>(town.transform, "Academy", BuildingID.Academy, hud);
 			Academy.Wire(townManager.academyBuilding);
 			townManager.monsterShopBuilding = Building<MonsterShopBuilding, MonsterShopPanel>(town.transform, "MonsterShop", BuildingID.MonsterShop, hud);
@@ -32,6 +40,11 @@ namespace Host
 			Customization.Wire(customization);
 			Building<AchievementBuilding, TownPanel>(town.transform, "Achievement", BuildingID.Achievement, hud);
 			Scenes.Part<WalkingCharacters>(town.transform, "WalkingCharacters").townCharacterPrefab = Resources.Load("Prefabs/TownCharacter") as GameObject;
+
+			// The race summary's reward boxes: the energy pack parts and the star bar with its chest.
+			Scenes.Part<EnergyPackRewardBoxScript>(hud, "EnergyPackRewardBox");
+			StarsRewardBoxScript starsBox = Scenes.Part<StarsRewardBoxScript>(hud, "StarsRewardBox");
+			starsBox.treasureChestPanel = Scenes.Part<TreasureChestPanel>(starsBox.transform, "TreasureChestPanel");
 		}
 
 		/// <summary>A building with its panel (on the HUD), bubble and timer.</summary>
@@ -47,6 +60,15 @@ namespace Host
 			sprite.AddComponent<UpgradeBuildingScript>().child = new UpgradeBuildingScript[0];
 			building.buildingSprites = new GameObject[] { sprite };
 			return building;
+		}
+
+		/// <summary>An icon that flies to its bar: a sprite on a body without gravity, with a trigger.</summary>
+		static void FlyingIcon(GameObject root, CurrencyType type)
+		{
+			root.AddComponent<tk2dSprite>();
+			root.AddComponent<Rigidbody>().useGravity = false;
+			root.AddComponent<SphereCollider>().isTrigger = true;
+			root.AddComponent<FlyingResourceIconScript>().ResourceType = type;
 		}
 
 		static CollectResourceScript Collector(Transform building)

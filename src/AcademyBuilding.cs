@@ -21,7 +21,7 @@ public class AcademyBuilding : TownBuilding{
 	}
 	
 	protected override bool BuildingCanUpgrade{
-		get {return AcademyModel.instance.CheckCanUpgrade() == 0;}
+		get {return AcademyModel.instance.CheckCanUpgrade(false) == 0;}
 	}
 
 	protected override int BuildingLevel{
