@@ -13,6 +13,7 @@ namespace Host
 			Engine.RegisterScene("PlayScene", BuildPlayScene);
 			Engine.RegisterAsset("LWFShaders/AddSolidColorShader", new Shader { name = "AddSolidColorShader" });
 			Panels.Register();
+			Account.Register();
 			Town.Register();
 			WeaponShop.Register();
 			MonsterShop.Register();
@@ -53,6 +54,7 @@ namespace Host
 			Part<FriendsButtonScript>(hud, "FriendsButton");
 			Part<FeedbackButtonScript>(hud, "FeedbackButton");
 			Part<ReplayButtonScript>(hud, "ReplayButton");
+			Account.BuildHUD(hud);
 			Part<FriendsPanel>(hud, "FriendsPanel");
 
 			RaceHUD raceHUD = Part<RaceHUD>(hud, "RaceHUD");

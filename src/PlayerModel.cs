@@ -94,6 +94,12 @@ public class PlayerModel : MonoBehaviour
 		playerCurrency = new Currency();
 		playerLevel = 1;
 		completedTutorials = new List<TutorialID>();
+		LocalizationModel.languageChangedDelegate += LanguageChangedHandler;
+	}
+
+	void OnDestroy()
+	{
+		LocalizationModel.languageChangedDelegate -= LanguageChangedHandler;
 	}
 
 	public static string GetAdvertisingID()
@@ -145,10 +151,15 @@ public class PlayerModel : MonoBehaviour
 
 	#region Options
 
-	// The language is the one the game shows.
+	// The language is the one the game shows; a new choice is saved like the other options.
 	public Language optionsLanguage
 	{
 		get { return LocalizationModel.instance.currentLanguage; }
+	}
+
+	private void LanguageChangedHandler()
+	{
+		SaveGameIfSynced();
 	}
 
 	public void SetOptionsSound(int iVolume)

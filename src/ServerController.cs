@@ -225,10 +225,21 @@ public class ServerController : MonoBehaviour {
 		SendServerCall("CheckUserNameTaken", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
+	/// <summary>
+	/// The first rename is free; the server charges each later one the diamond cost sent (403
+	/// without them). Its reply carries the new rename count and diamonds, which the player takes
+	/// before the caller hears of it.
+	/// </summary>
 	public void ChangeLoginName(string iLoginName, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["login_name"] = iLoginName;
-		SendServerCall("ChangeLoginName", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		parameters["diamond_cost"] = ServerVarsModel.diamondCostChangeName;
+		SendServerCall("ChangeLoginName", parameters, delegate(Dictionary<string, object> iResult, object iSender) {
+			PlayerModel.instance.SyncPlayerModel(iResult, false);
+			if(iConnectionSuccessfulHandler != null) {
+				iConnectionSuccessfulHandler(iResult, iSender);
+			}
+		}, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpdateUserEmail(float iDelay, string iEmail, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {

@@ -378,12 +378,21 @@ namespace GameServer
 			{
 				throw new ServerError(409, "NAME_TAKEN");
 			}
+			// The first rename is free; each later one costs the diamonds the request names.
+			int cost = account.usernameChangeCount > 0 ? Int(request, "diamond_cost") : 0;
+			if (account.player.diamonds < cost)
+			{
+				throw new ServerError(403, "NOT_ENOUGH_DIAMOND");
+			}
+			account.player.diamonds -= cost;
 			account.loginName = loginName.ToLowerInvariant();
 			account.displayName = loginName;
 			account.usernameChangeCount++;
 			Dictionary<string, object> reply = new Dictionary<string, object>();
 			reply["login_name"] = account.loginName;
 			reply["display_name"] = account.displayName;
+			reply["username_change_count"] = account.usernameChangeCount;
+			reply["diamonds"] = account.player.diamonds;
 			return reply;
 		}
 
@@ -457,6 +466,8 @@ namespace GameServer
 			state["avatar_id"] = account.avatarID;
 			state["show_flag"] = account.showFlag;
 			state["has_password"] = account.password.Length > 0;
+			// An account without a password is still the temporary one made for the device.
+			state["temp_account"] = account.password.Length == 0;
 			state["username_change_count"] = account.usernameChangeCount;
 			state["gold"] = player.gold;
 			state["beans"] = player.beans;
