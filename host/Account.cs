@@ -9,6 +9,9 @@ namespace Host
 	{
 		// The avatar sprites PlayerAvatar1..PlayerAvatar12.
 		const int AVATAR_COUNT = 12;
+		static readonly string[] FLAGS = { "flagUSAButton", "flagChinaButton", "flagHongKongButton", "flagFranceButton", "flagJapanButton",
+			"flagKoreaButton", "flagSpainButton", "flagGermanyButton", "flagSwedenButton", "flagTurkeyButton", "flagRussiaButton",
+			"flagDutchButton", "flagItalyButton", "flagNorwayButton", "flagDenmarkButton", "flagPortugalButton" };
 
 		public static void Register()
 		{
@@ -21,13 +24,13 @@ namespace Host
 			});
 			Engine.RegisterPrefab("Prefabs/OptionsPrefab", root => {
 				OptionsPanelScript panel = root.AddComponent<OptionsPanelScript>();
-				// Each flag names its language; a flag of a language the game has no strings for shows English.
-				foreach (tk2dButton flag in new[] { panel.flagUSAButton, panel.flagChinaButton, panel.flagHongKongButton, panel.flagFranceButton,
-					panel.flagJapanButton, panel.flagKoreaButton, panel.flagSpainButton, panel.flagGermanyButton, panel.flagSwedenButton,
-					panel.flagTurkeyButton, panel.flagRussiaButton, panel.flagDutchButton, panel.flagItalyButton, panel.flagNorwayButton,
-					panel.flagDenmarkButton, panel.flagPortugalButton }) {
-					flag.transform.SetParent(panel.languagePanel.transform, false);
-					flag.gameObject.AddComponent<EnumLanguage>();
+				// The flags sit in the language panel; each names its language, and one of a language the game has no
+				// strings for keeps the default, English.
+				panel.languagePanel = Scenes.Child(root.transform, "languagePanel");
+				foreach (string flag in FLAGS) {
+					tk2dButton button = Scenes.Part<tk2dButton>(panel.languagePanel.transform, flag);
+					button.gameObject.AddComponent<EnumLanguage>();
+					typeof(OptionsPanelScript).GetField(flag).SetValue(panel, button);
 				}
 				panel.flagDutchButton.GetComponent<EnumLanguage>().language = Language.Dutch;
 				panel.flagRussiaButton.GetComponent<EnumLanguage>().language = Language.Russian;
@@ -36,9 +39,18 @@ namespace Host
 			Engine.RegisterPrefab("Prefabs/FreeDiamondsPanel", root => {
 				FreeDiamondsPanelScript panel = root.AddComponent<FreeDiamondsPanelScript>();
 				// Each offer is a row of its own, shown or hidden as a whole.
-				Row(root, "offerRow", panel.offerButton, panel.offerLabel, panel.offerText);
-				Row(root, "twitterRow", panel.twitterButton, panel.twitterLabel, panel.twitterText);
-				Row(root, "facebookRow", panel.facebookButton, panel.facebookLabel, panel.facebookText);
+				Transform row = Scenes.Child(root.transform, "offerRow").transform;
+				panel.offerButton = Scenes.Part<tk2dButton>(row, "offerButton");
+				panel.offerLabel = Scenes.Part<SpriteText>(row, "offerLabel");
+				panel.offerText = Scenes.Part<SpriteText>(row, "offerText");
+				row = Scenes.Child(root.transform, "twitterRow").transform;
+				panel.twitterButton = Scenes.Part<tk2dButton>(row, "twitterButton");
+				panel.twitterLabel = Scenes.Part<SpriteText>(row, "twitterLabel");
+				panel.twitterText = Scenes.Part<SpriteText>(row, "twitterText");
+				row = Scenes.Child(root.transform, "facebookRow").transform;
+				panel.facebookButton = Scenes.Part<tk2dButton>(row, "facebookButton");
+				panel.facebookLabel = Scenes.Part<SpriteText>(row, "facebookLabel");
+				panel.facebookText = Scenes.Part<SpriteText>(row, "facebookText");
 			});
 		}
 
@@ -47,12 +59,6 @@ namespace Host
 		{
 			hud.Find("ReplayButton").gameObject.AddComponent<tk2dButton>();
 			hud.Find("FeedbackButton").SetParent(Scenes.Child(hud, "FeedbackButtonContainer").transform, false);
-		}
-
-		static void Row(GameObject panel, string name, params Component[] parts)
-		{
-			Transform row = Scenes.Child(panel.transform, name).transform;
-			foreach (Component part in parts) part.transform.SetParent(row, false);
 		}
 	}
 }

@@ -168,9 +168,14 @@ public class PlayerModel : MonoBehaviour
 		SaveGameIfSynced();
 	}
 
+	// The town music playing now takes the new volume too.
 	public void SetOptionsMusic(int iVolume)
 	{
 		optionsMusicVolume = iVolume;
+		if (GameController.instance != null && GameController.instance.townMusic != null)
+		{
+			GameController.instance.townMusic.volume = SoundController.AUDIO_VOLUME[iVolume];
+		}
 		SaveGameIfSynced();
 	}
 
