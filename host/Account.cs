@@ -1,0 +1,64 @@
+// The account, options and service parts of the scene and prefab table: the arrays and rows the editor set on the
+// account and options panels, the language of each flag button, the free diamonds panel, and the HUD's replay and
+// feedback buttons.
+using UnityEngine;
+
+namespace Host
+{
+	public static class Account
+	{
+		// The avatar sprites PlayerAvatar1..PlayerAvatar12.
+		const int AVATAR_COUNT = 12;
+		static readonly string[] FLAGS = { "flagUSAButton", "flagChinaButton", "flagHongKongButton", "flagFranceButton", "flagJapanButton",
+			"flagKoreaButton", "flagSpainButton", "flagGermanyButton", "flagSwedenButton", "flagTurkeyButton", "flagRussiaButton",
+			"flagDutchButton", "flagItalyButton", "flagNorwayButton", "flagDenmarkButton", "flagPortugalButton" };
+
+		public static void Register()
+		{
+			Engine.RegisterPrefab("Prefabs/ChangeAvatarPanel", root => {
+				ChangeAvatarPanelScript panel = root.AddComponent<ChangeAvatarPanelScript>();
+				panel.avatars = new tk2dButton[AVATAR_COUNT];
+				for (int i = 0; i < AVATAR_COUNT; i++) {
+					panel.avatars[i] = Scenes.Part<tk2dButton>(root.transform, "avatar" + (i + 1));
+				}
+			});
+			Engine.RegisterPrefab("Prefabs/OptionsPrefab", root => {
+				OptionsPanelScript panel = root.AddComponent<OptionsPanelScript>();
+				// The flags sit in the language panel; each names its language, and one of a language the game has no
+				// strings for keeps the default, English.
+				panel.languagePanel = Scenes.Child(root.transform, "languagePanel");
+				foreach (string flag in FLAGS) {
+					tk2dButton button = Scenes.Part<tk2dButton>(panel.languagePanel.transform, flag);
+					button.gameObject.AddComponent<EnumLanguage>();
+					typeof(OptionsPanelScript).GetField(flag).SetValue(panel, button);
+				}
+				panel.flagDutchButton.GetComponent<EnumLanguage>().language = Language.Dutch;
+				panel.flagRussiaButton.GetComponent<EnumLanguage>().language = Language.Russian;
+				panel.flagChinaButton.GetComponent<EnumLanguage>().language = Language.ChineseSimp;
+			});
+			Engine.RegisterPrefab("Prefabs/FreeDiamondsPanel", root => {
+				FreeDiamondsPanelScript panel = root.AddComponent<FreeDiamondsPanelScript>();
+				// Each offer is a row of its own, shown or hidden as a whole.
+				Transform row = Scenes.Child(root.transform, "offerRow").transform;
+				panel.offerButton = Scenes.Part<tk2dButton>(row, "offerButton");
+				panel.offerLabel = Scenes.Part<SpriteText>(row, "offerLabel");
+				panel.offerText = Scenes.Part<SpriteText>(row, "offerText");
+				row = Scenes.Child(root.transform, "twitterRow").transform;
+				panel.twitterButton = Scenes.Part<tk2dButton>(row, "twitterButton");
+				panel.twitterLabel = Scenes.Part<SpriteText>(row, "twitterLabel");
+				panel.twitterText = Scenes.Part<SpriteText>(row, "twitterText");
+				row = Scenes.Child(root.transform, "facebookRow").transform;
+				panel.facebookButton = Scenes.Part<tk2dButton>(row, "facebookButton");
+				panel.facebookLabel = Scenes.Part<SpriteText>(row, "facebookLabel");
+				panel.facebookText = Scenes.Part<SpriteText>(row, "facebookText");
+			});
+		}
+
+		/// <summary>The replay button is a button itself; the feedback button sits in a container that slides out.</summary>
+		public static void BuildHUD(Transform hud)
+		{
+			hud.Find("ReplayButton").gameObject.AddComponent<tk2dButton>();
+			hud.Find("FeedbackButton").SetParent(Scenes.Child(hud, "FeedbackButtonContainer").transform, false);
+		}
+	}
+}
