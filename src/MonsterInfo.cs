@@ -148,11 +148,14 @@ public class MonsterInfo : Upgradables {
 	}
 	
 	/// <summary>
-	/// ServerController has no monster-level instant call; the monster shop's instant call is the
-	/// one it offers for the shop and its monsters.
+	/// The instant upgrade of this monster (by its id), not of the shop.
 	/// </summary>
 	protected override ServerController.ServerCallDelegate InstantUpgradeServerEndpoint {
-		get { return ServerController.instance.UpgradeMonsterShopInstant; }
+		get {
+			return delegate(int iDiamondCost, ServerController.ConnectionSuccessfulDelegate iSuccess, ServerController.ConnectionFailedDelegate iFailed, object iSenderID) {
+				ServerController.instance.UpgradeMonsterInstant(MonsterShopModel.instance.GetMonsterUUID(monsterID), iDiamondCost, iSuccess, iFailed, iSenderID);
+			};
+		}
 	}
 	
 	// MonsterInfo-specific shared methods

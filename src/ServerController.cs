@@ -500,6 +500,13 @@ public class ServerController : MonoBehaviour {
 		SendItemCall("UpgradeMonsterComplete", "monster_id", iMonsterUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
+	public void UpgradeMonsterInstant(string iMonsterUUID, int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["monster_id"] = iMonsterUUID;
+		parameters["diamond_cost"] = iDiamondCost;
+		SendServerCall("UpgradeMonsterInstant", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
 	public void EvolveMonster(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
 		SendItemCall("EvolveMonster", "monster_id", iMonsterUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}

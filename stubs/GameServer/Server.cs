@@ -219,6 +219,13 @@ namespace GameServer
 				return BuyItem(player.monsters, Int(request, "monster_type"), "monster_id");
 			case "UpgradeMonster": return UpgradeItem(FindItem(player.monsters, Str(request, "monster_id")));
 			case "UpgradeMonsterComplete": return UpgradeItemComplete(FindItem(player.monsters, Str(request, "monster_id")));
+			case "UpgradeMonsterInstant":
+				Item instant = FindItem(player.monsters, Str(request, "monster_id"));
+				instant.upgrading = true;
+				UpgradeItemComplete(instant);
+				Dictionary<string, object> instantReply = ChargeDiamonds(player, request);
+				instantReply["level"] = instant.level;
+				return instantReply;
 			case "EvolveMonster":
 				Item monster = FindItem(player.monsters, Str(request, "monster_id"));
 				monster.level++;

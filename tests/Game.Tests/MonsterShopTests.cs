@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Monster shop (issue #10): hatch, buy, select, upgrade, evolve, harvest, upgrade the shop.</summary>
+	public class MonsterShopTests
+	{
+		static MonsterShopModel Shop { get { return MonsterShopModel.instance; } }
+		static Currency Purse { get { return PlayerModel.instance.playerCurrency; } }
+
+		static void PressMonster(TestGame game, MonsterID id)
+		{
+			MonsterShopButton button = UnityEngine.Object.FindObjectsOfType<MonsterShopButton>().First(b => b.buttonMonsterID == id && b.gameObject.activeInHierarchy);
+			Assert.True(button.GetComponent<tk2dButton>().Press());
+			game.Run(0.5f);
+		}
+
+		/// <summary>Yes on the open panel with that title.</summary>
+		static void Yes(TestGame game, string title)
+		{
+			game.Run(0.5f);
+			AlertPanelScript panel = UnityEngine.Object.FindObjectsOfType<AlertPanelScript>().LastOrDefault(p => p.title.Text == title && p.gameObject.activeInHierarchy);
+			Assert.True(panel != null, "no panel " + title + ": " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<AlertPanelScript>().Select(p => p.title.Text)));
+			Assert.True(panel.yesButton.Press());
+			game.Run(0.5f);
+		}
+
+		/// <summary>Into the shop from the town: the hatch panel while a monster can hatch, else the shop panel.</summary>
+		static void Enter(TestGame game)
+		{
+			Assert.True(MonsterShopBuilding.instance.enterButton.Press());
+			game.Run(1f);
+		}
+
+		static void Hatch(TestGame game, MonsterID id)
+		{
+			Enter(game);
+			PressMonster(game, id);
+			game.Press("hatchButton");
+			Assert.True(game.RunUntil(() => Shop.GetMonsterLevel(id) == 1), "not hatched");
+		}
+
+		/// <summary>The shop panel's popup on the monster, then its upgrade (or evolve, or speed-up) button.</summary>
+		static void PressUpgrade(TestGame game, MonsterID id)
+		{
+			if (TownPanel.currentPanel == null) Enter(game);
+			PressMonster(game, id);
+			Assert.True(MonsterShopPanel.instance.upgradeButton.Press());
+			game.Run(0.5f);
+		}
+
+		static void InstantUpgrade(TestGame game, MonsterID id)
+		{
+			int level = Shop.GetMonsterLevel(id);
+			PressUpgrade(game, id);
+			game.Press("MonsterInstantButton(Clone)");
+			Yes(game, "Instant Upgrade");
+			Assert.True(game.RunUntil(() => Shop.GetMonsterLevel(id) == level + 1), "no instant upgrade");
+		}
+
+		/// <summary>The server's clock (and so the game's) reads iHours later.</summary>
+		static void HoursPass(double iHours)
+		{
+			Dictionary<string, object> reply = new Dictionary<string, object>();
+			reply["server_time"] = (DateTime.UtcNow + TimeSpan.FromHours(iHours)).ToString("yyyy-MM-ddTHH:mm:ss.fff");
+			ServerVarsModel.instance.SyncServerTimeSuccessfulHandler(reply, null);
+		}
+
+		[Fact]
+		public void TheFirstMonsterHatchesForItsBaseCost()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Assert.Equal(new[] { MonsterID.BigFoot, MonsterID.Camel }, Shop.HatchableMonsterList);
+				Hatch(game, MonsterID.BigFoot);
+				Assert.Equal(900, Purse.Gold);
+				Assert.Equal(5, PlayerModel.instance.currentXP);
+				Assert.False(Shop.CanHatchMonster);
+				Assert.Null(MonsterHatchPanel.instance);
+			}
+		}
+
+		[Fact]
+		public void AnotherMonsterIsBoughtAtTheNextShopLevelAndSelected()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Hatch(game, MonsterID.BigFoot);
+				Shop.InstantUpgrade();
+				Yes(game, "Instant Upgrade");
+				Assert.True(game.RunUntil(() => Shop.Level == 2));
+				Assert.Equal(new[] { MonsterID.Camel, MonsterID.YellowBird }, Shop.HatchableMonsterList);
+				Hatch(game, MonsterID.Camel);
+				Assert.Equal(700, Purse.Gold);
+
+				Enter(game);
+				PressMonster(game, MonsterID.Camel);
+				Assert.True(MonsterShopPanel.instance.selectButton.Press());
+				TownPanel.currentPanel.Hide();
+				Assert.True(game.RunUntil(() => Shop.selectedMonster == MonsterID.Camel), "not selected");
+			}
+		}
+
+		[Fact]
+		public void AMonsterUpgradesBySpeedUpInstantlyAndOnItsTimer()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Hatch(game, MonsterID.BigFoot);
+				PressUpgrade(game, MonsterID.BigFoot);
+				game.Press("MonsterUpgradeButton(Clone)");
+				Assert.True(game.RunUntil(() => Shop.upgradingMonster == MonsterID.BigFoot && Shop.Busy));
+				Assert.Equal(700, Purse.Gold);
+				PressUpgrade(game, MonsterID.BigFoot);
+				Yes(game, "Speed Up");
+				Assert.True(game.RunUntil(() => Shop.GetMonsterLevel(MonsterID.BigFoot) == 2), "not sped up");
+				Assert.False(Shop.Busy);
+
+				PressUpgrade(game, MonsterID.BigFoot);
+				game.Press("MonsterUpgradeButton(Clone)");
+				Assert.True(game.RunUntil(() => Shop.Busy));
+				game.Run(110f);
+				Assert.Equal(2, Shop.GetMonsterLevel(MonsterID.BigFoot));
+				game.Run(15f);
+				Assert.Equal(3, Shop.GetMonsterLevel(MonsterID.BigFoot));
+
+				int diamonds = Purse.Diamonds;
+				InstantUpgrade(game, MonsterID.BigFoot);
+				Assert.Equal(diamonds - 5, Purse.Diamonds);
+				Assert.Equal(1, Shop.Level);
+			}
+		}
+
+		[Fact]
+		public void AMonsterEvolvesAtItsStageCapWithItsGemsAndNotBefore()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Hatch(game, MonsterID.BigFoot);
+				MonsterInfo bigFoot = Shop.GetMonsterInfo(MonsterID.BigFoot);
+				RingShopModel.instance.AddGem(GemColor.Red, 1, 3);
+				Assert.False(Shop.EvolveMonster(MonsterID.BigFoot));
+				while (bigFoot.Level < 10) InstantUpgrade(game, MonsterID.BigFoot);
+				Assert.Equal(0, bigFoot.Evolution);
+
+				PressUpgrade(game, MonsterID.BigFoot);
+				game.Press("evolveButton");
+				Yes(game, "Big Foot");
+				Assert.True(game.RunUntil(() => bigFoot.Level == 11), "not evolved");
+				Assert.Equal(1, bigFoot.Evolution);
+				Assert.Equal(0, RingShopModel.instance.GetGemCount(GemColor.Red, 1));
+				Assert.Equal(10, bigFoot.CurrentEvolutionStarRequired);
+				Assert.Equal(20, bigFoot.CurrentEvolutionMaxLevel);
+			}
+		}
+
+		[Fact]
+		public void TheWoodTheMonstersProducedIsCollectedIntoThePlayersWood()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Hatch(game, MonsterID.BigFoot);
+				Assert.Equal(30f, Shop.GetBeanPerHour());
+				HoursPass(2);
+				Assert.True(game.RunUntil(() => Shop.monsterShopBeans > 0));
+				Assert.Equal(60, Shop.monsterShopBeans);
+				Assert.True(MonsterShopBuilding.instance.button.Press());
+				Assert.True(game.RunUntil(() => Purse.Beans == 1060), "not collected: " + Purse.Beans);
+				Assert.Equal(0, Shop.monsterShopBeans);
+			}
+		}
+
+		[Fact]
+		public void TheShopUpgradesOnItsTimer()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Hatch(game, MonsterID.BigFoot);
+				PlayerModel.instance.AddCurrency(new Currency(2000, 0, 0, 0), true, false);
+				Assert.True(Shop.UpgradeBuilding());
+				Assert.True(game.RunUntil(() => Shop.Busy));
+				Assert.Equal(new Currency(1900, 800, 0, 100).ToString(), Purse.ToString());
+				game.Run(70f);
+				Assert.Equal(2, Shop.Level);
+				Assert.Equal(4000, Shop.CurrentBeanCapacity);
+			}
+		}
+	}
+}
