@@ -62,6 +62,9 @@ public class AlertPanelScript : PanelScript
 		noButton.ButtonPressedEvent += NoButtonHandler;
 		smallCloseButton.ButtonPressedEvent += SmallCloseButtonHandler;
 		bigCloseButton.ButtonPressedEvent += BigCloseButtonHandler;
+		
+		// The texts a panel's subclass fills in its UpdateLanguage, once it has been set up.
+		UpdateLanguage();
 	}
 	
 	/// <summary>

@@ -449,10 +449,17 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Finishes at once the weapon upgrade the weapon shop is running.
+	/// Upgrades at once the weapon whose WeaponInfo is the sender: by its UUID when owned, else buys it by its type.
 	/// </summary>
 	public void UpgradeWeaponInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
-		SendDiamondCall("UpgradeWeaponInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["diamond_cost"] = iDiamondCost;
+		WeaponInfo weapon = iSenderID as WeaponInfo;
+		if(weapon != null) {
+			parameters["weapon_type"] = (int)weapon.weaponID;
+			parameters["weapon_id"] = weapon.Level == 0 ? null : WeaponShopModel.instance.GetWeaponUUID(weapon.weaponID);
+		}
+		SendServerCall("UpgradeWeaponInstant", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void EquipWeapon(string iWeaponUUID, WeaponType iWeaponType, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {

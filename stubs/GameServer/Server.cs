@@ -643,19 +643,27 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Finishes the weapon upgrade in progress at once. weapon_id is null: no weapon is bought.
+		/// Raises the weapon named by weapon_id a level at once, finishing its upgrade if it was upgrading; with no
+		/// weapon_id, buys the weapon of weapon_type and answers its new weapon_id.
 		/// </summary>
 		static Dictionary<string, object> UpgradeWeaponInstant(Player player, Dictionary<string, object> request)
 		{
-			Item weapon = player.weapons.Find(i => i.upgrading);
-			if (weapon == null)
+			Item weapon;
+			string boughtID = null;
+			if (Str(request, "weapon_id") != null)
 			{
-				throw new ServerError(404, "NO_WEAPON_UPGRADING");
+				weapon = FindItem(player.weapons, Str(request, "weapon_id"));
+				weapon.upgrading = true;
+				UpgradeItemComplete(weapon);
 			}
-			UpgradeItemComplete(weapon);
+			else
+			{
+				boughtID = (string)BuyItem(player.weapons, Int(request, "weapon_type"), "weapon_id")["weapon_id"];
+				weapon = FindItem(player.weapons, boughtID);
+			}
 			Dictionary<string, object> reply = ChargeDiamonds(player, request);
 			reply["level"] = weapon.level;
-			reply["weapon_id"] = null;
+			reply["weapon_id"] = boughtID;
 			return reply;
 		}
 
