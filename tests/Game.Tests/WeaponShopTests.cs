@@ -162,6 +162,10 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Spear.Level == 3), "the instant upgrade did not happen");
 				Assert.True(Purse.Diamonds < diamonds);
 				Assert.Equal(700, Purse.Gold);
+
+				// Level 4 needs the shop at Lv.2.
+				Assert.False(Shop.UpgradeWeapon(WeaponID.Spear));
+				Assert.True(Shown("Requires building Lv.2"));
 			}
 		}
 
@@ -199,6 +203,27 @@ namespace Game.Tests
 				Assert.Equal(0, Purse.Gold);
 				Assert.Equal(800, Purse.Beans);
 				Assert.Equal("Weapon Shop Lv.2", WeaponShopBuilding.instance.buildingTitleText.Text);
+			}
+		}
+
+		[Fact]
+		public void TheWeaponDataIsReadFromItsColumns()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				// WeaponShopInfo: BombBomb's damage factor, star bonuses, first cost, duration, unlock level and XP.
+				WeaponInfo bomb = Shop.GetWeaponInfo(WeaponID.BombBomb);
+				Assert.Equal(WeaponType.WeakProjectile, bomb.weaponType);
+				Assert.Equal(34, bomb.GetDisplayDamageAtLevel(1));
+				Assert.Equal(new float[] { 1, 1, 2, 4 }, new[] { 1, 5, 6, 20 }.Select(bomb.GetWeaponStarBonusesAtLevel));
+				Assert.Equal(200, bomb.CurrentUpgradeCost.Gold);
+				Assert.Equal(40, bomb.CurrentUpgradeCost.Beans);
+				Assert.Equal(0f, bomb.CurrentUpgradeDuration);
+				Assert.Equal(3, bomb.CurrentUpgradeUnlockLevel);
+				Assert.Equal(5, bomb.CurrentUpgradeXPReward);
+				// WeaponInfo, keyed by the number of the WeaponID: the Spear makes two from level 11.
+				Assert.Equal(new float[] { 1, 2 }, new[] { 10, 11 }.Select(Spear.GetWeaponsCreatedByLevel));
+				Assert.Equal(1f, Shop.GetWeaponInfo(WeaponID.BombBomb).GetWeaponsCreatedByLevel(11));
 			}
 		}
 	}
