@@ -29,9 +29,6 @@ namespace Host
 			{ "Prefabs/OptionsPrefab", typeof(OptionsPanelScript) },
 			// #8 town
 			{ "Prefabs/EnergyPackEarnedPanel", typeof(EnergyPackEarnedPanelScript) },
-			// #9 weapon shop
-			{ "Prefabs/WeaponInfoPanel", typeof(WeaponInfoPanelScript) },
-			{ "Prefabs/WeaponUpgradePanel", typeof(WeaponUpgradePanelScript) },
 			// #10 monster shop
 			{ "Prefabs/MonsterInfoPanel", typeof(MonsterInfoPanelScript) },
 			{ "Prefabs/MonsterUpgradePanel", typeof(MonsterUpgradePanelScript) },
