@@ -68,8 +68,10 @@ public class Currency
 	/// </summary>
 	public static Currency CalculateDiamondCost(Currency iHave, Currency iNeed)
 	{
-		int diamonds = DiamondsForResource(iNeed.Gold - iHave.Gold) + DiamondsForResource(iNeed.Beans - iHave.Beans);
-		return new Currency(0, 0, 0, diamonds);
+		int gold = Math.Max(iNeed.Gold - iHave.Gold, 0);
+		int beans = Math.Max(iNeed.Beans - iHave.Beans, 0);
+		// The gold and beans the diamonds buy ride along with their price.
+		return new Currency(gold, beans, 0, DiamondsForResource(gold) + DiamondsForResource(beans));
 	}
 
 	/// <summary>

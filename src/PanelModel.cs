@@ -247,8 +247,11 @@ public class PanelModel : MonoBehaviour
 		
 		AlertPanelScript panel = CreateConfirmationPanel(delegate(PanelScript iPanelScript)
 		{
-			if(PlayerModel.instance.CheckIfEnoughDiamond(iCost.Diamonds, iAnalyticItemName))
+			// The diamonds buy the gold and beans that are short, then the purchase goes ahead.
+			if(PlayerModel.instance.TrySpendDiamond(iCost.Diamonds, iAnalyticItemName))
 			{
+				ServerController.instance.SpendDiamonds(iCost.Diamonds, null, DiamondPurchaseFailedHandler);
+				PlayerModel.instance.AddCurrency(new Currency(iCost.Gold, iCost.Beans, 0, 0), true, false);
 				iPurchaseDelegate();
 			}
 		}, null, null, "NOT_ENOUGH_RESOURCES", description);

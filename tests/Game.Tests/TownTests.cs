@@ -146,7 +146,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AnUpgradeWithoutTheGoldIsRefused()
+		public void AnUpgradeWithoutTheGoldIsRefusedUntilDiamondsBuyTheGold()
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
@@ -159,7 +159,14 @@ namespace Game.Tests
 				Assert.False(GoldVaultModel.instance.Busy);
 				Assert.Equal(2, GoldVaultModel.instance.Level);
 				Assert.Equal(1000, Purse.Gold);
-				Assert.Equal("Not Enough Resources", Shown<AlertPanelScript>(game).title.Text);
+				AlertPanelScript offer = Shown<AlertPanelScript>(game);
+				Assert.Equal("Not Enough Resources", offer.title.Text);
+				// Its diamonds buy the missing 1000 gold (and its wood), then the upgrade goes ahead.
+				int diamonds = Purse.Diamonds;
+				Tap(game, offer.yesButton);
+				Assert.True(game.RunUntil(() => GoldVaultModel.instance.Busy));
+				Assert.Equal(diamonds - Currency.CalculateDiamondCost(new Currency(1000, 1000, 0, 0), new Currency(2000, 400, 0, 0)).Diamonds, Purse.Diamonds);
+				Assert.Equal(0, Purse.Gold);
 			}
 		}
 
