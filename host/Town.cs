@@ -28,6 +28,7 @@ namespace Host
 			WeaponShop.Wire(Building<WeaponShopBuilding, WeaponShopPanel>(town.transform, "WeaponShop", BuildingID.WeaponShop, hud));
 			PlayerCustomizationBuilding customization = Building<PlayerCustomizationBuilding, PlayerCustomizationPanel>(town.transform, "PlayerCustomization", BuildingID.PlayerCustomization, hud);
 			customization.statPanel = Scenes.Part<PlayerStatsPanel>(hud, "PlayerStatsPanel");
+			Academy.WireStatBoxes((PlayerStatsPanel)customization.statPanel);
 			customization.playerRingsPanel = (RingShopPanel)townManager.ringShopBuilding.townPanel;
 			Customization.Wire(customization);
 			Building<AchievementBuilding, TownPanel>(town.transform, "Achievement", BuildingID.Achievement, hud);

@@ -21,7 +21,7 @@ public class AcademyBuilding : TownBuilding{
 	}
 	
 	protected override bool BuildingCanUpgrade{
-		get {return AcademyModel.instance.CheckCanUpgrade() == 0;}
+		get {return AcademyModel.instance.CheckCanUpgrade(false) == 0;}
 	}
 
 	protected override int BuildingLevel{
@@ -101,7 +101,7 @@ public class AcademyBuilding : TownBuilding{
 				// Only flags 4 and 8 of the CheckCanUpgrade result grey the button; other nonzero
 				// results leave it active, although BuildingCanUpgrade counts any nonzero result
 				// as unable.
-				if ((AcademyModel.instance.CheckCanUpgrade() & 12) != 0) {
+				if ((AcademyModel.instance.CheckCanUpgrade(false) & 12) != 0) {
 					GreyOutUpgradeButton();
 				} else {
 					RestoreUpgradeButton();

@@ -89,11 +89,11 @@ public class AcademyInfo : Upgradables {
 		AcademyModel.instance.InstantUpgradeItemFinished(iResult, iSenderID);
 	}
 	
-	/// <summary>
-	/// ServerController has no stat-level instant call; the academy's instant call is the one it
-	/// offers for the academy and its stats.
-	/// </summary>
 	protected override ServerController.ServerCallDelegate InstantUpgradeServerEndpoint {
-		get { return ServerController.instance.UpgradeAcademyInstant; }
+		get {
+			return delegate(int iDiamondCost, ServerController.ConnectionSuccessfulDelegate iSuccess, ServerController.ConnectionFailedDelegate iFailed, object iSenderID) {
+				ServerController.instance.UpgradeStatInstant(academyType, iDiamondCost, iSuccess, iFailed, iSenderID);
+			};
+		}
 	}
 }

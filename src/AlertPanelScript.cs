@@ -62,6 +62,7 @@ public class AlertPanelScript : PanelScript
 		noButton.ButtonPressedEvent += NoButtonHandler;
 		smallCloseButton.ButtonPressedEvent += SmallCloseButtonHandler;
 		bigCloseButton.ButtonPressedEvent += BigCloseButtonHandler;
+		UpdateLanguage();
 	}
 	
 	/// <summary>

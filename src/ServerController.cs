@@ -533,6 +533,13 @@ public class ServerController : MonoBehaviour {
 		SendServerCall("UpgradeStatComplete", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
+	public void UpgradeStatInstant(AcademyType iAcademyType, int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["stat_type"] = (int)iAcademyType;
+		parameters["diamond_cost"] = iDiamondCost;
+		SendServerCall("UpgradeStatInstant", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
 	/////////////////////////////////////////////////////////////////////////////////
 	// Rings                                                                       //
 	/////////////////////////////////////////////////////////////////////////////////

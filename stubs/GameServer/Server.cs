@@ -239,6 +239,7 @@ namespace GameServer
 			// Academy stats
 			case "UpgradeStat": return UpgradeItem(FindStat(player, Int(request, "stat_type")));
 			case "UpgradeStatComplete": return UpgradeItemComplete(FindStat(player, Int(request, "stat_type")));
+			case "UpgradeStatInstant": return UpgradeStatInstant(player, request);
 
 			// Rings
 			case "WeldRing": return WeldRing(player, request);
@@ -656,6 +657,18 @@ namespace GameServer
 			Dictionary<string, object> reply = ChargeDiamonds(player, request);
 			reply["level"] = weapon.level;
 			reply["weapon_id"] = null;
+			return reply;
+		}
+
+		/// <summary>
+		/// Trains the stat one level at once.
+		/// </summary>
+		static Dictionary<string, object> UpgradeStatInstant(Player player, Dictionary<string, object> request)
+		{
+			Item stat = FindStat(player, Int(request, "stat_type"));
+			stat.level++;
+			Dictionary<string, object> reply = ChargeDiamonds(player, request);
+			reply["level"] = stat.level;
 			return reply;
 		}
 
