@@ -116,6 +116,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EachStatLevelReadsItsOwnValueCostMinutesXPAndAcademyLevel()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				SyncStatLevels((int)AcademyType.StarMultiplier, 4);
+				AcademyInfo star = AcademyModel.instance.GetAcademyInfo(AcademyType.StarMultiplier);
+				Assert.Equal(0.08f, star.CurrentStat);
+				Assert.Equal(0.1f, star.GetStatAtLevel(5));
+				Assert.Equal(1000, star.CurrentUpgradeCost.Gold);
+				Assert.Equal(250, star.CurrentUpgradeCost.Beans);
+				Assert.Equal(5f, star.CurrentUpgradeDuration);
+				Assert.Equal(50, star.CurrentUpgradeXPReward);
+				Assert.Equal(5, star.CurrentUpgradeUnlockLevel);
+				Assert.Equal(0.3f, star.GetStatAtLevel(15));
+				Assert.Equal(0.4f, star.GetStatAtLevel(20));
+			}
+		}
+
+		[Fact]
 		public void UpgradingTheAcademyUnlocksTheStatsNextLevel()
 		{
 			using (TestGame game = new TestGame()) {
