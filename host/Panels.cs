@@ -35,7 +35,6 @@ namespace Host
 			{ "Prefabs/MonsterHatchPanel", typeof(MonsterHatchPanel) },
 			// #12 academy
 			{ "Prefabs/AcademyInfoPanel", typeof(AcademyInfoPanelScript) },
-			{ "Prefabs/AcademyUpgradePanel", typeof(AcademyUpgradePanelScript) },
 			// #16 thieves
 			{ "Prefabs/ThiefPanel", typeof(ThiefPanelScript) },
 			{ "Prefabs/ThiefEndRacePanel", typeof(ThiefEndRacePanelScript) },

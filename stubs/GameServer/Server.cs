@@ -255,6 +255,7 @@ namespace GameServer
 			// Academy stats
 			case "UpgradeStat": return UpgradeItem(FindStat(player, Int(request, "stat_type")));
 			case "UpgradeStatComplete": return UpgradeItemComplete(FindStat(player, Int(request, "stat_type")));
+			case "UpgradeStatInstant": return UpgradeStatInstant(player, request);
 
 			// Rings
 			case "WeldRing": return WeldRing(player, request);
@@ -691,6 +692,18 @@ namespace GameServer
 			Dictionary<string, object> reply = ChargeDiamonds(player, request);
 			reply["level"] = weapon.level;
 			reply["weapon_id"] = boughtID;
+			return reply;
+		}
+
+		/// <summary>
+		/// Trains the stat one level at once.
+		/// </summary>
+		static Dictionary<string, object> UpgradeStatInstant(Player player, Dictionary<string, object> request)
+		{
+			Item stat = FindStat(player, Int(request, "stat_type"));
+			stat.level++;
+			Dictionary<string, object> reply = ChargeDiamonds(player, request);
+			reply["level"] = stat.level;
 			return reply;
 		}
 
