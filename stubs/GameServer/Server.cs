@@ -90,6 +90,9 @@ namespace GameServer
 					gems[color + "_" + level] = 0;
 				}
 			}
+			// A new player rides a first monster (MonsterID.BigFoot), selected: a race needs the player's mount.
+			monsters.Add(new Item { id = "monster-first", type = 1, level = 1 });
+			currentCustomizations["Mount"] = "monster-first";
 		}
 	}
 

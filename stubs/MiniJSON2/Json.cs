@@ -92,7 +92,8 @@ namespace MiniJSON2
 			}
 			else if (value is Enum)
 			{
-				builder.Append(Convert.ToInt64(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
+				// As MiniJSON: an enum is not one of its number types, so it is written as its name.
+				WriteString(builder, value.ToString());
 			}
 			else if (value is char)
 			{
