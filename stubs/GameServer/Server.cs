@@ -99,6 +99,9 @@ namespace GameServer
 				if (pair[0] == "glowstones") glowstones = int.Parse(pair[1]);
 				else gems[pair[0]] = int.Parse(pair[1]);
 			}
+			// A new player rides a first monster (MonsterID.BigFoot), selected: a race needs the player's mount.
+			monsters.Add(new Item { id = "monster-first", type = 1, level = 1 });
+			currentCustomizations["Mount"] = "monster-first";
 		}
 	}
 
