@@ -61,8 +61,10 @@ public class AccountController : MonoBehaviour
 	private void CreateTempAccountSuccessfulHandler(Dictionary<string, object> iResult, object iSenderID)
 	{
 		SetAccount(iResult);
-		// The server keeps the starting character, so the next start-up syncs it back.
-		ServerController.instance.EquipCustomization(PlayerCustomizationModel.GetCharacterCustomizationList(tempAccountCharacterID)[0], null);
+		// The server keeps the starting character, so the next start-up syncs it back. The player owns it.
+		CharacterCustomization startingCustomization = PlayerCustomizationModel.GetCharacterCustomizationList(tempAccountCharacterID)[0];
+		ServerController.instance.EquipCustomization(startingCustomization, null);
+		PlayerCustomizationModel.instance.UnlockCustomizationAction(startingCustomization);
 		// The new account is saved once its first sync is in.
 		PlayerModel.instance.SaveGameAfterSynced();
 		AnalyticsModel.instance.LogAccountRegistered(true);

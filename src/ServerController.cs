@@ -292,9 +292,13 @@ public class ServerController : MonoBehaviour {
 		SendServerCall("SpendDiamonds", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
+	/// <summary>
+	/// The server charges the costume's diamond price from the customization table (the client's data).
+	/// </summary>
 	public void PurchaseCustomization(CharacterCustomization iCustomization, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["customization"] = (int)iCustomization;
+		parameters["diamond_cost"] = PlayerCustomizationModel.instance.GetCustomizationCost(iCustomization).Diamonds;
 		SendServerCall("PurchaseCustomization", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	

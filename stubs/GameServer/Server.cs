@@ -172,8 +172,13 @@ namespace GameServer
 					player.purchasedCustomizations.Add(Int(request, "customization"));
 				}
 				player.currentCustomizations["CharacterCustomization"] = Int(request, "customization");
-				return new Dictionary<string, object>();
+				return ChargeDiamonds(player, request);
 			case "EquipCustomization":
+				// A new player's first costume is the starting character it picked, which it owns.
+				if (player.purchasedCustomizations.Count == 0)
+				{
+					player.purchasedCustomizations.Add(Int(request, "customization"));
+				}
 				player.currentCustomizations["CharacterCustomization"] = Int(request, "customization");
 				return new Dictionary<string, object>();
 			case "WinThiefRace":
