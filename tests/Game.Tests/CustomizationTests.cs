@@ -99,11 +99,15 @@ namespace Game.Tests
 				Assert.True(In<CustomizationShopButton>("customization2").equippedIcon.activeSelf);
 				Assert.False(In<CustomizationShopButton>("customization1").equippedIcon.activeSelf);
 
-				// The race's player entry (RaceController.CreatePlayerCharacterRaceInfo) takes the current costume, and the
-				// race's character loads that costume's prefab.
-				Assert.Equal(CharacterCustomization.CliffCostume2, Model.currentCharacterCustomization);
-				GameObject prefab = Resources.Load("Prefabs/Characters/" + Model.currentCharacterCustomization + "Prefab") as GameObject;
-				Assert.NotNull(prefab.GetComponent<CharacterLWFSprite>());
+
+				// The race: the player's racer wears it.
+				Assert.True(PlayerCustomizationPanel.instance.closeButton.Press());
+				game.Press("mapButton");
+				game.Press("LevelButton0");
+				Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
+				Object.FindObjectOfType<LevelSummary>().yesButton.Press();
+				Assert.True(game.RunUntil(() => RaceController.instance.localPlayerDirector != null, 10f), "no race");
+				Assert.Equal(CharacterCustomization.CliffCostume2, RaceController.instance.localPlayerDirector.characterCustomization);
 			}
 		}
 
