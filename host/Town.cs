@@ -35,7 +35,7 @@ namespace Host
 			RingShop.Wire(townManager.ringShopBuilding);
 			WeaponShop.Wire(Building<WeaponShopBuilding, WeaponShopPanel>(town.transform, "WeaponShop", BuildingID.WeaponShop, hud));
 			PlayerCustomizationBuilding customization = Building<PlayerCustomizationBuilding, PlayerCustomizationPanel>(town.transform, "PlayerCustomization", BuildingID.PlayerCustomization, hud);
-			customization.statPanel = Scenes.Part<PlayerStatsPanel>(hud, "PlayerStatsPanel");
+			customization.statPanel = OffScreen(Scenes.Part<PlayerStatsPanel>(hud, "PlayerStatsPanel"));
 			Academy.WireStatBoxes((PlayerStatsPanel)customization.statPanel);
 			customization.playerRingsPanel = (RingShopPanel)townManager.ringShopBuilding.townPanel;
 			Customization.Wire(customization);
@@ -53,7 +53,7 @@ namespace Host
 		{
 			B building = Scenes.Part<B>(town, name + "Building");
 			building.buildingID = id;
-			building.townPanel = Scenes.Part<P>(hud, name + "Panel");
+			building.townPanel = OffScreen(Scenes.Part<P>(hud, name + "Panel"));
 			building.bubble = Scenes.Part<FloatingBubbleScript>(building.transform, "bubble");
 			building.buildingTimer = Scenes.Part<UpgradeTimer>(building.transform, "buildingTimer").gameObject;
 			GameObject sprite = Scenes.Child(building.transform, "buildingSprite");
@@ -70,6 +70,13 @@ namespace Host
 			root.AddComponent<Rigidbody>().useGravity = false;
 			root.AddComponent<SphereCollider>().isTrigger = true;
 			root.AddComponent<FlyingResourceIconScript>().ResourceType = type;
+		}
+
+		/// <summary>A town panel waits where its Show takes it from: off screen.</summary>
+		static P OffScreen<P>(P panel) where P : TownPanel
+		{
+			panel.transform.localPosition = panel.panelPositionOffscreen;
+			return panel;
 		}
 
 		static CollectResourceScript Collector(Transform building)
