@@ -138,6 +138,7 @@ namespace Host
 			Town.Build(hudGO.transform);
 
 			Race.Build(models.transform);
+			Multiplayer.Build(hudGO.transform);
 		}
 	}
 }

@@ -99,6 +99,20 @@ namespace GameServer
 				if (pair[0] == "glowstones") glowstones = int.Parse(pair[1]);
 				else gems[pair[0]] = int.Parse(pair[1]);
 			}
+			// The stand-in's setting GAME_SERVER_THIEVES (for example "1:500:200"): a thief on each named stage, with its
+			// gold and beans, that a new player's record starts with, as the real server places them; each leaves in a day.
+			string thiefSetting = Environment.GetEnvironmentVariable("GAME_SERVER_THIEVES") ?? "";
+			foreach (string entry in thiefSetting.Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] parts = entry.Split(':');
+				Dictionary<string, object> thief = new Dictionary<string, object>();
+				thief["thief_id"] = "thief-" + (thieves.Count + 1);
+				thief["stage_id"] = int.Parse(parts[0]);
+				thief["gold_reward"] = int.Parse(parts[1]);
+				thief["bean_reward"] = int.Parse(parts[2]);
+				thief["expires_at"] = DateTime.UtcNow.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
+				thieves.Add(thief);
+			}
 		}
 	}
 
@@ -178,7 +192,7 @@ namespace GameServer
 				return new Dictionary<string, object>();
 			case "WinThiefRace":
 			case "LoseThiefRace":
-				player.thieves.RemoveAll(t => Convert.ToString(t["id"]) == Str(request, "thief_id"));
+				player.thieves.RemoveAll(t => Convert.ToString(t["thief_id"]) == Str(request, "thief_id"));
 				return new Dictionary<string, object>();
 
 			// Buildings
@@ -484,6 +498,8 @@ namespace GameServer
 			state["xp"] = player.xp;
 			state["level"] = player.level;
 			state["league_points"] = player.leaguePoints;
+			// The player's place on the leaderboard (GetLegendaryLeaderboard's order): 1 and the players with more points.
+			state["rank"] = 1 + accounts.FindAll(a => a.player.leaguePoints > player.leaguePoints).Count;
 			state["current_customizations"] = new Dictionary<string, object>(player.currentCustomizations);
 			state["purchased_customizations"] = new List<int>(player.purchasedCustomizations);
 			state["purchased_emoticon_packs"] = new List<int>(player.purchasedEmoticonPacks);
