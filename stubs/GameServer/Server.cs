@@ -106,13 +106,16 @@ namespace GameServer
 			{
 				string[] parts = entry.Split(':');
 				Dictionary<string, object> thief = new Dictionary<string, object>();
-				thief["thief_id"] = "thief-" + (thieves.Count + 1);
+				thief["thief_id"] = "thief-" + Guid.NewGuid().ToString("N");
 				thief["stage_id"] = int.Parse(parts[0]);
 				thief["gold_reward"] = int.Parse(parts[1]);
 				thief["bean_reward"] = int.Parse(parts[2]);
 				thief["expires_at"] = DateTime.UtcNow.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
 				thieves.Add(thief);
 			}
+			// A new player rides a first monster (MonsterID.BigFoot), selected: a race needs the player's mount.
+			monsters.Add(new Item { id = "monster-first", type = 1, level = 1 });
+			currentCustomizations["Mount"] = "monster-first";
 		}
 	}
 
