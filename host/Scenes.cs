@@ -67,6 +67,7 @@ namespace Host
 			raceHUD.pauseButton.pausePanel = Part<PausePanel>(r, "PausePanel");
 			raceHUD.playerQuickChat = Part<PlayerQuickChat>(r, "PlayerQuickChat");
 			raceHUD.endRaceTimer = Part<RaceHUD.EndRaceTimer>(r, "EndRaceTimer");
+			Friends.Build(hud);
 		}
 
 		/// <summary>The loading scene: LoadingModel and the models that live across scenes, on one kept object.</summary>

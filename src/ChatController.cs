@@ -1,8 +1,10 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The chat side of friends: the player's own status, and the status and messages that arrive
-/// from friends, passed on to whoever listens (town characters, the friends panel).
+/// from friends, passed on to whoever listens (town characters, the friends panel). The updates are
+/// asked of the server every FRIEND_UPDATE_INTERVAL seconds once the player has an account.
 /// </summary>
 public class ChatController : MonoBehaviour
 {
@@ -15,12 +17,50 @@ public class ChatController : MonoBehaviour
 	public delegate void FriendStatusUpdatedDelegate(string iUser, int iStatus, bool iGotMessage, object iMessage);
 	public FriendStatusUpdatedDelegate onFriendStatusUpdated;
 	
+	/// <summary>
+	/// iNewNotifications is the number of chats holding messages the player has not opened.
+	/// </summary>
+	public delegate void NewNotificationUpdatedDelegate(int iNewNotifications);
+	public NewNotificationUpdatedDelegate onNewNotificationUpdated;
+	
+	public const float FRIEND_UPDATE_INTERVAL = 5f;
+	
 	public PlayerStatus playerStatus { get; private set; }
 	
 	void Awake()
 	{
 		instance = this;
 		playerStatus = PlayerStatus.InMenu;
+	}
+	
+	void Start()
+	{
+		InvokeRepeating("GetFriendUpdates", FRIEND_UPDATE_INTERVAL, FRIEND_UPDATE_INTERVAL);
+	}
+	
+	private void GetFriendUpdates()
+	{
+		if (PlayerModel.instance == null || string.IsNullOrEmpty(PlayerModel.instance.authToken) || !ServerController.instance.HasInternet())
+		{
+			return;
+		}
+		ServerController.instance.GetFriendUpdates(FriendUpdatesHandler);
+	}
+	
+	private void FriendUpdatesHandler(Dictionary<string, object> iResult, object iSenderID)
+	{
+		if (!iResult.ContainsKey("updates") || iResult["updates"] == null)
+		{
+			return;
+		}
+		foreach (object updateObject in (List<object>)iResult["updates"])
+		{
+			Dictionary<string, object> update = (Dictionary<string, object>)updateObject;
+			Dictionary<string, object> message = update.ContainsKey("message") ? update["message"] as Dictionary<string, object> : null;
+			FriendStatusUpdate(GHTool.GetStringFromDict("user", update),
+			                   GHTool.GetIntFromDict("status", update, (int)PlayerStatus.Offline),
+			                   message != null ? new ChatMessage(message) : null);
+		}
 	}
 	
 	/// <summary>
@@ -59,6 +99,30 @@ public class ChatController : MonoBehaviour
 		if (onFriendStatusUpdated != null)
 		{
 			onFriendStatusUpdated(iUser, iStatus, gotMessage, iMessage);
+		}
+		if (gotMessage)
+		{
+			NewNotificationUpdate();
+		}
+	}
+	
+	/// <summary>
+	/// Tells the listeners how many chats now hold messages not opened (after a message comes or a
+	/// chat is read).
+	/// </summary>
+	public void NewNotificationUpdate()
+	{
+		int newNotifications = 0;
+		foreach (FriendsInfo friendsInfo in FriendsModel.instance.friendsInfoList)
+		{
+			if (friendsInfo.newChat)
+			{
+				newNotifications++;
+			}
+		}
+		if (onNewNotificationUpdated != null)
+		{
+			onNewNotificationUpdated(newNotifications);
 		}
 	}
 }

@@ -19,6 +19,7 @@ public class FriendsButtonScript : MonoBehaviour {
 	
 	void Start()
 	{
+		ChatController.instance.onNewNotificationUpdated += NewNotificationUpdateHandler;
 		// The handler is hooked up only when the HUD camera exists; otherwise the button does
 		// nothing.
 		if(HUD.instance != null && HUD.instance.hudCamera != null && friendsButton != null)
@@ -30,7 +31,7 @@ public class FriendsButtonScript : MonoBehaviour {
 	
 	void OnDestroy()
 	{
-
+		ChatController.instance.onNewNotificationUpdated -= NewNotificationUpdateHandler;
 	}
 	
 	public void ShowFriendsButton()

@@ -35,7 +35,8 @@ public class FriendsInfo
 	}
 	
 	/// <summary>
-	/// Reads a player as the chat save holds it (FriendsModel.LoadChatSave).
+	/// Reads a player as the chat save holds it (FriendsModel.LoadChatSave) or as the server gives
+	/// one (FriendsModel.LoadFriend).
 	/// </summary>
 	public void LoadInfo(Dictionary<string, object> iInfo)
 	{
@@ -48,11 +49,12 @@ public class FriendsInfo
 		playerLevel = GHTool.GetIntFromDict("playerLevel", iInfo, 0);
 		rank = GHTool.GetIntFromDict("rank", iInfo, 0);
 		status = GHTool.GetIntFromDict("status", iInfo, (int)PlayerStatus.Offline);
-		newChat = GHTool.GetBoolFromDict("newChat", iInfo, false);
+		// The server's answers hold no chat; the chat kept so far stays.
+		newChat = GHTool.GetBoolFromDict("newChat", iInfo, newChat);
 		
-		chatMessages = new List<ChatMessage>();
 		if (iInfo.ContainsKey("chatMessages") && iInfo["chatMessages"] != null)
 		{
+			chatMessages = new List<ChatMessage>();
 			foreach (object message in (List<object>)iInfo["chatMessages"])
 			{
 				chatMessages.Add(new ChatMessage((Dictionary<string, object>)message));

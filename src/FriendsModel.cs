@@ -72,6 +72,23 @@ public class FriendsModel : MonoBehaviour
 		raceFriendsList = GetFriendsByID(iChatSave, "raceFriends");
 	}
 	
+	/// <summary>
+	/// A player as the server gives one (ServerController.AddFriend): a known player is loaded anew,
+	/// keeping the chat; a new one is added to the known players.
+	/// </summary>
+	public FriendsInfo LoadFriend(Dictionary<string, object> iInfo)
+	{
+		string playerID = GHTool.GetStringFromDict("playerID", iInfo);
+		FriendsInfo friendsInfo = GetFriendsInfo(playerID);
+		if (friendsInfo == null)
+		{
+			friendsInfo = new FriendsInfo(playerID);
+			friendsInfoList.Add(friendsInfo);
+		}
+		friendsInfo.LoadInfo(iInfo);
+		return friendsInfo;
+	}
+	
 	// IDs that name no known player are dropped.
 	private List<FriendsInfo> GetFriendsByID(Dictionary<string, object> iChatSave, string iKey)
 	{

@@ -37,8 +37,8 @@ public class FriendsPanel : MonoBehaviour
 	private bool isPanelIn = false;
 	private bool isOffScreen = false;
 	
-	private static GameObject chatButtonPrefab;
-	private static GameObject chatContainerPrefab;
+	private GameObject chatButtonPrefab;
+	private GameObject chatContainerPrefab;
 	
 	void Awake()
 	{
@@ -198,6 +198,7 @@ public class FriendsPanel : MonoBehaviour
 	private void RefreshChat()
 	{
 		chatFriend.newChat = false;
+		ChatController.instance.NewNotificationUpdate();
 		chatNameText.Text = chatFriend.playerName;
 		chatScrollList.ClearList(true);
 		

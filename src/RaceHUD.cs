@@ -63,6 +63,7 @@ public class RaceHUD : MonoBehaviour
 		PositionIndicator.ShowPositionIndicator();
 		pauseButton.MoveButtonIn();
 		endRaceTimer.SetTime(0);
+		playerQuickChat.InitEmoticons();
 		playerQuickChat.SetCharacterToFollow(RaceController.instance.localPlayerDirector);
 	}
 

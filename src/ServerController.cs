@@ -571,4 +571,35 @@ public class ServerController : MonoBehaviour {
 	public void AttachGlowstoneToRing(string iRingUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
 		SendItemCall("AttachGlowstoneToRing", "ring_id", iRingUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
+	
+	/////////////////////////////////////////////////////////////////////////////////
+	// Friends and chat                                                            //
+	/////////////////////////////////////////////////////////////////////////////////
+	/// <summary>
+	/// The player of that login name, as the chat save holds a player (FriendsInfo.LoadInfo); fails
+	/// with 404 PLAYER_NOT_FOUND for a name no player has.
+	/// </summary>
+	public void GetPlayerInfo(string iLoginName, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["login_name"] = iLoginName;
+		SendServerCall("GetPlayerInfo", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// Adds the player of that login name to the player's friends; the reply is that player, as
+	/// GetPlayerInfo gives it.
+	/// </summary>
+	public void AddFriend(string iLoginName, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["login_name"] = iLoginName;
+		SendServerCall("AddFriend", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// The status updates from other players since the last call: "updates", a list of user,
+	/// status and, when the update carries a chat message, message (sender, text, time).
+	/// </summary>
+	public void GetFriendUpdates(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		SendServerCall("GetFriendUpdates", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
 }

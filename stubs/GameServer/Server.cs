@@ -18,6 +18,10 @@ namespace GameServer
 		public bool displayRealName;
 		public int usernameChangeCount;
 		public Player player = new Player();
+		// The login names of the players this account added as friends.
+		public List<string> friends = new List<string>();
+		// Status updates (with the chat message they carry) waiting for this account's next GetFriendUpdates.
+		public List<object> friendUpdates = new List<object>();
 	}
 
 	/// <summary>
@@ -260,6 +264,21 @@ namespace GameServer
 				return new Dictionary<string, object>();
 			case "SalvageRing": return SalvageRing(player, request);
 			case "AttachGlowstoneToRing": return AttachGlowstone(player, request);
+
+			// Friends and chat
+			case "GetPlayerInfo": return PlayerInfo(account, FindPlayer(request));
+			case "AddFriend":
+				Account friend = FindPlayer(request);
+				if (!account.friends.Contains(friend.loginName))
+				{
+					account.friends.Add(friend.loginName);
+				}
+				return PlayerInfo(account, friend);
+			case "GetFriendUpdates":
+				List<object> updates = account.friendUpdates;
+				account.friendUpdates = new List<object>();
+				return Reply("updates", updates);
+			case "SendChatMessage": return SendChatMessage(account, FindPlayer(request), Str(request, "text"));
 			}
 			throw new ServerError(404, "UNKNOWN_CALL");
 		}
@@ -403,6 +422,54 @@ namespace GameServer
 			reply["username_change_count"] = account.usernameChangeCount;
 			reply["diamonds"] = account.player.diamonds;
 			return reply;
+		}
+
+		/////////////////////////////////////////////////////////////////////////
+		// Friends and chat
+		/////////////////////////////////////////////////////////////////////////
+		Account FindPlayer(Dictionary<string, object> request)
+		{
+			Account account = FindByLoginName(Str(request, "login_name"));
+			if (account == null)
+			{
+				throw new ServerError(404, "PLAYER_NOT_FOUND");
+			}
+			return account;
+		}
+
+		/// <summary>
+		/// A player as the client's chat save holds one (FriendsInfo.LoadInfo); playerLevel is the league points the
+		/// map places the friend's marker by.
+		/// </summary>
+		static Dictionary<string, object> PlayerInfo(Account viewer, Account other)
+		{
+			Dictionary<string, object> info = new Dictionary<string, object>();
+			info["playerID"] = other.loginName;
+			info["playerName"] = other.displayName;
+			info["avatarID"] = other.avatarID;
+			info["isFriend"] = viewer.friends.Contains(other.loginName);
+			object customization;
+			info["characterCustomization"] = other.player.currentCustomizations.TryGetValue("CharacterCustomization", out customization) ? customization : 0;
+			info["playerLevel"] = other.player.leaguePoints;
+			return info;
+		}
+
+		/// <summary>
+		/// A message for another player, handed to them with the sender's status (2, online) on their next
+		/// GetFriendUpdates.
+		/// </summary>
+		Dictionary<string, object> SendChatMessage(Account sender, Account recipient, string text)
+		{
+			Dictionary<string, object> message = new Dictionary<string, object>();
+			message["sender"] = sender.loginName;
+			message["text"] = text ?? "";
+			message["time"] = Time(DateTime.UtcNow);
+			Dictionary<string, object> update = new Dictionary<string, object>();
+			update["user"] = sender.loginName;
+			update["status"] = 2;
+			update["message"] = message;
+			recipient.friendUpdates.Add(update);
+			return new Dictionary<string, object>();
 		}
 
 		/// <summary>
