@@ -38,8 +38,11 @@ namespace Host
 			FriendsButtonScript friendsButton = hud.Find("FriendsButton").GetComponent<FriendsButtonScript>();
 			friendsButton.newNotificationBox = Scenes.Child(friendsButton.transform, "newNotificationBox");
 			Scenes.Part<SpriteText>(friendsButton.newNotificationBox.transform, "newNotificationText");
-			// The quick chat opens on a touch inside its box, which follows the racer.
-			hud.Find("RaceHUD/PlayerQuickChat").gameObject.AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 1f);
+			// The quick chat opens on a touch inside its box, which follows the racer; a trigger, so the racers it is
+			// drawn over do not run into it.
+			BoxCollider quickChatBox = hud.Find("RaceHUD/PlayerQuickChat").gameObject.AddComponent<BoxCollider>();
+			quickChatBox.size = new Vector3(3f, 3f, 1f);
+			quickChatBox.isTrigger = true;
 		}
 	}
 }

@@ -62,6 +62,7 @@ public class Map : MonoBehaviour
 		mapTouchManager = GetComponent<TouchManager>();
 		// Subscribed here, not in Start, so the first switch to the map is not missed.
 		GameController.gameStateChangedDelegate += GameStateChangedHandler;
+		ChatController.instance.onFriendStatusUpdated += FriendStatusUpdatedHandler;
 	}
 	
 	void Start()
@@ -80,6 +81,16 @@ public class Map : MonoBehaviour
 	void OnDestroy()
 	{
 		GameController.gameStateChangedDelegate -= GameStateChangedHandler;
+		ChatController.instance.onFriendStatusUpdated -= FriendStatusUpdatedHandler;
+	}
+	
+	// A friend added or updated while the map shows gets their marker at once.
+	private void FriendStatusUpdatedHandler(string iUser, int iStatus, bool iGotMessage, object iMessage)
+	{
+		if (gameObject.activeSelf)
+		{
+			ShowFriendIcons();
+		}
 	}
 	
 	private void GameStateChangedHandler(GameState iState)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Reflection;
 using System.Text;
@@ -94,6 +95,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnAddedFriendShowsInTheFriendsPanelAndOnTheMap()
+		{
+			using (TestGame game = new TestGame()) {
+				OtherPlayer(game, "Buddy");
+				game.StartAsNewPlayer();
+				Assert.Equal(GameState.Map, GameController.currentGameState);
+				AddFriend(game, "Buddy");
+
+				game.Press("friendsButton");
+				Assert.Equal("Buddy", ChatButtons()[0].playerName.Text);
+				// Buddy has no league points yet: the marker stands on the first stage.
+				FriendIconScript marker = Object.FindObjectOfType<FriendIconScript>();
+				Assert.NotNull(marker);
+				Assert.Equal("Buddy", marker.nameText.Text);
+				Assert.Equal(Map.instance.mapButtons[0].transform.position + new Vector3(-1.6f, 1.2f, -0.2f), marker.transform.position);
+			}
+		}
+
+		[Fact]
 		public void TheChatButtonCountsANewMessageUntilTheChatIsOpened()
 		{
 			using (TestGame game = new TestGame()) {
@@ -164,6 +184,46 @@ namespace Game.Tests
 				Assert.True(FriendsPanel.instance.friendsTabButton.Press());
 				game.Run(0.5f);
 				Assert.False(ChatButtons()[0].pinImage.activeSelf);
+			}
+		}
+
+		/// <summary>
+		/// A finger put on the quick chat over the racer, held until the icons show, dragged up to the top emoticon and
+		/// lifted; the emoticons then over the player, showing which one.
+		/// </summary>
+		static string[] QuickChatUp(TestGame game, Transform player)
+		{
+			Camera hud = HUD.instance.hudCamera;
+			Vector2 p = hud.WorldToScreenPoint(RaceHUD.instance.playerQuickChat.transform.position);
+			Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Began, tapCount = 1 });
+			game.Run(0.3f);
+			Input.SetTouches(new Touch { fingerId = 0, position = p + new Vector2(0f, 150f), phase = TouchPhase.Moved });
+			game.Run(0.1f);
+			Input.SetTouches(new Touch { fingerId = 0, position = p + new Vector2(0f, 150f), phase = TouchPhase.Ended });
+			game.Run(0.2f);
+			List<string> shown = new List<string>();
+			foreach (EmoticonScript e in Object.FindObjectsOfType<EmoticonScript>())
+				if ((e.transform.position - (player.position + e.characterOffset)).magnitude < 0.01f) shown.Add(e.emoticonSprite.spriteName);
+			return shown.ToArray();
+		}
+
+		[Fact]
+		public void AQuickChatEmoticonShowsOverThePlayerAndAgainOnlyAfterItsCooldown()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				game.Press("LevelButton0");
+				Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
+				Object.FindObjectOfType<LevelSummary>().yesButton.Press();
+				Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.Racing, 15f), "no race");
+				Transform player = RaceController.instance.localPlayerDirector.transform;
+
+				// The top slot holds the first emoticon of the starting pack.
+				Assert.Equal(new[] { "Happy" }, QuickChatUp(game, player));
+				game.Run(2.5f);
+				Assert.Empty(QuickChatUp(game, player));
+				game.Run(2.5f);
+				Assert.Equal(new[] { "Happy" }, QuickChatUp(game, player));
 			}
 		}
 	}
