@@ -384,6 +384,7 @@ public class MonsterShopModel : UpgradableBuildings
         // This sets the flag before raising the delegate, so handlers such as
         // BeanProductionRateUpdateHandler run with the sync already marked done.
         monsterSynced = true;
+        UpdateHatchableMonsterList();
 
         if (monsterUpdateDelegate != null) monsterUpdateDelegate();
     }

@@ -32,12 +32,6 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				// The race needs a mount.
-				MonsterID mount = MonsterShopModel.instance.HatchableMonsterList[0];
-				MonsterShopModel.instance.HatchMonster(mount);
-				Assert.True(game.RunUntil(() => MonsterShopModel.instance.GetMonsterLevel(mount) == 1));
-				MonsterShopModel.instance.SelectMonster(mount);
-				Assert.True(game.RunUntil(() => MonsterShopModel.instance.selectedMonster == mount));
 				Assert.Equal(0f, RaceController.instance.CreatePlayerCharacterRaceInfo().GetTopSpeed());
 				Currency before = PlayerModel.instance.playerCurrency;
 				int xp = PlayerModel.instance.currentXP;

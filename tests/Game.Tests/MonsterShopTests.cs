@@ -29,7 +29,7 @@ namespace Game.Tests
 			game.Run(0.5f);
 		}
 
-		/// <summary>Into the shop from the town: the hatch panel while a monster can hatch, else the shop panel.</summary>
+		/// <summary>Into the shop from the town: the hatch panel while a monster can hatch (a new player's Camel), else the shop panel.</summary>
 		static void Enter(TestGame game)
 		{
 			Assert.True(MonsterShopBuilding.instance.enterButton.Press());
@@ -75,10 +75,12 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Assert.Equal(new[] { MonsterID.BigFoot, MonsterID.Camel }, Shop.HatchableMonsterList);
-				Hatch(game, MonsterID.BigFoot);
-				Assert.Equal(900, Purse.Gold);
-				Assert.Equal(5, PlayerModel.instance.currentXP);
+				// A new player rides BigFoot from the start; the first hatch is the next monster.
+				Assert.Equal(MonsterID.BigFoot, Shop.selectedMonster);
+				Assert.Equal(new[] { MonsterID.Camel }, Shop.HatchableMonsterList);
+				Hatch(game, MonsterID.Camel);
+				Assert.Equal(800, Purse.Gold);
+				Assert.Equal(10, PlayerModel.instance.currentXP);
 				Assert.False(Shop.CanHatchMonster);
 				Assert.Null(MonsterHatchPanel.instance);
 			}
@@ -89,19 +91,19 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Hatch(game, MonsterID.BigFoot);
+				Hatch(game, MonsterID.Camel);
 				Shop.InstantUpgrade();
 				Yes(game, "Instant Upgrade");
 				Assert.True(game.RunUntil(() => Shop.Level == 2));
-				Assert.Equal(new[] { MonsterID.Camel, MonsterID.YellowBird }, Shop.HatchableMonsterList);
-				Hatch(game, MonsterID.Camel);
-				Assert.Equal(700, Purse.Gold);
+				Assert.Equal(new[] { MonsterID.YellowBird }, Shop.HatchableMonsterList);
+				Hatch(game, MonsterID.YellowBird);
+				Assert.Equal(500, Purse.Gold);
 
 				Enter(game);
-				PressMonster(game, MonsterID.Camel);
+				PressMonster(game, MonsterID.YellowBird);
 				Assert.True(MonsterShopPanel.instance.selectButton.Press());
 				TownPanel.currentPanel.Hide();
-				Assert.True(game.RunUntil(() => Shop.selectedMonster == MonsterID.Camel), "not selected");
+				Assert.True(game.RunUntil(() => Shop.selectedMonster == MonsterID.YellowBird), "not selected");
 			}
 		}
 
@@ -110,11 +112,11 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Hatch(game, MonsterID.BigFoot);
+				Hatch(game, MonsterID.Camel);
 				PressUpgrade(game, MonsterID.BigFoot);
 				game.Press("MonsterUpgradeButton(Clone)");
 				Assert.True(game.RunUntil(() => Shop.upgradingMonster == MonsterID.BigFoot && Shop.Busy));
-				Assert.Equal(700, Purse.Gold);
+				Assert.Equal(600, Purse.Gold);
 				PressUpgrade(game, MonsterID.BigFoot);
 				Yes(game, "Speed Up");
 				Assert.True(game.RunUntil(() => Shop.GetMonsterLevel(MonsterID.BigFoot) == 2), "not sped up");
@@ -140,7 +142,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Hatch(game, MonsterID.BigFoot);
+				Hatch(game, MonsterID.Camel);
 				MonsterInfo bigFoot = Shop.GetMonsterInfo(MonsterID.BigFoot);
 				RingShopModel.instance.AddGem(GemColor.Red, 1, 3);
 				Assert.False(Shop.EvolveMonster(MonsterID.BigFoot));
@@ -163,7 +165,6 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Hatch(game, MonsterID.BigFoot);
 				Assert.Equal(30f, Shop.GetBeanPerHour());
 				HoursPass(2);
 				Assert.True(game.RunUntil(() => Shop.monsterShopBeans > 0));
@@ -179,11 +180,9 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Hatch(game, MonsterID.BigFoot);
-				PlayerModel.instance.AddCurrency(new Currency(2000, 0, 0, 0), true, false);
 				Assert.True(Shop.UpgradeBuilding());
 				Assert.True(game.RunUntil(() => Shop.Busy));
-				Assert.Equal(new Currency(1900, 800, 0, 100).ToString(), Purse.ToString());
+				Assert.Equal(new Currency(0, 800, 0, 100).ToString(), Purse.ToString());
 				game.Run(70f);
 				Assert.Equal(2, Shop.Level);
 				Assert.Equal(4000, Shop.CurrentBeanCapacity);
