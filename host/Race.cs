@@ -50,6 +50,7 @@ namespace Host
 				Engine.RegisterPrefab("Stages/Stage" + i, Stage);
 			foreach (ThemeID theme in Enum.GetValues(typeof(ThemeID)))
 				Engine.RegisterPrefab("Stages/Random" + theme, Stage);
+			Weapons.Register();
 		}
 
 		/// <summary>A racer of the network (the player's or a bot): its state, director and their helpers on a character controller whose feet are at its position.</summary>
@@ -96,6 +97,7 @@ namespace Host
 			podium.thirdPosition = Place(podium.transform, "thirdPosition", 3f, 1f);
 			podium.fourthPosition = Place(podium.transform, "fourthPosition", 6f, 0f);
 			stage.podium = podium;
+			Weapons.Stage(root.transform, GroundTop);
 			foreach (float x in new[] { -20f, 0f, FinishX, PodiumX + 10f })
 				Place(root.transform, "cameraZoom" + x, x, 0f).gameObject.AddComponent<CameraZoomTransform>();
 		}
