@@ -12,12 +12,6 @@ public class AddFriendPanelScript : AlertPanelScript
 		instance = this;
 	}
 	
-	protected override void Start()
-	{
-		base.Start();
-		UpdateLanguage();
-	}
-	
 	/// <summary>
 	/// The typed text is passed on exactly as entered. An empty entry is not caught here.
 	/// </summary>
