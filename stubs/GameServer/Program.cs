@@ -46,7 +46,7 @@ namespace GameServer
 				{
 					body = reader.ReadToEnd();
 				}
-				Dictionary<string, object> request = ReadJson(body) as Dictionary<string, object>;
+				Dictionary<string, object> request = MiniJSON2.Json.Deserialize(body) as Dictionary<string, object>;
 				if (request == null)
 				{
 					request = new Dictionary<string, object>();
@@ -75,65 +75,6 @@ namespace GameServer
 			context.Response.ContentLength64 = bytes.Length;
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			context.Response.OutputStream.Close();
-		}
-
-		/// <summary>
-		/// Objects come back as Dictionary&lt;string, object&gt;, arrays as List&lt;object&gt;, numbers as
-		/// long or double. Text that is not JSON gives null.
-		/// </summary>
-		static object ReadJson(string text)
-		{
-			if (string.IsNullOrEmpty(text))
-			{
-				return null;
-			}
-			try
-			{
-				using (JsonDocument document = JsonDocument.Parse(text))
-				{
-					return ReadElement(document.RootElement);
-				}
-			}
-			catch (JsonException)
-			{
-				return null;
-			}
-		}
-
-		static object ReadElement(JsonElement element)
-		{
-			switch (element.ValueKind)
-			{
-			case JsonValueKind.Object:
-				Dictionary<string, object> dict = new Dictionary<string, object>();
-				foreach (JsonProperty property in element.EnumerateObject())
-				{
-					dict[property.Name] = ReadElement(property.Value);
-				}
-				return dict;
-			case JsonValueKind.Array:
-				List<object> list = new List<object>();
-				foreach (JsonElement item in element.EnumerateArray())
-				{
-					list.Add(ReadElement(item));
-				}
-				return list;
-			case JsonValueKind.String:
-				return element.GetString();
-			case JsonValueKind.Number:
-				long longValue;
-				if (element.TryGetInt64(out longValue))
-				{
-					return longValue;
-				}
-				return element.GetDouble();
-			case JsonValueKind.True:
-				return true;
-			case JsonValueKind.False:
-				return false;
-			default:
-				return null;
-			}
 		}
 	}
 
