@@ -98,6 +98,7 @@ namespace Host
 			stage.podium = podium;
 			foreach (float x in new[] { -20f, 0f, FinishX, PodiumX + 10f })
 				Place(root.transform, "cameraZoom" + x, x, 0f).gameObject.AddComponent<CameraZoomTransform>();
+			Hazards.Place(root);
 		}
 
 		static Transform Place(Transform parent, string name, float x, float y)
