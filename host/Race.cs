@@ -24,17 +24,7 @@ namespace Host
 				});
 				Engine.RegisterPrefab("Prefabs/Ragdolls/" + customization + "/Ragdoll", root => root.AddComponent<CharacterRagdoll>());
 			}
-			// Every racer rides its mount's prefab (hidden until mounted): the monster's own Mount class, by evolution.
-			foreach (MonsterID monster in Enum.GetValues(typeof(MonsterID))) {
-				Type mountClass = typeof(Mount).Assembly.GetType("Mount" + monster) ?? typeof(Mount);
-				for (int evolution = 1; evolution <= 3; evolution++)
-					Engine.RegisterPrefab("Prefabs/Mounts/Mount" + monster + evolution, root => {
-						root.AddComponent<MeshRenderer>();
-						root.AddComponent<MountLWFSprite>();
-						root.AddComponent<BoxCollider>().isTrigger = true;
-						root.AddComponent(mountClass);
-					});
-			}
+			Mounts.Register();
 			Engine.RegisterPrefab("NetworkCharacter", NetworkCharacter);
 			Engine.RegisterPrefab("NetworkCharacterAI", NetworkCharacter);
 			Engine.RegisterPrefab("LWFSprites/Pointer/PointerPrefab", root => root.AddComponent<PointerScript>());
@@ -89,6 +79,7 @@ namespace Host
 			finishBox.isTrigger = true;
 			finishBox.size = new Vector3(1f, 40f, 20f);
 			stage.finishLinePosition = finish.transform;
+			Mounts.Stage(root.transform, GroundTop);
 			Podium podium = Scenes.Part<Podium>(root.transform, "podium");
 			podium.transform.localPosition = new Vector3(PodiumX, GroundTop, 0f);
 			podium.firstPosition = Place(podium.transform, "firstPosition", 0f, 2f);
