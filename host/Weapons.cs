@@ -55,6 +55,13 @@ namespace Host
 					if (fireball != null) fireball.weaponPrefabForBrightStage = manager.weaponPrefab;
 					SlowGunWeaponManager slowGun = manager as SlowGunWeaponManager;
 					if (slowGun != null) slowGun.slowGunPrefab = Resources.Load("Prefabs/Weapons/SlowGunGun") as GameObject;
+					// The boosts' editor numbers, as WeaponInfo.txt gives them: the held weapon lives as long as the boost.
+					CloseCombatWeaponManager boost = manager as CloseCombatWeaponManager;
+					if (boost != null) {
+						boost.boostAmount = 1.5f;
+						boost.boostRate = 2f;
+						boost.boostDuration = 3f;
+					}
 				});
 			}
 			Engine.RegisterPrefab("Prefabs/Weapons/SlowGunGun", root => root.AddComponent<SlowGunGun>());
@@ -112,13 +119,16 @@ namespace Host
 					f.SetValue(weapon, f.FieldType == typeof(GameObject) ? (object)effect : effect.GetComponent<ParticleSystem>());
 				else if (f.FieldType == typeof(ParticleSystem[]) && f.GetValue(weapon) == null)
 					f.SetValue(weapon, new ParticleSystem[0]);
-			// The slow weapons' editor numbers, as WeaponInfo.txt gives them.
+			// The slow weapons' editor numbers, as WeaponInfo.txt gives them; the amount is a debuff, below 0 (as a slow pad's).
 			if (Array.IndexOf(slowWeapons, id) >= 0) {
 				weapon.isSlowWeapon = true;
-				weapon.slowAmount = 0.5f;
+				weapon.slowAmount = -0.5f;
 				weapon.deccelerationRate = 1f;
 				weapon.slowDuration = 2f;
 			}
+			// The reactions the editor gave: the flame thrower burns, the chicken takes the racer's place.
+			if (weapon is FlameThrowerWeapon) weapon.reactionID = ReactionID.Burn;
+			if (weapon is PolymorphWeapon) weapon.reactionID = ReactionID.NoRagdoll;
 			if (weapon is PoisonNovaWeapon) visuals.AddComponent<ParticleSystem>();
 			if (weapon is CloseCombatWeaponScript) visuals.AddComponent<CloseCombatSpriteContainer>();
 			LightningWeapon lightning = weapon as LightningWeapon;

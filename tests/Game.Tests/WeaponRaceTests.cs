@@ -83,5 +83,75 @@ namespace Game.Tests
 				Assert.True(goo.isSlowWeapon);
 			}
 		}
+
+		[Fact]
+		public void TheSpeedBoostSpeedsItsRunnerUpForItsTimeThenBack()
+		{
+			using (TestGame game = new TestGame()) {
+				RaceController race = Race(game);
+				CharacterState player = race.localPlayerDirector.characterState;
+				WeaponController.instance.UseWeapon(WeaponID.SpeedBoost, player.gameObject);
+				Assert.True(game.RunUntil(() => Object.FindObjectOfType<SpeedBoostWeapon>() != null, 1f), "no boost");
+				game.Run(1f);
+				Assert.True(player.velocity.x > player.topSpeed * 2f, "not boosted: " + player.velocity.x);
+				game.Run(2.5f);
+				Assert.Null(Object.FindObjectOfType<SpeedBoostWeapon>());
+				Assert.True(player.velocity.x <= player.topSpeed, "still boosted: " + player.velocity.x);
+			}
+		}
+
+		/// <summary>The chicken curse hits every racer but its owner; the flame thrower burns the racer it meets; both recover.</summary>
+		[Fact]
+		public void AHitRunnerButNotTheOwnerGetsItsWeaponsReactionAndRecovers()
+		{
+			using (TestGame game = new TestGame()) {
+				RaceController race = Race(game);
+				CharacterDirector player = race.localPlayerDirector;
+				CharacterDirector[] bots = Bots(race);
+				WeaponController.instance.UseWeapon(WeaponID.Polymorph, player.gameObject);
+				Assert.True(game.RunUntil(() => bots.All(b => b.characterState.characterLife == CharacterLife.Dead), 3f), "not every bot was polymorphed");
+				Assert.Equal(CharacterLife.Alive, player.characterState.characterLife);
+				Assert.Equal(bots.Length, Object.FindObjectsOfType<PolymorphWeapon>().Count(p => p.weaponVisualsGO.activeSelf));
+				Assert.True(game.RunUntil(() => bots.All(b => b.characterState.characterLife == CharacterLife.Alive && b.characterState.velocity.x > 10f), 5f), "the polymorphed did not recover");
+
+				WeaponController.instance.UseWeapon(WeaponID.FlameThrower, player.gameObject);
+				game.Run(0.6f);
+				bots[0].transform.position = player.transform.position;
+				Assert.True(game.RunUntil(() => bots[0].characterState.characterLife == CharacterLife.Dead, 3f), "not burned");
+				Assert.NotNull(Object.FindObjectOfType<BurnedReactionHelper>());
+				Assert.Equal(CharacterLife.Alive, player.characterState.characterLife);
+				Assert.True(game.RunUntil(() => bots[0].characterState.characterLife == CharacterLife.Alive && bots[0].characterState.velocity.x > 10f, 6f), "the burned did not recover");
+			}
+		}
+
+		/// <summary>A slow weapon's hit lowers its runner's speed by its amount for its duration; a trip stops it for its time.</summary>
+		[Fact]
+		public void ASlowedOrTrippedRunnerLosesSpeedForTheWeaponsTimeThenRecovers()
+		{
+			using (TestGame game = new TestGame()) {
+				RaceController race = Race(game);
+				CharacterRaceInfo info = Bots(race)[0].characterRaceInfo;
+				CharacterState bot = Bots(race)[0].characterState;
+				GameObject goo = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/" + WeaponID.Goo));
+				Weapon weapon = goo.GetComponent<Weapon>();
+				weapon.Initialize(null, race.localPlayerDirector.photonView.viewID, 1);
+				game.Run(1f);
+				float top = bot.velocity.x;
+				bot.AttackCharacter(weapon);
+				game.Run(weapon.slowDuration - 0.3f);
+				float factor = bot.CalculateDamageFactor(1, info.GetAcademyLevel(AcademyType.Defense), 0, info.GetRingsStat(RingStatType.Defence));
+				Assert.Equal(weapon.slowAmount * factor, bot.speedModifier.TotalBoostAmount, 3);
+				Assert.True(bot.velocity.x < top - 1f, "not slowed: " + bot.velocity.x);
+				game.Run(2f);
+				Assert.Equal(0f, bot.speedModifier.TotalBoostAmount);
+				Assert.True(bot.velocity.x >= top * 0.95f, "did not recover: " + bot.velocity.x);
+
+				bot.SlowCharacter(SlowedReactionID.Trip, bot.transform.position, 1f);
+				game.Run(0.8f);
+				Assert.True(bot.velocity.x < 1f, "not tripped: " + bot.velocity.x);
+				game.Run(2f);
+				Assert.True(bot.velocity.x >= top * 0.95f, "did not get up: " + bot.velocity.x);
+			}
+		}
 	}
 }
