@@ -20,10 +20,12 @@ namespace Host
 				: (ThemeID)(int.Parse(root.name.Substring(5)) % 4);
 			root.GetComponent<Stage>().theme = theme;
 			Scenery(root.transform);
+			// The first stage (the tutorial, a new player's first race) is a clear run.
+			if (root.name == "Stage0") return;
 			Transform track = Scenes.Child(root.transform, "Hazards").transform;
 			switch (theme) {
 				case ThemeID.Meadow:
-					// The first stage shows each reaction: slowed, spiked, burned, fallen.
+					// A meadow stage shows each reaction: slowed, spiked, burned, fallen.
 					Slow<AnimatedSlowHazard>(track, "animatedSlowHazard", 12f).images = Frames();
 					Kill<DarkSpikeHazard>(track, "darkSpikeHazard", 26f);
 					Fire(Kill<DarkFireHazard>(track, "darkFireHazard", 52f));

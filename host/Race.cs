@@ -8,7 +8,7 @@ namespace Host
 	public static class Race
 	{
 		/// <summary>The set stages of the map, as many as StageRewards has rows.</summary>
-		public const int StageCount = 4;
+		public const int StageCount = 5;
 
 		// The plainest working stage (editor numbers): ground from x -20 on, the finish line at 120, the podium past it.
 		// The ground's top is 4 below the start line (RaceController looks for it 5 down), so the racers run under the

@@ -25,17 +25,11 @@ namespace Game.Tests
 			public float At(string what) { return events.First(e => e.what == what).x; }
 		}
 
-		/// <summary>A new player's race on a stage: the first from its map button, another from the level summary's single-player start.</summary>
+		/// <summary>A new player's race on a stage, from the level summary's single-player start.</summary>
 		static Watch Race(TestGame game, int stage)
 		{
 			game.StartAsNewPlayer();
-			if (stage == 0) {
-				game.Press("LevelButton0");
-				Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
-				Object.FindObjectOfType<LevelSummary>().yesButton.Press();
-			} else {
-				GameController.instance.PlayCampaign(stage, true);
-			}
+			GameController.instance.PlayCampaign(stage, true);
 			Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.CountingDown, 10f), "the race did not count down");
 			return new Watch(RaceController.instance.localPlayerDirector);
 		}
@@ -48,10 +42,10 @@ namespace Game.Tests
 		static float X<T>() where T : Component { return Object.FindObjectOfType<T>().transform.position.x; }
 
 		[Fact]
-		public void TheFirstRaceTripsSpikesBurnsAndDropsThePlayerWhoRacesOnToTheFinish()
+		public void AMeadowRaceTripsSpikesBurnsAndDropsThePlayerWhoRacesOnToTheFinish()
 		{
 			using (TestGame game = new TestGame()) {
-				Watch watch = Race(game, 0);
+				Watch watch = Race(game, 4);
 				Finish(game, watch);
 				Assert.Equal(new[] { "Trip", "InheritVelocity", "Respawn", "Burn", "Respawn", "FallHole", "Respawn" }, watch.events.Select(e => e.what));
 				Assert.InRange(watch.At("Trip"), X<AnimatedSlowHazard>() - 2f, X<AnimatedSlowHazard>());
@@ -67,7 +61,7 @@ namespace Game.Tests
 		public void ATripSlowsThePlayerForASecondWithoutKillingItAndItsFramesCycleNearTheCamera()
 		{
 			using (TestGame game = new TestGame()) {
-				Watch watch = Race(game, 0);
+				Watch watch = Race(game, 4);
 				AnimatedSlowHazard hazard = Object.FindObjectOfType<AnimatedSlowHazard>();
 				tk2dSprite sprite = hazard.GetComponent<tk2dSprite>();
 				Assert.True(game.RunUntil(() => watch.events.Count > 0, 20f));
@@ -87,7 +81,7 @@ namespace Game.Tests
 		public void TheDarkFireBurnsThreeTenthsOfASecondAfterItIsTouched()
 		{
 			using (TestGame game = new TestGame()) {
-				Watch watch = Race(game, 0);
+				Watch watch = Race(game, 4);
 				DarkFireHazard fire = Object.FindObjectOfType<DarkFireHazard>();
 				Assert.True(game.RunUntil(() => watch.player.GetComponent<DelayAttackScript>() != null, 30f), "the fire was not touched");
 				float touched = Time.time;
@@ -101,7 +95,7 @@ namespace Game.Tests
 		public void AFallRespawnsThePlayerAtTheHolesRespawnPlaceAfterItsTimeEvenWhenJustRespawned()
 		{
 			using (TestGame game = new TestGame()) {
-				Watch watch = Race(game, 0);
+				Watch watch = Race(game, 4);
 				Assert.True(game.RunUntil(() => watch.events.Count(e => e.what == "Respawn") == 2, 30f));
 				// Still invincible from the fire, the player is put at the hole.
 				FallHazard hole = Object.FindObjectOfType<FallHazard>();
@@ -174,7 +168,7 @@ namespace Game.Tests
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
 				// Loaded before the countdown, as each racer of a room loads it, the stage's movers wait for the start time.
-				StageController.instance.LoadSetStage(0);
+				StageController.instance.LoadSetStage(4);
 				game.Run(0.1f);
 				Transform platform = Object.FindObjectOfType<MoveLinearScript>().transform, floater = Object.FindObjectOfType<MoveSineScript>().transform;
 				Transform bat = Object.FindObjectOfType<MoveBatScript>().transform;
@@ -201,7 +195,7 @@ namespace Game.Tests
 		public void TheBackgroundLayerSpansTheStageAndScrollsAtHalfTheCamerasPace()
 		{
 			using (TestGame game = new TestGame()) {
-				Race(game, 0);
+				Race(game, 4);
 				BackgroundLayerScript layer = Object.FindObjectOfType<BackgroundLayerScript>();
 				Transform last = layer.transform.GetChild(layer.transform.childCount - 1);
 				Assert.True(last.localPosition.x + last.GetComponent<BackgroundImageScript>().GetWidth() / 2f >= StageController.instance.currentStage.GetLength());

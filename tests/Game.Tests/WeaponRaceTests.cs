@@ -141,7 +141,7 @@ namespace Game.Tests
 				game.Run(weapon.slowDuration - 0.3f);
 				float factor = bot.CalculateDamageFactor(1, info.GetAcademyLevel(AcademyType.Defense), 0, info.GetRingsStat(RingStatType.Defence));
 				Assert.Equal(weapon.slowAmount * factor, bot.speedModifier.TotalBoostAmount, 3);
-				Assert.True(bot.velocity.x < top - 1f, "not slowed: " + bot.velocity.x);
+				Assert.True(bot.velocity.x < top + weapon.slowAmount * factor / 2f, "not slowed: " + bot.velocity.x);
 				game.Run(2f);
 				Assert.Equal(0f, bot.speedModifier.TotalBoostAmount);
 				Assert.True(bot.velocity.x >= top * 0.95f, "did not recover: " + bot.velocity.x);
