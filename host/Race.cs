@@ -15,8 +15,12 @@ namespace Host
 		// town's and the map's buttons at the origin, which share the world with the race here.
 		const float FinishX = 120f, PodiumX = 150f, GroundTop = -4f;
 
+		/// <summary>The racers' layer, which the layer matrix keeps from colliding with itself.</summary>
+		public const int CharacterLayer = 8;
+
 		public static void Register()
 		{
+			Physics.IgnoreLayerCollision(CharacterLayer, CharacterLayer);
 			foreach (CharacterCustomization customization in Enum.GetValues(typeof(CharacterCustomization))) {
 				Engine.RegisterPrefab("Prefabs/Characters/" + customization + "Prefab", root => {
 					root.AddComponent<MeshRenderer>();
@@ -52,9 +56,9 @@ namespace Host
 			controller.height = 3f;
 			controller.radius = 1f;
 			controller.center = new Vector3(0f, 1.5f, 0f);
-			// Racers run through each other (the editor's layer matrix, which the engine stand-in lacks): each stands on
-			// the ground and meets triggers, but does not stop the others.
-			controller.isTrigger = true;
+			// Racers run through each other (the editor's layer matrix): each stands on the ground and meets the
+			// weapons and triggers, but does not stop the others.
+			root.layer = CharacterLayer;
 			root.AddComponent<CharacterSpeedModifier>();
 			root.AddComponent<CharacterState>();
 			root.AddComponent<CharacterAnimationController>();

@@ -128,7 +128,8 @@ namespace Host
 			}
 			// The reactions the editor gave: the flame thrower burns, the chicken takes the racer's place.
 			if (weapon is FlameThrowerWeapon) weapon.reactionID = ReactionID.Burn;
-			if (weapon is PolymorphWeapon) weapon.reactionID = ReactionID.NoRagdoll;
+			// The chicken's collider is solid: a racer it touches meets it as a collision, which it leaves alone.
+			if (weapon is PolymorphWeapon) { weapon.reactionID = ReactionID.NoRagdoll; box.isTrigger = false; }
 			if (weapon is PoisonNovaWeapon) visuals.AddComponent<ParticleSystem>();
 			if (weapon is CloseCombatWeaponScript) visuals.AddComponent<CloseCombatSpriteContainer>();
 			LightningWeapon lightning = weapon as LightningWeapon;

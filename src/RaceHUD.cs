@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The HUD of a race: the weapon button, the mount bar and the mount button it fills toward, the
 /// position indicator, the pause button, the quick chat over the local racer and the timer that
-/// counts down to the end of the race once the first racer is in.
+/// counts down to the end of the race once the first racer is in. A tap on the screen jumps.
 /// </summary>
 public class RaceHUD : MonoBehaviour
 {
@@ -47,6 +47,19 @@ public class RaceHUD : MonoBehaviour
 	void Start()
 	{
 		HideRaceHUD();
+		TouchModel.instance.touchBeginEvent += TouchBeginHandler;
+	}
+
+	/// <summary>
+	/// A touch on the race's screen is the local racer's jump (in the countdown, its try at the
+	/// start boost).
+	/// </summary>
+	private void TouchBeginHandler(int iTouchID, Vector3 iPosition)
+	{
+		if (RaceController.instance.localPlayerDirector != null)
+		{
+			RaceController.instance.localPlayerDirector.Jump();
+		}
 	}
 
 	/// <summary>

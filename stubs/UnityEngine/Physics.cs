@@ -89,7 +89,7 @@ namespace UnityEngine
 				transform.position += step;
 				Bounds mine = bounds;
 				foreach (Collider other in Physics.All()) {
-					if (other.isTrigger || other.gameObject == gameObject || !other.Active) continue;
+					if (other.isTrigger || other.gameObject == gameObject || !other.Active || Physics.Ignored(this, other)) continue;
 					Bounds b = other.bounds;
 					if (!Physics.Overlap(mine, b)) continue;
 					Vector3 p = transform.position;
@@ -251,6 +251,12 @@ namespace UnityEngine
 
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
 
+		// The layer collision matrix (the editor's project settings): pairs of layers whose colliders pass through each other.
+		static readonly bool[,] ignoredLayers = new bool[32, 32];
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore; }
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers[layer1, layer2]; }
+		internal static bool Ignored(Collider a, Collider b) { return ignoredLayers[a.gameObject.layer, b.gameObject.layer]; }
+
 		/// <summary>One physics step: bodies move, then triggers and collisions that began or ended are sent.</summary>
 		internal static void Step(float dt)
 		{
@@ -264,7 +270,7 @@ namespace UnityEngine
 				Bounds ab = a.bounds;
 				for (int j = 0; j < all.Count; j++) {
 					Collider b = all[j];
-					if (a == b || a.gameObject == b.gameObject || !Overlap(ab, bounds[j])) continue;
+					if (a == b || a.gameObject == b.gameObject || Ignored(a, b) || !Overlap(ab, bounds[j])) continue;
 					now.Add(a.id < b.id ? (a, b) : (b, a));
 				}
 			}

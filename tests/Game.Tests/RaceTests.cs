@@ -1,4 +1,5 @@
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -39,7 +40,7 @@ namespace Game.Tests
 				Transform player = race.localPlayerDirector.transform;
 				Assert.True(player.position.x > startX + 5f, "the player does not run");
 				float groundY = player.position.y;
-				race.localPlayerDirector.Jump();
+				HostConsole.Tap(100f, 100f);
 				game.Run(0.2f);
 				Assert.True(player.position.y > groundY + 1f, "the player does not jump");
 

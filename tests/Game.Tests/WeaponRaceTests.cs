@@ -100,7 +100,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The chicken curse hits every racer but its owner; the flame thrower burns the racer it meets; both recover.</summary>
+		/// <summary>The chicken curse hits every racer but its owner, and its chickens stay until they respawn; the flame thrower burns the racer it meets; both recover.</summary>
 		[Fact]
 		public void AHitRunnerButNotTheOwnerGetsItsWeaponsReactionAndRecovers()
 		{
@@ -111,8 +111,10 @@ namespace Game.Tests
 				WeaponController.instance.UseWeapon(WeaponID.Polymorph, player.gameObject);
 				Assert.True(game.RunUntil(() => bots.All(b => b.characterState.characterLife == CharacterLife.Dead), 3f), "not every bot was polymorphed");
 				Assert.Equal(CharacterLife.Alive, player.characterState.characterLife);
+				game.Run(0.5f);
 				Assert.Equal(bots.Length, Object.FindObjectsOfType<PolymorphWeapon>().Count(p => p.weaponVisualsGO.activeSelf));
 				Assert.True(game.RunUntil(() => bots.All(b => b.characterState.characterLife == CharacterLife.Alive && b.characterState.velocity.x > 10f), 5f), "the polymorphed did not recover");
+				Assert.Empty(Object.FindObjectsOfType<PolymorphWeapon>());
 
 				WeaponController.instance.UseWeapon(WeaponID.FlameThrower, player.gameObject);
 				game.Run(0.6f);
@@ -132,7 +134,8 @@ namespace Game.Tests
 				RaceController race = Race(game);
 				CharacterRaceInfo info = Bots(race)[0].characterRaceInfo;
 				CharacterState bot = Bots(race)[0].characterState;
-				GameObject goo = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/" + WeaponID.Goo));
+				// Far above the track, so the goo itself touches no racer.
+				GameObject goo = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/" + WeaponID.Goo), Vector3.up * 1000f, Quaternion.identity);
 				Weapon weapon = goo.GetComponent<Weapon>();
 				weapon.Initialize(null, race.localPlayerDirector.photonView.viewID, 1);
 				game.Run(1f);
@@ -141,7 +144,8 @@ namespace Game.Tests
 				game.Run(weapon.slowDuration - 0.3f);
 				float factor = bot.CalculateDamageFactor(1, info.GetAcademyLevel(AcademyType.Defense), 0, info.GetRingsStat(RingStatType.Defence));
 				Assert.Equal(weapon.slowAmount * factor, bot.speedModifier.TotalBoostAmount, 3);
-				Assert.True(bot.velocity.x < top + weapon.slowAmount * factor / 2f, "not slowed: " + bot.velocity.x);
+				// The slowed top speed: the racer's own, divided by one plus the slow.
+				Assert.True(bot.velocity.x <= bot.topSpeed / (1f - weapon.slowAmount * factor) + 0.01f && bot.velocity.x < bot.topSpeed, "not slowed: " + bot.velocity.x);
 				game.Run(2f);
 				Assert.Equal(0f, bot.speedModifier.TotalBoostAmount);
 				Assert.True(bot.velocity.x >= top * 0.95f, "did not recover: " + bot.velocity.x);
