@@ -2,29 +2,16 @@ using UnityEngine;
 
 /// <summary>
 /// The racer's animated vector sprite (an LWF movie). Each CharacterAnimations value is a labelled
-/// span of animationLength frames in the movie; the movie steps one frame every tick seconds. A
+/// span of the movie's frames (half a second at the default tick); the movie steps one frame every tick seconds. A
 /// looped animation wraps, a one-shot animation stops on its last frame and is done: then the
 /// queued animation plays if there is one, else the default one (Run, or WeaponRun while a weapon
 /// is held) plays looped.
 /// </summary>
-public class CharacterLWFSprite : MonoBehaviour
+public class CharacterLWFSprite : LWFMovie
 {
 	public CharacterAnimations currentAnimation { get; private set; }
 	public CharacterAnimations defaultAnimation { get; private set; }
-	public int currentFrame { get; private set; }
 	public bool isVisible { get; private set; }
-
-	/// <summary>
-	/// Frames in every animation span, and seconds per frame at the movie's own rate (30 fps), so a
-	/// one-shot animation lasts half a second at the default tick.
-	/// </summary>
-	protected int animationLength = 15;
-	protected float defaultTick = 1f / 30f;
-	protected float tickRate;
-	protected float frameTimer;
-
-	protected bool isPlaying;
-	protected bool isLooped;
 
 	protected bool hasQueuedAnimation;
 	protected CharacterAnimations queuedAnimation;
@@ -44,17 +31,11 @@ public class CharacterLWFSprite : MonoBehaviour
 
 	protected CharacterDirector characterDirector;
 
-	protected void Awake()
+	protected override void Awake()
 	{
-		// The movie draws through a mesh renderer of its own, as LWF does in Unity.
-		if (renderer == null)
-		{
-			gameObject.AddComponent<MeshRenderer>();
-		}
-
+		base.Awake();
 		currentAnimation = CharacterAnimations.None;
 		defaultAnimation = CharacterAnimations.Run;
-		tickRate = defaultTick;
 		isVisible = true;
 	}
 
@@ -77,7 +58,7 @@ public class CharacterLWFSprite : MonoBehaviour
 		characterDirector = null;
 	}
 
-	protected void Update()
+	protected override void Update()
 	{
 		if (hasQueuedAnimation && queuedAnimationTime > 0f && Time.time >= queuedAnimationTime)
 		{
@@ -86,38 +67,23 @@ public class CharacterLWFSprite : MonoBehaviour
 
 		if (isPlaying)
 		{
-			frameTimer += Time.deltaTime;
-			while (isPlaying && tickRate > 0f && frameTimer >= tickRate)
-			{
-				frameTimer -= tickRate;
-				currentFrame++;
-
-				if (currentFrame >= animationLength)
-				{
-					if (isLooped)
-					{
-						currentFrame = 0;
-					}
-					else
-					{
-						currentFrame = animationLength - 1;
-						isPlaying = false;
-
-						if (PhotonNetwork.time < releaseTime)
-						{
-							isHoldingLastFrame = true;
-						}
-						else
-						{
-							AnimationDone();
-						}
-					}
-				}
-			}
+			base.Update();
 		}
 		else if (isHoldingLastFrame && PhotonNetwork.time >= releaseTime)
 		{
 			isHoldingLastFrame = false;
+			AnimationDone();
+		}
+	}
+
+	protected override void MovieDone()
+	{
+		if (PhotonNetwork.time < releaseTime)
+		{
+			isHoldingLastFrame = true;
+		}
+		else
+		{
 			AnimationDone();
 		}
 	}
@@ -147,10 +113,7 @@ public class CharacterLWFSprite : MonoBehaviour
 	public void PlayAnimation(CharacterAnimations anim, bool looped = false)
 	{
 		currentAnimation = anim;
-		currentFrame = 0;
-		frameTimer = 0f;
-		isLooped = looped;
-		isPlaying = true;
+		PlayMovie(looped);
 
 		hasQueuedAnimation = false;
 		isHoldingLastFrame = false;
@@ -182,35 +145,6 @@ public class CharacterLWFSprite : MonoBehaviour
 	public void SetDefaultAnimation(CharacterAnimations anim)
 	{
 		defaultAnimation = anim;
-	}
-
-	public float GetDefaultTick()
-	{
-		return defaultTick;
-	}
-
-	/// <summary>
-	/// Seconds per frame: a larger tick plays slower.
-	/// </summary>
-	public void SetTickRate(float tick)
-	{
-		tickRate = tick;
-	}
-
-	/// <summary>
-	/// With isPlaybackSpeed the value is a speed against the movie's own rate instead (1 plays
-	/// normally, 0.1 nearly stands still).
-	/// </summary>
-	public void SetTickRate(float tick, bool isPlaybackSpeed)
-	{
-		if (isPlaybackSpeed)
-		{
-			tickRate = defaultTick / tick;
-		}
-		else
-		{
-			tickRate = tick;
-		}
 	}
 
 	public Vector3 GetHeldWeaponPosition()

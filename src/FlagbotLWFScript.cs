@@ -5,7 +5,7 @@ using UnityEngine;
 /// waits (looped) and waves its flag (once, then waits again). Each animation is a span of
 /// animationLength frames at 30 fps.
 /// </summary>
-public class FlagbotLWFScript : MonoBehaviour
+public class FlagbotLWFScript : LWFMovie
 {
 	public enum FlagbotEnum
 	{
@@ -17,52 +17,7 @@ public class FlagbotLWFScript : MonoBehaviour
 
 	public FlagbotEnum currentAnimation { get; private set; }
 
-	protected int animationLength = 15;
-	protected float tickRate = 1f / 30f;
-	protected int currentFrame;
-	protected float frameTimer;
-	protected bool isPlaying;
-	protected bool isLooped;
-
-	protected void Awake()
-	{
-		// The movie draws through a mesh renderer of its own, as LWF does in Unity.
-		if (renderer == null)
-		{
-			gameObject.AddComponent<MeshRenderer>();
-		}
-	}
-
-	protected void Update()
-	{
-		if (!isPlaying)
-		{
-			return;
-		}
-
-		frameTimer += Time.deltaTime;
-		while (isPlaying && frameTimer >= tickRate)
-		{
-			frameTimer -= tickRate;
-			currentFrame++;
-
-			if (currentFrame >= animationLength)
-			{
-				if (isLooped)
-				{
-					currentFrame = 0;
-				}
-				else
-				{
-					currentFrame = animationLength - 1;
-					isPlaying = false;
-					WaveDone();
-				}
-			}
-		}
-	}
-
-	protected void WaveDone()
+	protected override void MovieDone()
 	{
 		if (currentAnimation == FlagbotEnum.StartWave)
 		{
@@ -77,10 +32,7 @@ public class FlagbotLWFScript : MonoBehaviour
 	public void PlayAnimation(FlagbotEnum animation, bool looped = true)
 	{
 		currentAnimation = animation;
-		currentFrame = 0;
-		frameTimer = 0f;
-		isLooped = looped;
-		isPlaying = true;
+		PlayMovie(looped);
 	}
 
 	/// <summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 /// wraps; a one-shot animation stops on its last frame and reports that it is done with its frame
 /// span (the Mount decides what plays next), or plays the queued animation if one was given.
 /// </summary>
-public class MountLWFSprite : MonoBehaviour
+public class MountLWFSprite : LWFMovie
 {
 	/// <summary>
 	/// Which monster and evolution this movie shows; the mount button's icon is picked by them.
@@ -17,24 +17,12 @@ public class MountLWFSprite : MonoBehaviour
 	public MountAnimations defaultAnimation = MountAnimations.Run;
 
 	public MountAnimations currentAnimation { get; private set; }
-	public int currentFrame { get; private set; }
 
 	public delegate void AnimationStartDelegate(MountAnimations animation);
 	public delegate void AnimationCompleteDelegate(int startFrame, int endFrame);
 
 	public AnimationStartDelegate animationStartDelegate;
 	public AnimationCompleteDelegate animationCompleteDelegate;
-
-	/// <summary>
-	/// Frames in every animation span, and seconds per frame at the movie's own rate (30 fps).
-	/// </summary>
-	protected int animationLength = 15;
-	protected float defaultTick = 1f / 30f;
-	protected float tickRate;
-	protected float frameTimer;
-
-	protected bool isPlaying;
-	protected bool isLooped;
 
 	protected bool hasQueuedAnimation;
 	protected MountAnimations queuedAnimation;
@@ -45,48 +33,13 @@ public class MountLWFSprite : MonoBehaviour
 	protected Vector3 characterPosition = new Vector3(0f, 1.5f, -0.05f);
 	protected Vector3 characterRotation = Vector3.zero;
 
-	protected void Awake()
+	protected override void Awake()
 	{
-		// The movie draws through a mesh renderer of its own, as LWF does in Unity.
-		if (renderer == null)
-		{
-			gameObject.AddComponent<MeshRenderer>();
-		}
-
+		base.Awake();
 		currentAnimation = defaultAnimation;
-		tickRate = defaultTick;
 	}
 
-	protected void Update()
-	{
-		if (!isPlaying)
-		{
-			return;
-		}
-
-		frameTimer += Time.deltaTime;
-		while (isPlaying && tickRate > 0f && frameTimer >= tickRate)
-		{
-			frameTimer -= tickRate;
-			currentFrame++;
-
-			if (currentFrame >= animationLength)
-			{
-				if (isLooped)
-				{
-					currentFrame = 0;
-				}
-				else
-				{
-					currentFrame = animationLength - 1;
-					isPlaying = false;
-					AnimationDone();
-				}
-			}
-		}
-	}
-
-	protected void AnimationDone()
+	protected override void MovieDone()
 	{
 		if (hasQueuedAnimation)
 		{
@@ -104,10 +57,7 @@ public class MountLWFSprite : MonoBehaviour
 	public void PlayAnimation(MountAnimations anim, bool looped)
 	{
 		currentAnimation = anim;
-		currentFrame = 0;
-		frameTimer = 0f;
-		isLooped = looped;
-		isPlaying = true;
+		PlayMovie(looped);
 		hasQueuedAnimation = false;
 
 		if (animationStartDelegate != null)
@@ -125,35 +75,6 @@ public class MountLWFSprite : MonoBehaviour
 
 		this.queuedAnimation = queuedAnimation;
 		hasQueuedAnimation = true;
-	}
-
-	public float GetDefaultTick()
-	{
-		return defaultTick;
-	}
-
-	/// <summary>
-	/// Seconds per frame: a larger tick plays slower.
-	/// </summary>
-	public void SetTickRate(float tick)
-	{
-		tickRate = tick;
-	}
-
-	/// <summary>
-	/// With isPlaybackSpeed the value is a speed against the movie's own rate instead (1 plays
-	/// normally).
-	/// </summary>
-	public void SetTickRate(float tick, bool isPlaybackSpeed)
-	{
-		if (isPlaybackSpeed)
-		{
-			tickRate = defaultTick / tick;
-		}
-		else
-		{
-			tickRate = tick;
-		}
 	}
 
 	public Vector3 GetCharacterPosition()
