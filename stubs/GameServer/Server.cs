@@ -803,18 +803,7 @@ namespace GameServer
 		/// </summary>
 		static Dictionary<string, object> UpdateBeans(Player player, Dictionary<string, object> request)
 		{
-			Shop shop = player.shops["monster_shop"];
-			int amount = Math.Max(Int(request, "collected_amount"), 0);
-			if (Bool(request, "claim_collected"))
-			{
-				player.beans += amount;
-				shop.collectedAmount = 0;
-			}
-			else
-			{
-				shop.collectedAmount = amount;
-			}
-			shop.lastCollected = DateTime.UtcNow;
+			Shop shop = Collect(player.shops["monster_shop"], request, ref player.beans);
 			Dictionary<string, object> reply = new Dictionary<string, object>();
 			reply["player_beans"] = player.beans;
 			reply["shop_beans"] = shop.collectedAmount;
@@ -827,11 +816,23 @@ namespace GameServer
 		/// </summary>
 		static Dictionary<string, object> UpdateGold(Player player, Dictionary<string, object> request)
 		{
-			Shop shop = player.shops["gold_vault"];
+			Shop shop = Collect(player.shops["gold_vault"], request, ref player.gold);
+			Dictionary<string, object> reply = new Dictionary<string, object>();
+			reply["player_gold"] = player.gold;
+			reply["vault_gold"] = shop.collectedAmount;
+			reply["last_collected"] = Time(shop.lastCollected);
+			return reply;
+		}
+
+		/// <summary>
+		/// The amount the shop has collected is stored, or, on a claim, added to the player's currency.
+		/// </summary>
+		static Shop Collect(Shop shop, Dictionary<string, object> request, ref int currency)
+		{
 			int amount = Math.Max(Int(request, "collected_amount"), 0);
 			if (Bool(request, "claim_collected"))
 			{
-				player.gold += amount;
+				currency += amount;
 				shop.collectedAmount = 0;
 			}
 			else
@@ -839,11 +840,7 @@ namespace GameServer
 				shop.collectedAmount = amount;
 			}
 			shop.lastCollected = DateTime.UtcNow;
-			Dictionary<string, object> reply = new Dictionary<string, object>();
-			reply["player_gold"] = player.gold;
-			reply["vault_gold"] = shop.collectedAmount;
-			reply["last_collected"] = Time(shop.lastCollected);
-			return reply;
+			return shop;
 		}
 
 		/////////////////////////////////////////////////////////////////////////
