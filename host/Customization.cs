@@ -22,9 +22,8 @@ namespace Host
 			});
 			Engine.RegisterPrefab("Prefabs/PlayerStats/WeaponStatBox", root => root.AddComponent<WeaponStatBox>());
 			Engine.RegisterPrefab("Prefabs/PlayerStats/AcademyStatBox", root => root.AddComponent<AcademyStatBox>());
-			// The emoticon customization panel the building's emoticon button opens (PanelModel.CreateEmoticonCustomizationPanel):
-			// its own script is not in the game's code, so it is a town panel with its title and close buttons.
-			Engine.RegisterPrefab("Prefabs/EmoticonCustomizationPanel", root => root.AddComponent<TownPanel>());
+			// The emoticon customization panel the building's emoticon button opens (PanelModel.CreateEmoticonCustomizationPanel).
+			Engine.RegisterPrefab("Prefabs/EmoticonCustomizationPanel", root => root.AddComponent<EmoticonCustomizationPanel>());
 		}
 
 		public static void Wire(PlayerCustomizationBuilding building)

@@ -74,6 +74,19 @@ public class EmoticonModel : MonoBehaviour
 	}
 	
 	/// <summary>
+	/// Every emoticon, in data order.
+	/// </summary>
+	public static List<Emoticon> GetAllEmoticons()
+	{
+		return emoticonList;
+	}
+	
+	public bool IsPackUnlocked(int iPackID)
+	{
+		return unlockedPacks.Contains(iPackID);
+	}
+	
+	/// <summary>
 	/// The emoticon in quick chat slot iSlot: the player's owned emoticons in data order fill the
 	/// slots. Null when the player owns fewer emoticons than that.
 	/// </summary>

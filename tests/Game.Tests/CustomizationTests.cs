@@ -112,15 +112,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheEmoticonButtonOpensTheEmoticonCustomization()
+		public void TheEmoticonButtonShowsEachPackOwnedOrLockedAsSynced()
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
 				game.Press(Building + "emoticonButton");
-				Assert.True(game.RunUntil(() => TownPanel.currentPanel != null && TownPanel.currentPanel.name.StartsWith("EmoticonCustomizationPanel"), 3f));
+				Assert.True(game.RunUntil(() => TownPanel.currentPanel is EmoticonCustomizationPanel, 3f));
+				Assert.Equal("Emoticons", TownPanel.currentPanel.panelLabel.Text);
+				Assert.Equal("Pack 1: Happy, Laugh, Sad, Angry (Owned)\nPack 2: Cool, Love (Locked)", TownPanel.currentPanel.panelText.Text);
 				Assert.True(TownPanel.currentPanel.closeButton.Press());
 				game.Run(0.5f);
 				Assert.Null(TownPanel.currentPanel);
+
+				// What the sync hands on from a record with the second pack bought; the button opens the panel anew.
+				EmoticonModel.instance.SyncUnlockedEmoticonPacks(new List<object> { 1 });
+				PanelModel.instance.CreateEmoticonCustomizationPanel();
+				game.Run(0.5f);
+				Assert.Equal("Pack 1: Happy, Laugh, Sad, Angry (Owned)\nPack 2: Cool, Love (Owned)", TownPanel.currentPanel.panelText.Text);
 			}
 		}
 
