@@ -208,6 +208,7 @@ namespace Game.Tests
 				Assert.Equal(1, PlayerModel.instance.optionsMusicVolume);
 				Assert.Equal(0, PlayerModel.instance.optionsPushNotifications);
 				Assert.Equal(Language.Russian, PlayerModel.instance.optionsLanguage);
+				Assert.Equal("Русский", Localized("LANGUAGE_VALUE"));
 			}
 		}
 
