@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dButton: a tap that begins and ends on the button's collider (or a call to Press) clicks it:
+// Stand-in for 2D Toolkit's tk2dButton: a tap that begins and ends on the button's collider (or a call to Press, or Hold then Release) clicks it:
 // its events are raised and its message is sent to its target object. Nothing is drawn; sounds are only "played".
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -29,6 +29,8 @@ public class tk2dButton : MonoBehaviour
 
 	bool held;
 	int heldFinger = -2;
+	// The finger of Hold: the host's, on the button itself.
+	const int HOST_FINGER = -3;
 
 	/// <summary>True while a touch or the mouse holds the button down.</summary>
 	public bool pressed { get { return held; } }
@@ -49,8 +51,24 @@ public class tk2dButton : MonoBehaviour
 		return true;
 	}
 
+	/// <summary>A finger put on the button and kept there (down, then auto-fire each frame) until Release; false while the button is disabled or inactive.</summary>
+	public bool Hold()
+	{
+		if (!this || !enabled || !gameObject.activeInHierarchy) return false;
+		heldFinger = HOST_FINGER;
+		Down();
+		return true;
+	}
+
+	/// <summary>Lifts the finger of Hold on the button: up, then a click.</summary>
+	public void Release()
+	{
+		if (this && held && heldFinger == HOST_FINGER) Up(true);
+	}
+
 	void Update()
 	{
+		if (held && heldFinger == HOST_FINGER) { AutoFire(); return; }
 		Camera cam = viewCamera != null ? viewCamera : Camera.main;
 		if (cam == null) return;
 		if (Input.touchCount > 0) {
