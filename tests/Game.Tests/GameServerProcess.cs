@@ -24,7 +24,8 @@ namespace Game.Tests
 			process = Process.Start(new ProcessStartInfo("dotnet", "\"" + dll + "\" " + port) { RedirectStandardOutput = true, UseShellExecute = false });
 			string line = process.StandardOutput.ReadLine();
 			if (line == null || !line.Contains("listening")) throw new InvalidOperationException("game server did not start: " + line);
-			new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+			StreamReader output = process.StandardOutput;
+			new Thread(() => { try { while (output.ReadLine() != null) { } } catch (ObjectDisposedException) { } }) { IsBackground = true }.Start();
 		}
 
 		bool stopped;
