@@ -250,7 +250,7 @@ public class PanelModel : MonoBehaviour
 			// The diamonds buy the gold and beans that are short, then the purchase goes ahead.
 			if(PlayerModel.instance.TrySpendDiamond(iCost.Diamonds, iAnalyticItemName))
 			{
-				ServerController.instance.SpendDiamonds(iCost.Diamonds, null, DiamondPurchaseFailedHandler);
+				ServerController.instance.SpendDiamonds(iCost.Diamonds, null, DiamondPurchaseFailedHandler, null, iCost);
 				PlayerModel.instance.AddCurrency(new Currency(iCost.Gold, iCost.Beans, 0, 0), true, false);
 				iPurchaseDelegate();
 			}

@@ -286,9 +286,14 @@ public class ServerController : MonoBehaviour {
 		SendServerCall("SyncPlayerModels", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
-	public void SpendDiamonds(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+	/// <summary>
+	/// iBought is the gold and beans the diamonds buy, if any; the server adds them to the player.
+	/// </summary>
+	public void SpendDiamonds(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null, Currency iBought = null) {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["diamond_cost"] = iDiamondCost;
+		parameters["gold_bought"] = iBought != null ? iBought.Gold : 0;
+		parameters["beans_bought"] = iBought != null ? iBought.Beans : 0;
 		SendServerCall("SpendDiamonds", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
@@ -343,7 +348,7 @@ public class ServerController : MonoBehaviour {
 	// Buildings: upgrade, upgrade complete, instant upgrade, speed-up             //
 	/////////////////////////////////////////////////////////////////////////////////
 	public void UpgradeWeaponShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeWeaponShop", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeWeaponShop", CostParameters(WeaponShopModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeWeaponShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -359,7 +364,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeMonsterShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeMonsterShop", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeMonsterShop", CostParameters(MonsterShopModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeMonsterShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -375,7 +380,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeGoldVault(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeGoldVault", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeGoldVault", CostParameters(GoldVaultModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeGoldVaultComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -409,7 +414,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeRingShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeRingShop", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeRingShop", CostParameters(RingShopModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeRingShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -425,7 +430,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeAcademy(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeAcademy", new Dictionary<string, object>(), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeAcademy", CostParameters(AcademyModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeAcademyComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -440,6 +445,17 @@ public class ServerController : MonoBehaviour {
 		SendDiamondCall("SpeedUpAcademy", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
+	/// <summary>
+	/// The gold and beans the player pays for the call, by the client's own tables (the cost it charges once the call
+	/// succeeds), for the server to charge too.
+	/// </summary>
+	private static Dictionary<string, object> CostParameters(Currency iCost) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["gold_cost"] = iCost.Gold;
+		parameters["bean_cost"] = iCost.Beans;
+		return parameters;
+	}
+	
 	private void SendDiamondCall(string iCallName, int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["diamond_cost"] = iDiamondCost;
@@ -450,13 +466,18 @@ public class ServerController : MonoBehaviour {
 	// Weapons                                                                     //
 	/////////////////////////////////////////////////////////////////////////////////
 	public void BuyWeapon(WeaponID iWeaponID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		Dictionary<string, object> parameters = CostParameters(WeaponShopModel.instance.GetWeaponInfo(iWeaponID).CurrentUpgradeCost);
 		parameters["weapon_type"] = (int)iWeaponID;
 		SendServerCall("BuyWeapon", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
+	/// <summary>
+	/// The sender is the weapon's WeaponID, whose upgrade cost the server charges.
+	/// </summary>
 	public void UpgradeWeapon(string iWeaponUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendItemCall("UpgradeWeapon", "weapon_id", iWeaponUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		Dictionary<string, object> parameters = CostParameters(WeaponShopModel.instance.GetWeaponInfo((WeaponID)iSenderID).CurrentUpgradeCost);
+		parameters["weapon_id"] = iWeaponUUID;
+		SendServerCall("UpgradeWeapon", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeWeaponComplete(string iWeaponUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -503,19 +524,24 @@ public class ServerController : MonoBehaviour {
 	// Monsters                                                                    //
 	/////////////////////////////////////////////////////////////////////////////////
 	public void BuyMonster(MonsterID iMonsterID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo(iMonsterID).CurrentUpgradeCost);
 		parameters["monster_type"] = (int)iMonsterID;
 		SendServerCall("BuyMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void HatchMonster(MonsterID iMonsterID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo(iMonsterID).CurrentUpgradeCost);
 		parameters["monster_type"] = (int)iMonsterID;
 		SendServerCall("HatchMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
+	/// <summary>
+	/// The sender is the monster's MonsterID, whose upgrade cost the server charges.
+	/// </summary>
 	public void UpgradeMonster(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendItemCall("UpgradeMonster", "monster_id", iMonsterUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo((MonsterID)iSenderID).CurrentUpgradeCost);
+		parameters["monster_id"] = iMonsterUUID;
+		SendServerCall("UpgradeMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeMonsterComplete(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -551,7 +577,7 @@ public class ServerController : MonoBehaviour {
 	// Academy stats                                                               //
 	/////////////////////////////////////////////////////////////////////////////////
 	public void UpgradeStat(AcademyType iAcademyType, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		Dictionary<string, object> parameters = CostParameters(AcademyModel.instance.GetAcademyInfo(iAcademyType).CurrentUpgradeCost);
 		parameters["stat_type"] = (int)iAcademyType;
 		SendServerCall("UpgradeStat", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}

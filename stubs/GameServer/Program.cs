@@ -20,9 +20,7 @@ namespace GameServer
 			int port = args.Length > 0 ? int.Parse(args[0]) : 5080;
 			string prefix = "http://127.0.0.1:" + port + "/";
 
-			HttpListener listener = new HttpListener();
-			listener.Prefixes.Add(prefix);
-			listener.Start();
+			HttpListener listener = Listen(prefix);
 			Console.WriteLine("Game server listening on " + prefix);
 
 			// One request at a time, so the records need no locking.
@@ -31,6 +29,29 @@ namespace GameServer
 			{
 				HttpListenerContext context = listener.GetContext();
 				Answer(server, context);
+			}
+		}
+
+		/// <summary>
+		/// .NET's HttpListener throws from Start when a client connects while it starts, and leaves that try's socket
+		/// open on the port: the socket is let go and the start is tried again.
+		/// </summary>
+		static HttpListener Listen(string prefix)
+		{
+			while (true)
+			{
+				HttpListener listener = new HttpListener();
+				listener.Prefixes.Add(prefix);
+				try
+				{
+					listener.Start();
+					return listener;
+				}
+				catch (ArgumentNullException)
+				{
+					GC.Collect();
+					GC.WaitForPendingFinalizers();
+				}
 			}
 		}
 

@@ -186,7 +186,10 @@ namespace GameServer
 
 			// Player
 			case "SyncPlayerModels": return SyncPlayerModels(account, request);
-			case "SpendDiamonds": return ChargeDiamonds(player, request);
+			case "SpendDiamonds":
+				player.gold += Int(request, "gold_bought");
+				player.beans += Int(request, "beans_bought");
+				return ChargeDiamonds(player, request);
 			case "PurchaseCustomization":
 				if (!player.purchasedCustomizations.Contains(Int(request, "customization")))
 				{
@@ -203,16 +206,22 @@ namespace GameServer
 				player.currentCustomizations["CharacterCustomization"] = Int(request, "customization");
 				return new Dictionary<string, object>();
 			case "WinThiefRace":
+				foreach (Dictionary<string, object> won in player.thieves.FindAll(t => Convert.ToString(t["thief_id"]) == Str(request, "thief_id")))
+				{
+					player.gold += Int(won, "gold_reward");
+					player.beans += Int(won, "bean_reward");
+				}
+				goto case "LoseThiefRace";
 			case "LoseThiefRace":
 				player.thieves.RemoveAll(t => Convert.ToString(t["thief_id"]) == Str(request, "thief_id"));
 				return new Dictionary<string, object>();
 
 			// Buildings
-			case "UpgradeWeaponShop": return UpgradeShop(player, "weapon_shop");
-			case "UpgradeMonsterShop": return UpgradeShop(player, "monster_shop");
-			case "UpgradeRingShop": return UpgradeShop(player, "ring_shop");
-			case "UpgradeAcademy": return UpgradeShop(player, "academy");
-			case "UpgradeGoldVault": return UpgradeShop(player, "gold_vault");
+			case "UpgradeWeaponShop": return Charge(player, request, UpgradeShop(player, "weapon_shop"));
+			case "UpgradeMonsterShop": return Charge(player, request, UpgradeShop(player, "monster_shop"));
+			case "UpgradeRingShop": return Charge(player, request, UpgradeShop(player, "ring_shop"));
+			case "UpgradeAcademy": return Charge(player, request, UpgradeShop(player, "academy"));
+			case "UpgradeGoldVault": return Charge(player, request, UpgradeShop(player, "gold_vault"));
 			case "UpgradeWeaponShopComplete": return UpgradeShopComplete(player, "weapon_shop");
 			case "UpgradeMonsterShopComplete": return UpgradeShopComplete(player, "monster_shop");
 			case "UpgradeRingShopComplete": return UpgradeShopComplete(player, "ring_shop");
@@ -231,8 +240,8 @@ namespace GameServer
 				return ChargeDiamonds(player, request);
 
 			// Weapons
-			case "BuyWeapon": return BuyItem(player.weapons, Int(request, "weapon_type"), "weapon_id");
-			case "UpgradeWeapon": return UpgradeItem(FindItem(player.weapons, Str(request, "weapon_id")));
+			case "BuyWeapon": return Charge(player, request, BuyItem(player.weapons, Int(request, "weapon_type"), "weapon_id"));
+			case "UpgradeWeapon": return Charge(player, request, UpgradeItem(FindItem(player.weapons, Str(request, "weapon_id"))));
 			case "UpgradeWeaponComplete": return UpgradeItemComplete(FindItem(player.weapons, Str(request, "weapon_id")));
 			case "UpgradeWeaponInstant": return UpgradeWeaponInstant(player, request);
 			case "EquipWeapon":
@@ -248,11 +257,11 @@ namespace GameServer
 				return new Dictionary<string, object>();
 
 			// Monsters
-			case "BuyMonster": return BuyItem(player.monsters, Int(request, "monster_type"), "monster_id");
+			case "BuyMonster": return Charge(player, request, BuyItem(player.monsters, Int(request, "monster_type"), "monster_id"));
 			case "HatchMonster":
 				player.shops["monster_shop"].hatchedMonsterThisLevel = true;
-				return BuyItem(player.monsters, Int(request, "monster_type"), "monster_id");
-			case "UpgradeMonster": return UpgradeItem(FindItem(player.monsters, Str(request, "monster_id")));
+				return Charge(player, request, BuyItem(player.monsters, Int(request, "monster_type"), "monster_id"));
+			case "UpgradeMonster": return Charge(player, request, UpgradeItem(FindItem(player.monsters, Str(request, "monster_id"))));
 			case "UpgradeMonsterComplete": return UpgradeItemComplete(FindItem(player.monsters, Str(request, "monster_id")));
 			case "UpgradeMonsterInstant":
 				Item instant = FindItem(player.monsters, Str(request, "monster_id"));
@@ -279,7 +288,7 @@ namespace GameServer
 				return new Dictionary<string, object>();
 
 			// Academy stats
-			case "UpgradeStat": return UpgradeItem(FindStat(player, Int(request, "stat_type")));
+			case "UpgradeStat": return Charge(player, request, UpgradeItem(FindStat(player, Int(request, "stat_type"))));
 			case "UpgradeStatComplete": return UpgradeItemComplete(FindStat(player, Int(request, "stat_type")));
 			case "UpgradeStatInstant": return UpgradeStatInstant(player, request);
 
@@ -657,6 +666,18 @@ namespace GameServer
 			player.diamonds = Math.Max(player.diamonds - cost, 0);
 			Dictionary<string, object> reply = Reply("diamond_cost", cost);
 			reply["diamonds"] = player.diamonds;
+			return reply;
+		}
+
+		/// <summary>
+		/// Once the call's answer is made (a refused call charges nothing), takes the gold and beans the request names: the
+		/// cost the client charges by its own tables. Neither stops at zero, as a purchase may come in before the diamond
+		/// purchase (SpendDiamonds) that buys its gold.
+		/// </summary>
+		static Dictionary<string, object> Charge(Player player, Dictionary<string, object> request, Dictionary<string, object> reply)
+		{
+			player.gold -= Int(request, "gold_cost");
+			player.beans -= Int(request, "bean_cost");
 			return reply;
 		}
 

@@ -95,6 +95,11 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => GameController.currentGameState == GameState.Map));
 				Assert.Empty(ThiefModel.allThieves);
 				Assert.False(Map.instance.mapButtons[1].isThiefStage);
+				// The server keeps the reward: a second start with the same save has it.
+				game.Start();
+				Assert.True(game.RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced), "no second start");
+				Assert.Equal(before.Gold + 500, PlayerModel.instance.playerCurrency.Gold);
+				Assert.Equal(before.Beans + 200, PlayerModel.instance.playerCurrency.Beans);
 			}
 		}
 

@@ -138,6 +138,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePurchaseAndTheUpgradeAreChargedOnTheServerToo()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				BuySpear(game);
+				Choose(game, "WeakProjectile1", "upgradeButton");
+				game.Press(UpgradePanel + "upgradeButton/UpgradeButton(Clone)");
+				Assert.True(game.RunUntil(() => Shop.upgradingWeapon == WeaponID.Spear), "the upgrade did not start");
+				// A second start with the same save takes the server's record.
+				game.Start();
+				Assert.True(game.RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced), "no second start");
+				Assert.Equal(700, Purse.Gold);
+				Assert.Equal(940, Purse.Beans);
+			}
+		}
+
+		[Fact]
 		public void AnUpgradeIsSpedUpOrMadeAtOnceForDiamonds()
 		{
 			using (TestGame game = new TestGame()) {
