@@ -129,6 +129,8 @@ namespace Host
 			EndRaceSummaryPanel summary = Scenes.Part<EndRaceSummaryPanel>(hud, "EndRaceSummaryPanel");
 			summary.continueButton = Scenes.Part<tk2dButton>(summary.transform, "raceContinueButton");
 			summary.retryButton = Scenes.Part<tk2dButton>(summary.transform, "raceRetryButton");
+			summary.starsRewardBox = hud.Find("StarsRewardBox").GetComponent<StarsRewardBoxScript>();
+			summary.energyPackRewardBox = hud.Find("EnergyPackRewardBox").GetComponent<EnergyPackRewardBoxScript>();
 			Scenes.Part<NextRaceButton>(hud, "NextRaceButton");
 
 			GameObject map = new GameObject("Map");

@@ -328,6 +328,26 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	/// <summary>
+	/// A race's result (its type, campaign stage or -1, final place and stars), with what the client's tables make of
+	/// it (the place's league points, the prize, the XP) and the stars that fill the player's chest. The reply has the
+	/// league points, the stars toward the chest and the energy pack parts before and after, the gems of a chest
+	/// that filled and the player's gems.
+	/// </summary>
+	public void ReportRaceResult(RaceType iRaceType, int iStage, int iPlace, int iStars, int iPoints, Currency iPrize, int iXP, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["race_type"] = iRaceType.ToString();
+		parameters["stage"] = iStage;
+		parameters["place"] = iPlace;
+		parameters["stars"] = iStars;
+		parameters["points"] = iPoints;
+		parameters["gold"] = iPrize.Gold;
+		parameters["beans"] = iPrize.Beans;
+		parameters["xp"] = iXP;
+		parameters["chest_stars"] = PlayerModel.instance.GetRolloverStarsRequiredForChest();
+		SendServerCall("ReportRaceResult", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
 	/// iStart is the first rank wanted (1 is the top player) and iCount how many.
 	/// </summary>
 	public void GetLegendaryLeaderboard(int iStart, int iCount, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {

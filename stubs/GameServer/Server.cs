@@ -68,6 +68,8 @@ namespace GameServer
 		public int energy = 5;
 		public int energyPacks;
 		public int energyPackParts;
+		// The stars collected toward the star chest.
+		public int chestStars;
 		public DateTime energyUpdatedAt = DateTime.UtcNow;
 		public int glowstones;
 		public Dictionary<string, Shop> shops = new Dictionary<string, Shop>();
@@ -94,13 +96,15 @@ namespace GameServer
 					gems[color + "_" + level] = 0;
 				}
 			}
-			// The stand-in's setting GAME_SERVER_START_GEMS (for example "red_1=21,glowstones=1"): the gems and
-			// glowstones a new player's record starts with, as the real server gives them from star chests.
+			// The stand-in's setting GAME_SERVER_START_GEMS (for example "red_1=21,glowstones=1,chest_stars=2490"): the
+			// gems and glowstones a new player's record starts with, as the real server gives them from star chests, and
+			// the stars toward the next chest.
 			string start = Environment.GetEnvironmentVariable("GAME_SERVER_START_GEMS") ?? "";
 			foreach (string entry in start.Split(',', StringSplitOptions.RemoveEmptyEntries))
 			{
 				string[] pair = entry.Split('=');
 				if (pair[0] == "glowstones") glowstones = int.Parse(pair[1]);
+				else if (pair[0] == "chest_stars") chestStars = int.Parse(pair[1]);
 				else gems[pair[0]] = int.Parse(pair[1]);
 			}
 			// The stand-in's setting GAME_SERVER_THIEVES (for example "1:500:200"): a thief on each named stage, with its
@@ -215,6 +219,7 @@ namespace GameServer
 			case "LoseThiefRace":
 				player.thieves.RemoveAll(t => Convert.ToString(t["thief_id"]) == Str(request, "thief_id"));
 				return new Dictionary<string, object>();
+			case "ReportRaceResult": return ReportRaceResult(player, request);
 
 			// Buildings
 			case "UpgradeWeaponShop": return Charge(player, request, UpgradeShop(player, "weapon_shop"));
@@ -679,6 +684,62 @@ namespace GameServer
 			player.gold -= Int(request, "gold_cost");
 			player.beans -= Int(request, "bean_cost");
 			return reply;
+		}
+
+		/// <summary>
+		/// A race's result, with what the client's tables make of it: the place's league points (the record's never go
+		/// below zero), the prize and the XP. The stand-in's own rules: the stars go toward the chest of chest_stars stars,
+		/// and a chest that fills holds one level 1 gem of the place's colour (1st red, 2nd green, 3rd blue, 4th purple);
+		/// a race gives 60 - 10 x place energy pack parts (1st 50, 4th 20), and 100 parts make a pack.
+		/// </summary>
+		static Dictionary<string, object> ReportRaceResult(Player player, Dictionary<string, object> request)
+		{
+			int place = Math.Clamp(Int(request, "place"), 1, GEM_COLORS.Length);
+			int pointsBefore = player.leaguePoints;
+			player.leaguePoints = Math.Max(player.leaguePoints + Int(request, "points"), 0);
+			Dictionary<string, object> reply = Reply("points", player.leaguePoints - pointsBefore);
+			reply["league_points"] = player.leaguePoints;
+			player.gold += Int(request, "gold");
+			player.beans += Int(request, "beans");
+			AddXP(player, Int(request, "xp"));
+
+			List<object> chestGems = new List<object>();
+			reply["stars_before"] = player.chestStars;
+			player.chestStars += Int(request, "stars");
+			if (Int(request, "chest_stars") > 0 && player.chestStars >= Int(request, "chest_stars"))
+			{
+				player.chestStars -= Int(request, "chest_stars");
+				string gem = GEM_COLORS[place - 1] + "_1";
+				player.gems[gem]++;
+				chestGems.Add(gem);
+			}
+			reply["stars_after"] = player.chestStars;
+			reply["chest_gems"] = chestGems;
+			reply["gems"] = new Dictionary<string, int>(player.gems);
+
+			reply["parts"] = 60 - 10 * place;
+			reply["parts_before"] = player.energyPackParts;
+			player.energyPackParts += 60 - 10 * place;
+			if (player.energyPackParts >= 100)
+			{
+				player.energyPackParts -= 100;
+				player.energyPacks++;
+			}
+			reply["parts_after"] = player.energyPackParts;
+			return reply;
+		}
+
+		/// <summary>
+		/// The client's levels: 50 x level x (level + 1) XP go from a level to the next (PlayerModel.AddXP).
+		/// </summary>
+		static void AddXP(Player player, int xp)
+		{
+			player.xp += xp;
+			while (player.xp >= 50 * player.level * (player.level + 1))
+			{
+				player.xp -= 50 * player.level * (player.level + 1);
+				player.level++;
+			}
 		}
 
 		/////////////////////////////////////////////////////////////////////////

@@ -126,6 +126,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALeagueRaceEarnsThePointsOfThePlayersLeagueForThePlace()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				ToMap(game);
+				game.Press("publicRaceButton");
+				WaitInTheLobbyAndRace(game);
+				EndRaceSummaryPanel summary = EndRaceSummaryPanel.instance;
+				Assert.True(game.RunUntil(() => summary.gameObject.activeSelf && summary.pointsText.Text != "", 40f), "the result was not kept");
+				// Below the leagues a player earns the first league's (Bronze1) points: 20, 10, 0 and -10 for 1st to 4th,
+				// and never has fewer than none.
+				int place = RaceController.instance.localPlayerDirector.characterState.characterFinishPosition;
+				int points = Math.Max(new[] { 20, 10, 0, -10 }[place - 1], 0);
+				Assert.Equal(points, PlayerModel.instance.leaguePoints);
+				RaceTests.Finish(game, 1, 1);
+				Assert.Equal(points + 20, PlayerModel.instance.leaguePoints);
+				RaceTests.Finish(game, 4, 2);
+				Assert.Equal("-10", summary.pointsText.Text);
+				Assert.Equal(points + 10, PlayerModel.instance.leaguePoints);
+			}
+		}
+
+		[Fact]
 		public void TheLeagueShowsThePlayersRankAndTheLegendaryLeaderboard()
 		{
 			using (TestGame game = new TestGame()) {

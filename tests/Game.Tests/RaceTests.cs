@@ -100,6 +100,90 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The summary of the race running finishing in that place (with those stars), once the server kept it.</summary>
+		internal static void Finish(TestGame game, int iPlace, int iStars)
+		{
+			EndRaceSummaryPanel summary = EndRaceSummaryPanel.instance;
+			summary.ShowRaceSummaryPanel(iPlace, iStars);
+			summary.FinalizePosition(iPlace);
+			Assert.True(game.RunUntil(() => summary.pointsText.Text != ""), "the result was not kept");
+		}
+
+		/// <summary>Whether the map opens the summary of that stage (a stage past the current one stays shut).</summary>
+		static bool Opens(TestGame game, int iStage)
+		{
+			Map.instance.OpenLevelSummary(iStage);
+			game.Run(0.5f);
+			return Object.FindObjectsOfType<LevelSummary>().Any(l => l.title.Text.EndsWith(" " + iStage));
+		}
+
+		[Fact]
+		public void TheServerKeepsARacesLeaguePointsPrizeXPAndEnergyParts()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Assert.True(PlayFirstLevel(game));
+				Assert.True(RaceToSummary(game));
+				Assert.True(game.RunUntil(() => EndRaceSummaryPanel.instance.pointsText.Text != ""), "the result was not kept");
+				int place = RaceController.instance.localPlayerDirector.characterState.characterFinishPosition;
+				// StageRewards: the first stage gives 4, 3, 2 and 1 points to 1st to 4th; the server gives 50, 40, 30, 20 parts.
+				int points = new[] { 4, 3, 2, 1 }[place - 1];
+				Assert.Equal("+" + points, EndRaceSummaryPanel.instance.pointsText.Text);
+				Assert.Equal(points, PlayerModel.instance.leaguePoints);
+				Assert.True(game.RunUntil(() => EnergyController.instance.energyPackParts == 60 - 10 * place, 10f), "the energy pack box did not fill");
+				int gold = PlayerModel.instance.playerCurrency.Gold, xp = PlayerModel.instance.currentXP;
+
+				game.Start();
+				Assert.True(game.RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced && EnergyController.instance != null), "no second start");
+				game.Run(1f);
+				Assert.Equal(points, PlayerModel.instance.leaguePoints);
+				Assert.Equal(gold, PlayerModel.instance.playerCurrency.Gold);
+				Assert.Equal(xp, PlayerModel.instance.currentXP);
+				Assert.Equal(60 - 10 * place, EnergyController.instance.energyPackParts);
+			}
+		}
+
+		[Fact]
+		public void EachPlaceEarnsTheStagesPointsAndTenPointsOpenTheNextStage()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Assert.True(PlayFirstLevel(game));
+				Finish(game, 1, 1);
+				Finish(game, 1, 2);
+				Assert.Equal(8, PlayerModel.instance.leaguePoints);
+				Finish(game, 4, 3);
+				Assert.Equal("+1", EndRaceSummaryPanel.instance.pointsText.Text);
+				Assert.Equal(9, PlayerModel.instance.leaguePoints);
+				Assert.False(Opens(game, 1));
+				Finish(game, 2, 4);
+				Assert.Equal(12, PlayerModel.instance.leaguePoints);
+				Assert.True(Opens(game, 1), "the next stage did not open");
+			}
+		}
+
+		[Fact]
+		public void TheStarChestAndTheEnergyPackBarRollOverWhenTheyFill()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Assert.True(PlayFirstLevel(game));
+				StarsRewardBoxScript stars = EndRaceSummaryPanel.instance.starsRewardBox;
+				// The campaign's chest takes 2500 stars: 3 are left toward the next, and a 1st place's chest holds a red gem.
+				Finish(game, 1, 2503);
+				Assert.True(game.RunUntil(() => stars.treasureChestPanel.panel.activeSelf, 10f), "the chest did not open");
+				Assert.Equal("Red Gem Lv.1", stars.treasureChestPanel.rewardText.Text);
+				Assert.Equal("003/2500", stars.barText.Text);
+				Assert.Equal(1, RingShopModel.instance.GetPlayerGems()[new Gem(1, GemColor.Red)]);
+				Assert.True(stars.treasureChestPanel.closeButton.Press());
+				Assert.True(game.RunUntil(() => EnergyController.instance.energyPackParts == 50, 5f));
+				// A second 1st place's 50 parts fill the bar of 100: a pack, and none left.
+				Finish(game, 1, 1);
+				Assert.True(game.RunUntil(() => EnergyController.instance.energyPack == 1, 5f), "no energy pack");
+				Assert.True(game.RunUntil(() => EnergyController.instance.energyPackParts == 0, 5f));
+			}
+		}
+
 		[Fact]
 		public void ContinueReturnsToTheMapWhereNextRaceOpensTheLevelAndRetryRunsTheRaceAgain()
 		{
