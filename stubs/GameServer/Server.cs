@@ -68,6 +68,8 @@ namespace GameServer
 		public int energy = 5;
 		public int energyPacks;
 		public int energyPackParts;
+		// The stars collected toward the star chest.
+		public int chestStars;
 		public DateTime energyUpdatedAt = DateTime.UtcNow;
 		public int glowstones;
 		public Dictionary<string, Shop> shops = new Dictionary<string, Shop>();
@@ -94,13 +96,15 @@ namespace GameServer
 					gems[color + "_" + level] = 0;
 				}
 			}
-			// The stand-in's setting GAME_SERVER_START_GEMS (for example "red_1=21,glowstones=1"): the gems and
-			// glowstones a new player's record starts with, as the real server gives them from star chests.
+			// The stand-in's setting GAME_SERVER_START_GEMS (for example "red_1=21,glowstones=1,chest_stars=2490"): the
+			// gems and glowstones a new player's record starts with, as the real server gives them from star chests, and
+			// the stars toward the next chest.
 			string start = Environment.GetEnvironmentVariable("GAME_SERVER_START_GEMS") ?? "";
 			foreach (string entry in start.Split(',', StringSplitOptions.RemoveEmptyEntries))
 			{
 				string[] pair = entry.Split('=');
 				if (pair[0] == "glowstones") glowstones = int.Parse(pair[1]);
+				else if (pair[0] == "chest_stars") chestStars = int.Parse(pair[1]);
 				else gems[pair[0]] = int.Parse(pair[1]);
 			}
 			// The stand-in's setting GAME_SERVER_THIEVES (for example "1:500:200"): a thief on each named stage, with its
@@ -186,7 +190,10 @@ namespace GameServer
 
 			// Player
 			case "SyncPlayerModels": return SyncPlayerModels(account, request);
-			case "SpendDiamonds": return ChargeDiamonds(player, request);
+			case "SpendDiamonds":
+				player.gold += Int(request, "gold_bought");
+				player.beans += Int(request, "beans_bought");
+				return ChargeDiamonds(player, request);
 			case "PurchaseCustomization":
 				if (!player.purchasedCustomizations.Contains(Int(request, "customization")))
 				{
@@ -203,16 +210,23 @@ namespace GameServer
 				player.currentCustomizations["CharacterCustomization"] = Int(request, "customization");
 				return new Dictionary<string, object>();
 			case "WinThiefRace":
+				foreach (Dictionary<string, object> won in player.thieves.FindAll(t => Convert.ToString(t["thief_id"]) == Str(request, "thief_id")))
+				{
+					player.gold += Int(won, "gold_reward");
+					player.beans += Int(won, "bean_reward");
+				}
+				goto case "LoseThiefRace";
 			case "LoseThiefRace":
 				player.thieves.RemoveAll(t => Convert.ToString(t["thief_id"]) == Str(request, "thief_id"));
 				return new Dictionary<string, object>();
+			case "ReportRaceResult": return ReportRaceResult(player, request);
 
 			// Buildings
-			case "UpgradeWeaponShop": return UpgradeShop(player, "weapon_shop");
-			case "UpgradeMonsterShop": return UpgradeShop(player, "monster_shop");
-			case "UpgradeRingShop": return UpgradeShop(player, "ring_shop");
-			case "UpgradeAcademy": return UpgradeShop(player, "academy");
-			case "UpgradeGoldVault": return UpgradeShop(player, "gold_vault");
+			case "UpgradeWeaponShop": return Charge(player, request, UpgradeShop(player, "weapon_shop"));
+			case "UpgradeMonsterShop": return Charge(player, request, UpgradeShop(player, "monster_shop"));
+			case "UpgradeRingShop": return Charge(player, request, UpgradeShop(player, "ring_shop"));
+			case "UpgradeAcademy": return Charge(player, request, UpgradeShop(player, "academy"));
+			case "UpgradeGoldVault": return Charge(player, request, UpgradeShop(player, "gold_vault"));
 			case "UpgradeWeaponShopComplete": return UpgradeShopComplete(player, "weapon_shop");
 			case "UpgradeMonsterShopComplete": return UpgradeShopComplete(player, "monster_shop");
 			case "UpgradeRingShopComplete": return UpgradeShopComplete(player, "ring_shop");
@@ -231,8 +245,8 @@ namespace GameServer
 				return ChargeDiamonds(player, request);
 
 			// Weapons
-			case "BuyWeapon": return BuyItem(player.weapons, Int(request, "weapon_type"), "weapon_id");
-			case "UpgradeWeapon": return UpgradeItem(FindItem(player.weapons, Str(request, "weapon_id")));
+			case "BuyWeapon": return Charge(player, request, BuyItem(player.weapons, Int(request, "weapon_type"), "weapon_id"));
+			case "UpgradeWeapon": return Charge(player, request, UpgradeItem(FindItem(player.weapons, Str(request, "weapon_id"))));
 			case "UpgradeWeaponComplete": return UpgradeItemComplete(FindItem(player.weapons, Str(request, "weapon_id")));
 			case "UpgradeWeaponInstant": return UpgradeWeaponInstant(player, request);
 			case "EquipWeapon":
@@ -248,11 +262,11 @@ namespace GameServer
 				return new Dictionary<string, object>();
 
 			// Monsters
-			case "BuyMonster": return BuyItem(player.monsters, Int(request, "monster_type"), "monster_id");
+			case "BuyMonster": return Charge(player, request, BuyItem(player.monsters, Int(request, "monster_type"), "monster_id"));
 			case "HatchMonster":
 				player.shops["monster_shop"].hatchedMonsterThisLevel = true;
-				return BuyItem(player.monsters, Int(request, "monster_type"), "monster_id");
-			case "UpgradeMonster": return UpgradeItem(FindItem(player.monsters, Str(request, "monster_id")));
+				return Charge(player, request, BuyItem(player.monsters, Int(request, "monster_type"), "monster_id"));
+			case "UpgradeMonster": return Charge(player, request, UpgradeItem(FindItem(player.monsters, Str(request, "monster_id"))));
 			case "UpgradeMonsterComplete": return UpgradeItemComplete(FindItem(player.monsters, Str(request, "monster_id")));
 			case "UpgradeMonsterInstant":
 				Item instant = FindItem(player.monsters, Str(request, "monster_id"));
@@ -279,7 +293,7 @@ namespace GameServer
 				return new Dictionary<string, object>();
 
 			// Academy stats
-			case "UpgradeStat": return UpgradeItem(FindStat(player, Int(request, "stat_type")));
+			case "UpgradeStat": return Charge(player, request, UpgradeItem(FindStat(player, Int(request, "stat_type"))));
 			case "UpgradeStatComplete": return UpgradeItemComplete(FindStat(player, Int(request, "stat_type")));
 			case "UpgradeStatInstant": return UpgradeStatInstant(player, request);
 
@@ -658,6 +672,74 @@ namespace GameServer
 			Dictionary<string, object> reply = Reply("diamond_cost", cost);
 			reply["diamonds"] = player.diamonds;
 			return reply;
+		}
+
+		/// <summary>
+		/// Once the call's answer is made (a refused call charges nothing), takes the gold and beans the request names: the
+		/// cost the client charges by its own tables. Neither stops at zero, as a purchase may come in before the diamond
+		/// purchase (SpendDiamonds) that buys its gold.
+		/// </summary>
+		static Dictionary<string, object> Charge(Player player, Dictionary<string, object> request, Dictionary<string, object> reply)
+		{
+			player.gold -= Int(request, "gold_cost");
+			player.beans -= Int(request, "bean_cost");
+			return reply;
+		}
+
+		/// <summary>
+		/// A race's result, with what the client's tables make of it: the place's league points (the record's never go
+		/// below zero), the prize and the XP. The stand-in's own rules: the stars go toward the chest of chest_stars stars,
+		/// and a chest that fills holds one level 1 gem of the place's colour (1st red, 2nd green, 3rd blue, 4th purple);
+		/// a race gives 60 - 10 x place energy pack parts (1st 50, 4th 20), and 100 parts make a pack.
+		/// </summary>
+		static Dictionary<string, object> ReportRaceResult(Player player, Dictionary<string, object> request)
+		{
+			int place = Math.Clamp(Int(request, "place"), 1, GEM_COLORS.Length);
+			int pointsBefore = player.leaguePoints;
+			player.leaguePoints = Math.Max(player.leaguePoints + Int(request, "points"), 0);
+			Dictionary<string, object> reply = Reply("points", player.leaguePoints - pointsBefore);
+			reply["league_points"] = player.leaguePoints;
+			player.gold += Int(request, "gold");
+			player.beans += Int(request, "beans");
+			AddXP(player, Int(request, "xp"));
+
+			List<object> chestGems = new List<object>();
+			reply["stars_before"] = player.chestStars;
+			player.chestStars += Int(request, "stars");
+			if (Int(request, "chest_stars") > 0 && player.chestStars >= Int(request, "chest_stars"))
+			{
+				player.chestStars -= Int(request, "chest_stars");
+				string gem = GEM_COLORS[place - 1] + "_1";
+				player.gems[gem]++;
+				chestGems.Add(gem);
+			}
+			reply["stars_after"] = player.chestStars;
+			reply["chest_gems"] = chestGems;
+			reply["gems"] = new Dictionary<string, int>(player.gems);
+
+			reply["parts"] = 60 - 10 * place;
+			reply["parts_before"] = player.energyPackParts;
+			player.energyPackParts += 60 - 10 * place;
+			if (player.energyPackParts >= 100)
+			{
+				player.energyPackParts -= 100;
+				player.energyPacks++;
+			}
+			reply["parts_after"] = player.energyPackParts;
+			return reply;
+		}
+
+		/// <summary>
+		/// The client's levels: 50 x level x (level + 1) XP go from a level to the next (PlayerModel.AddXP).
+		/// </summary>
+		static void AddXP(Player player, int xp)
+		{
+			player.xp += xp;
+			while (player.xp >= 50 * player.level * (player.level + 1))
+			{
+				player.xp -= 50 * player.level * (player.level + 1);
+				player.level++;
+			}
 		}
 
 		/////////////////////////////////////////////////////////////////////////
