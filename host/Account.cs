@@ -21,6 +21,12 @@ namespace Host
 				for (int i = 0; i < AVATAR_COUNT; i++) {
 					panel.avatars[i] = Scenes.Part<tk2dButton>(root.transform, "avatar" + (i + 1));
 				}
+				// The Facebook picture's sprite is shown and hidden, and its material takes the picture.
+				panel.fbSprite = Scenes.Part<MeshRenderer>(root.transform, "fbSprite").gameObject;
+			});
+			Engine.RegisterPrefab("Prefabs/AccountSettingsPanel", root => {
+				AccountSettingsPanelScript panel = root.AddComponent<AccountSettingsPanelScript>();
+				panel.facebookSprite = Scenes.Part<MeshRenderer>(root.transform, "facebookSprite").gameObject;
 			});
 			Engine.RegisterPrefab("Prefabs/OptionsPrefab", root => {
 				OptionsPanelScript panel = root.AddComponent<OptionsPanelScript>();
@@ -57,6 +63,9 @@ namespace Host
 		/// <summary>The replay button is a button itself; the feedback button sits in a container that slides out.</summary>
 		public static void BuildHUD(Transform hud)
 		{
+			// The player info button's Facebook picture, as on the panels.
+			Transform playerInfo = hud.Find("PlayerInfoButton");
+			playerInfo.GetComponent<PlayerInfoButtonScript>().facebookSprite = Scenes.Part<MeshRenderer>(playerInfo, "facebookSprite").gameObject;
 			hud.Find("ReplayButton").gameObject.AddComponent<tk2dButton>();
 			hud.Find("FeedbackButton").SetParent(Scenes.Child(hud, "FeedbackButtonContainer").transform, false);
 		}

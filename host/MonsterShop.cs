@@ -27,6 +27,7 @@ namespace Host
 
 		public static void Wire(MonsterShopBuilding building)
 		{
+			building.upgradeable = true;
 			MonsterShopPanel panel = (MonsterShopPanel)building.townPanel;
 			panel.monsterTimer = Scenes.Part<UpgradeTimer>(panel.transform, "monsterTimer");
 			panel.monsterButtonGOs = Scenes.Child(panel.transform, "monsterButtonGOs");

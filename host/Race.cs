@@ -31,7 +31,10 @@ namespace Host
 			Mounts.Register();
 			Engine.RegisterPrefab("NetworkCharacter", NetworkCharacter);
 			Engine.RegisterPrefab("NetworkCharacterAI", NetworkCharacter);
-			Engine.RegisterPrefab("LWFSprites/Pointer/PointerPrefab", root => root.AddComponent<PointerScript>());
+			Engine.RegisterPrefab("LWFSprites/Pointer/PointerPrefab", root => {
+				root.AddComponent<MeshRenderer>();
+				root.AddComponent<PointerScript>();
+			});
 			Engine.RegisterPrefab("Prefabs/CharacterSoulPrefab", root => root.AddComponent<CharacterSoul>());
 			Engine.RegisterPrefab("PodiumCharacter", root => root.AddComponent<PodiumCharacter>());
 			Engine.RegisterPrefab("Prefabs/Race/LobbyCharacter", root => root.AddComponent<LobbyCharacter>());
@@ -130,6 +133,7 @@ namespace Host
 			summary.continueButton = Scenes.Part<tk2dButton>(summary.transform, "raceContinueButton");
 			summary.retryButton = Scenes.Part<tk2dButton>(summary.transform, "raceRetryButton");
 			Scenes.Part<NextRaceButton>(hud, "NextRaceButton");
+			Scenes.Part<RespawnTime>(models, "RespawnTime");
 
 			GameObject map = new GameObject("Map");
 			Map mapScript = map.AddComponent<Map>();

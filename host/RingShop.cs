@@ -27,6 +27,7 @@ namespace Host
 
 		public static void Wire(RingShopBuilding building)
 		{
+			building.upgradeable = true;
 			RingShopPanel panel = (RingShopPanel)building.townPanel;
 			panel.weldingTimer = Scenes.Part<UpgradeTimer>(panel.transform, "weldingTimer");
 			panel.glowstoneTimer = Scenes.Part<UpgradeTimer>(panel.transform, "glowstoneTimer");

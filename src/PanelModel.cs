@@ -103,12 +103,15 @@ public class PanelModel : MonoBehaviour
 	
 	#region Account
 	/// <summary>
-	/// Not closable: the login panel's own SetClosable brings the X back.
+	/// Not closable, and neither Confirm nor No closes it: it stays until a login, a new account or
+	/// the X that the login panel's own SetClosable brings back.
 	/// </summary>
 	public UserLoginPanelScript CreateUserLoginPanel()
 	{
 		UserLoginPanelScript panel = CreatePanel<UserLoginPanelScript>("UserLoginPanel");
+		panel.pressButtonDestroyPanel = false;
 		panel.MakePanelNotClosable();
+		panel.noButton.gameObject.SetActive(false);
 		return panel;
 	}
 	

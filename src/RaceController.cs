@@ -58,6 +58,7 @@ public class RaceController : Photon.MonoBehaviour {
 		instance = this;
 		currentRaceState = RaceState.WaitingForRace;
 		allRagdolls = new List<GameObject>();
+		CharacterRagdoll.InitializeRagdolls();
 
 		GameObject raceCountdownGO = Instantiate(countDownLWFPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 		if (raceCountdownGO != null) {

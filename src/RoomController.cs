@@ -34,6 +34,8 @@ public class RoomController : Photon.MonoBehaviour
 
 	private bool failedToFindOtherCampaignPlayers;
 	private bool isJoiningRoom;
+	// Between a LeaveRoom and the arrival back on the master server, where rooms are joined.
+	private bool isLeavingRoom;
 	private int botNameIndex;
 
 	void Awake()
@@ -96,7 +98,7 @@ public class RoomController : Photon.MonoBehaviour
 			// Back on the master server, ConnectedToPhotonHandler joins the new room.
 			PhotonNetwork.LeaveRoom();
 		}
-		else if (PhotonNetwork.connected)
+		else if (PhotonNetwork.connected && !isLeavingRoom)
 		{
 			JoinRoomForRace();
 		}
@@ -117,6 +119,7 @@ public class RoomController : Photon.MonoBehaviour
 		Lobby.instance.HideLobby();
 		if (PhotonNetwork.inRoom)
 		{
+			isLeavingRoom = true;
 			PhotonNetwork.LeaveRoom();
 		}
 		if (GameController.currentGameState != GameState.SinglePlayerRace &&
@@ -134,6 +137,7 @@ public class RoomController : Photon.MonoBehaviour
 
 	private void ConnectedToPhotonHandler()
 	{
+		isLeavingRoom = false;
 		if (isJoiningRoom && !PhotonNetwork.offlineMode && !PhotonNetwork.inRoom)
 		{
 			JoinRoomForRace();

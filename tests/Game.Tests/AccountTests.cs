@@ -75,8 +75,8 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A new player registers the temporary account: player info → create account → name, e-mail, password, avatar.</summary>
-		static void Register(TestGame game, string name)
+		/// <summary>A new player registers the temporary account: player info → create account → name, e-mail, password, avatar (none picked when null).</summary>
+		static void Register(TestGame game, string name, string avatar = "avatar4")
 		{
 			game.Press("HUD/PlayerInfoButton/button");
 			Press(game, "TempAccountPanel", "createButton");
@@ -87,7 +87,7 @@ namespace Game.Tests
 			Type(game, "ChangePasswordPanel", "inputText1", PASSWORD);
 			Type(game, "ChangePasswordPanel", "inputText2", PASSWORD);
 			Press(game, "ChangePasswordPanel", "yesButton");
-			Press(game, "ChangeAvatarPanel", "avatar4");
+			if (avatar != null) Press(game, "ChangeAvatarPanel", avatar);
 			Press(game, "ChangeAvatarPanel", "yesButton");
 			Assert.True(game.RunUntil(() => !PlayerModel.instance.isTempAccount), "the account was not registered");
 		}
@@ -185,6 +185,49 @@ namespace Game.Tests
 				JsonElement player = ServerPlayer(game);
 				Assert.Equal(7, player.GetProperty("avatar_id").GetInt32());
 				Assert.False(player.GetProperty("show_flag").GetBoolean());
+			}
+		}
+
+		[Fact]
+		public void TheAvatarPanelPreselectsTheCurrentAvatarAndTheAccountSettingsShowAndWork()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Register(game, "racer_one", null);
+				Assert.Equal(1, PlayerModel.instance.avatarID);
+				game.Press("HUD/PlayerInfoButton/button");
+				Assert.True(game.RunUntil(() => GameObject.Find("HUD/AccountSettingsPanel(Clone)") != null), "no account settings");
+				Assert.Equal("racer_one", GameObject.Find("HUD/AccountSettingsPanel(Clone)/usernameText").GetComponent<SpriteText>().Text);
+				Press(game, "AccountSettingsPanel", "avatarButton");
+				Assert.Equal(1, ChangeAvatarPanelScript.tempAvatarID);
+				Assert.Null(GameObject.Find("HUD/ChangeAvatarPanel(Clone)/fbButton"));
+				Press(game, "ChangeAvatarPanel", "yesButton");
+				Assert.True(game.RunUntil(() => GameObject.Find("HUD/ChangeAvatarPanel(Clone)") == null));
+				Assert.Equal(1, ServerPlayer(game).GetProperty("avatar_id").GetInt32());
+				Assert.Empty(Engine.errors);
+			}
+		}
+
+		/// <summary>After a logout the login panel stays (its Confirm and No do not close it) until a login, here of an account with the Facebook picture (avatar 0).</summary>
+		[Fact]
+		public void AfterALogoutTheLoginPanelStaysUntilALoginAndTheFacebookAvatarShows()
+		{
+			using (TestGame game = RegisteredPlayerInAccountSettings("racer_one")) {
+				Call(game, "RegisterUserAccount", new { login_name = "face_racer", password = PASSWORD, email = "", avatar_id = 0 });
+				Press(game, "AccountSettingsPanel", "logoutButton");
+				Press(game, "ConfirmationPanel", "yesButton");
+				Press(game, "UserLoginPanel", "yesButton");
+				Assert.Null(GameObject.Find("HUD/UserLoginPanel(Clone)/noButton"));
+				Type(game, "UserLoginPanel", "usernameInput", "face_racer");
+				Type(game, "UserLoginPanel", "passwordInput", PASSWORD);
+				Press(game, "UserLoginPanel", "loginButton");
+				Assert.True(game.RunUntil(() => PlayerModel.instance.playerSynced && PlayerModel.instance.loginName == "face_racer"), "no login");
+				game.Run(1f);
+				Assert.True(GameObject.Find("HUD/PlayerInfoButton").GetComponent<PlayerInfoButtonScript>().facebookSprite.activeSelf);
+				game.Press("HUD/PlayerInfoButton/button");
+				Assert.True(game.RunUntil(() => GameObject.Find("HUD/AccountSettingsPanel(Clone)") != null), "no account settings");
+				Assert.Equal("face_racer", GameObject.Find("HUD/AccountSettingsPanel(Clone)/usernameText").GetComponent<SpriteText>().Text);
+				Assert.Empty(Engine.errors);
 			}
 		}
 

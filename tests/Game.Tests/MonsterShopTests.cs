@@ -175,6 +175,25 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The town's upgrade button: while a monster waits to hatch it says to hatch it first, then it opens the upgrade panel.</summary>
+		[Fact]
+		public void TheShopUpgradesFromTheTownOnceTheWaitingMonsterHatched()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Assert.Equal("1", MonsterShopBuilding.instance.buildingLevelText.Text);
+				Assert.True(MonsterShopBuilding.instance.upgradeButton.Press());
+				Yes(game, "Upgrade");
+				Hatch(game, MonsterID.Camel);
+				Assert.True(MonsterShopBuilding.instance.upgradeButton.Press());
+				game.Run(0.5f);
+				Assert.True(UnityEngine.Object.FindObjectOfType<BuildingUpgradePanelScript>().instantButton.GetComponentInChildren<tk2dButton>().Press());
+				Yes(game, "Instant Upgrade");
+				Assert.True(game.RunUntil(() => Shop.Level == 2));
+				Assert.Equal("2", MonsterShopBuilding.instance.buildingLevelText.Text);
+			}
+		}
+
 		[Fact]
 		public void TheShopUpgradesOnItsTimer()
 		{

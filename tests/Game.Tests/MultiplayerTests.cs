@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,28 @@ namespace Game.Tests
 				game.Press("friendlyMatchButton");
 				WaitInTheLobbyAndRace(game);
 				Assert.Equal("friend_" + PlayerModel.instance.loginName, PhotonNetwork.room.name);
+			}
+		}
+
+		[Fact]
+		public void RetryAfterAPublicRaceJoinsARoomOnceBackOnTheMasterServer()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				ToMap(game);
+				game.Press("publicRaceButton");
+				WaitInTheLobbyAndRace(game);
+				Assert.True(game.RunUntil(() => EndRaceSummaryPanel.instance.gameObject.activeSelf, 40f), "no race summary");
+				StringWriter log = new StringWriter();
+				TextWriter console = Console.Out;
+				Console.SetOut(log);
+				try {
+					EndRaceSummaryPanel.instance.retryButton.Press();
+					WaitInTheLobbyAndRace(game);
+				} finally {
+					Console.SetOut(console);
+				}
+				Assert.DoesNotContain("failed", log.ToString());
 			}
 		}
 

@@ -121,6 +121,32 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Downed as by a hazard or a weapon: the pointer hides, the respawn time shows, the soul flies back, the player races on.</summary>
+		[Fact]
+		public void ADownedPlayerShowsItsRespawnTimeAndItsSoulAndRacesOn()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				Assert.True(PlayFirstLevel(game));
+				RaceController race = RaceController.instance;
+				Assert.True(game.RunUntil(() => race.currentRaceState == RaceState.Racing, 5f), "the countdown did not end");
+				game.Run(1f);
+				Engine.errors.Clear();
+				CharacterState player = race.localPlayerDirector.characterState;
+				Vector3 at = player.transform.position;
+				player.AttackCharacter(new Vector2(at.x, at.y + 1f), 2f, ReactionID.RagdollOnly, new Vector2(at.x - 1f, at.y));
+				Assert.Equal(CharacterLife.Dead, player.characterLife);
+				Assert.False(race.localPlayerDirector.pointer.renderer.enabled);
+				game.Run(0.5f);
+				Assert.Equal("1.50s", Object.FindObjectOfType<RespawnTime>().spriteText.Text);
+				Assert.True(game.RunUntil(() => Object.FindObjectOfType<CharacterSoul>() != null, 1.5f), "no soul");
+				Assert.True(game.RunUntil(() => player.characterLife != CharacterLife.Dead, 2f), "the player was not respawned");
+				Assert.True(race.localPlayerDirector.pointer.renderer.enabled);
+				Assert.True(RaceToSummary(game));
+				Assert.Empty(Engine.errors);
+			}
+		}
+
 		[Fact]
 		public void PauseAndQuitLeaveTheRaceForTheMap()
 		{

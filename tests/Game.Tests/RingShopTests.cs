@@ -158,13 +158,15 @@ namespace Game.Tests
 		{
 			using (TestGame game = StartWithGems("")) {
 				Assert.Equal(1, Shop.CurrentRingSlot);
+				Assert.Equal("1", RingShopBuilding.instance.buildingLevelText.Text);
 				game.Press("Town/RingShopBuilding/upgradeButton");
-				// What the upgrade panel's upgrade button does.
-				Assert.True(Shop.UpgradeBuilding());
+				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuildingUpgradePanelScript>() != null, 2f), "no upgrade panel");
+				Assert.True(UnityEngine.Object.FindObjectOfType<BuildingUpgradePanelScript>().upgradeButton.GetComponentInChildren<tk2dButton>().Press());
 				Assert.True(game.RunUntil(() => Shop.Busy));
 				Assert.Equal(0, PlayerModel.instance.playerCurrency.Gold);
 				Assert.True(game.RunUntil(() => Shop.Level == 2, 90f), "the upgrade did not finish");
 				Assert.Equal(2, Shop.CurrentRingSlot);
+				Assert.Equal("2", RingShopBuilding.instance.buildingLevelText.Text);
 			}
 		}
 
