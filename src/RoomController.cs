@@ -102,7 +102,7 @@ public class RoomController : Photon.MonoBehaviour
 		{
 			JoinRoomForRace();
 		}
-		else if (!PhotonNetwork.connecting)
+		else if (!PhotonNetwork.connected && !PhotonNetwork.connecting)
 		{
 			PhotonController.instance.Connect();
 		}

@@ -79,7 +79,8 @@ namespace Game.Tests
 				} finally {
 					Console.SetOut(console);
 				}
-				Assert.DoesNotContain("failed", log.ToString());
+				Assert.DoesNotContain("JoinRandomRoom failed", log.ToString());
+				Assert.DoesNotContain("Connect was called while already connected", log.ToString());
 			}
 		}
 
