@@ -31,7 +31,10 @@ namespace Host
 			Mounts.Register();
 			Engine.RegisterPrefab("NetworkCharacter", NetworkCharacter);
 			Engine.RegisterPrefab("NetworkCharacterAI", NetworkCharacter);
-			Engine.RegisterPrefab("LWFSprites/Pointer/PointerPrefab", root => root.AddComponent<PointerScript>());
+			Engine.RegisterPrefab("LWFSprites/Pointer/PointerPrefab", root => {
+				root.AddComponent<MeshRenderer>();
+				root.AddComponent<PointerScript>();
+			});
 			Engine.RegisterPrefab("Prefabs/CharacterSoulPrefab", root => root.AddComponent<CharacterSoul>());
 			Engine.RegisterPrefab("PodiumCharacter", root => root.AddComponent<PodiumCharacter>());
 			Engine.RegisterPrefab("Prefabs/Race/LobbyCharacter", root => root.AddComponent<LobbyCharacter>());
@@ -132,6 +135,7 @@ namespace Host
 			summary.starsRewardBox = hud.Find("StarsRewardBox").GetComponent<StarsRewardBoxScript>();
 			summary.energyPackRewardBox = hud.Find("EnergyPackRewardBox").GetComponent<EnergyPackRewardBoxScript>();
 			Scenes.Part<NextRaceButton>(hud, "NextRaceButton");
+			Scenes.Part<RespawnTime>(models, "RespawnTime");
 
 			GameObject map = new GameObject("Map");
 			Map mapScript = map.AddComponent<Map>();
