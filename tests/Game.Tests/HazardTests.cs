@@ -139,7 +139,8 @@ namespace Game.Tests
 				Finish(game, watch);
 				Assert.Equal(new[] { "InheritVelocity", "Respawn", "InheritVelocity", "Respawn" }, watch.events.Select(e => e.what));
 				Assert.InRange(watch.events[0].x, X<DarkBallHazard>() - 2f, X<DarkBallHazard>());
-				Assert.InRange(watch.events[2].x, X<DarkSpinnerHazard>() - 2f, X<DarkSpinnerHazard>());
+				// The spinner's turned box reaches up to 1 + 1.41 before its centre, as the race's start time turns it.
+				Assert.InRange(watch.events[2].x, X<DarkSpinnerHazard>() - 3f, X<DarkSpinnerHazard>());
 				Assert.Equal(1.6f, spinner.respawnTime);
 			}
 		}
