@@ -22,6 +22,19 @@ namespace Host
 					panel.avatars[i] = Scenes.Part<tk2dButton>(root.transform, "avatar" + (i + 1));
 				}
 			});
+			// A button's label sits on the button, hidden with it.
+			Engine.RegisterPrefab("Prefabs/UserLoginPanel", root => {
+				UserLoginPanelScript panel = root.AddComponent<UserLoginPanelScript>();
+				panel.facebookButton = Scenes.Part<tk2dButton>(root.transform, "facebookButton");
+				panel.facebookButtonText = Scenes.Part<SpriteText>(panel.facebookButton.transform, "facebookButtonText");
+				panel.createButton = Scenes.Part<tk2dButton>(root.transform, "createButton");
+				panel.createButtonText = Scenes.Part<SpriteText>(panel.createButton.transform, "createButtonText");
+			});
+			Engine.RegisterPrefab("Prefabs/AccountSettingsPanel", root => {
+				AccountSettingsPanelScript panel = root.AddComponent<AccountSettingsPanelScript>();
+				panel.realNameButton = Scenes.Part<tk2dButton>(root.transform, "realNameButton");
+				panel.realNameButtonText = Scenes.Part<SpriteText>(panel.realNameButton.transform, "realNameButtonText");
+			});
 			Engine.RegisterPrefab("Prefabs/OptionsPrefab", root => {
 				OptionsPanelScript panel = root.AddComponent<OptionsPanelScript>();
 				// The flags sit in the language panel; each names its language, and one of a language the game has no

@@ -18,7 +18,10 @@ namespace Host
 			});
 			Engine.RegisterPrefab("Prefabs/Customization/CustomizationShopButton", root => {
 				root.AddComponent<tk2dButton>();
-				root.AddComponent<CustomizationShopButton>();
+				CustomizationShopButton button = root.AddComponent<CustomizationShopButton>();
+				// The price shows in its box, which a bought costume hides.
+				button.priceBox = Scenes.Child(root.transform, "priceBox");
+				button.priceText = Scenes.Part<SpriteText>(button.priceBox.transform, "priceText");
 			});
 			Engine.RegisterPrefab("Prefabs/PlayerStats/WeaponStatBox", root => root.AddComponent<WeaponStatBox>());
 			Engine.RegisterPrefab("Prefabs/PlayerStats/AcademyStatBox", root => root.AddComponent<AcademyStatBox>());
@@ -40,6 +43,8 @@ namespace Host
 			}
 			panel.characterButtonPrefab = Resources.Load("Prefabs/Customization/CharacterShopButton") as GameObject;
 			panel.customizationButtonPrefab = Resources.Load("Prefabs/Customization/CustomizationShopButton") as GameObject;
+			// The emoticon button grows out of the building's buttons with the others.
+			building.emoticonButton = Scenes.Part<tk2dButton>(building.buttons.transform, "emoticonButton");
 
 			PlayerStatsPanel stats = (PlayerStatsPanel)building.statPanel;
 			stats.ringButtonSlots = new GameObject[RingShop.RingSlots];

@@ -20,6 +20,16 @@ namespace Host
 			});
 			Engine.RegisterPrefab("Prefabs/MonsterUpgradePanel", root => {
 				MonsterUpgradePanelScript panel = root.AddComponent<MonsterUpgradePanelScript>();
+				// The evolve offer shows as a whole: its button, badge, cost and a gem icon and count for each gem it costs.
+				panel.evolveObjects = Scenes.Child(root.transform, "evolveObjects");
+				Transform evolve = panel.evolveObjects.transform;
+				panel.evolveButton = Scenes.Part<tk2dButton>(evolve, "evolveButton");
+				panel.evolveButtonText = Scenes.Part<SpriteText>(panel.evolveButton.transform, "evolveButtonText");
+				panel.evolveIcon = Scenes.Part<tk2dSprite>(evolve, "evolveIcon");
+				panel.costText = Scenes.Part<SpriteText>(evolve, "costText");
+				panel.resource1 = Resource(evolve, "resource1");
+				panel.resource2 = Resource(evolve, "resource2");
+				panel.resource3 = Resource(evolve, "resource3");
 				panel.upgradeButtonPrefab = Resources.Load("Prefabs/MonsterUpgradeButton") as GameObject;
 				panel.instantButtonPrefab = Resources.Load("Prefabs/MonsterInstantButton") as GameObject;
 			});
@@ -37,6 +47,14 @@ namespace Host
 			panel.selectButton = Scenes.Part<tk2dButton>(panel.infoButtons.transform, "selectButton");
 			panel.upgradeButton = Scenes.Part<tk2dButton>(panel.infoButtons.transform, "upgradeButton");
 			panel.infoButtons.SetActive(false);
+		}
+
+		static GameObject Resource(Transform parent, string name)
+		{
+			GameObject resource = Scenes.Child(parent, name);
+			Scenes.Part<tk2dSprite>(resource.transform, "gemIcon");
+			Scenes.Part<SpriteText>(resource.transform, "gemCount");
+			return resource;
 		}
 
 		static Transform[] Slots(Transform parent, int count)

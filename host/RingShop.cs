@@ -45,6 +45,25 @@ namespace Host
 			panel.gemButtonPrefab = Resources.Load("Prefabs/RingShop/RingShopGemButton") as GameObject;
 			panel.ringStatContainerPrefab = Resources.Load("Prefabs/RingShop/RingStatContainer") as GameObject;
 			panel.speedUpButtonPrefab = Resources.Load("Prefabs/RingShop/SpeedUpButton") as GameObject;
+			// A selected ring's parts sit in ringInfoBox: the welding ring's box (its texts, timer and speed-up button) or
+			// the player's ring's box (salvage); the glowstone offer has its own box.
+			panel.ringInfoBox = Scenes.Child(panel.transform, "ringInfoBox");
+			Transform info = panel.ringInfoBox.transform;
+			panel.selectedRingTitle = Scenes.Part<SpriteText>(info, "selectedRingTitle");
+			panel.weldingRingBox = Scenes.Child(info, "weldingRingBox");
+			Transform welding = panel.weldingRingBox.transform;
+			panel.weldingText = Scenes.Part<SpriteText>(welding, "weldingText");
+			panel.weldingInfoText = Scenes.Part<SpriteText>(welding, "weldingInfoText");
+			panel.speedUpButtonTransform = Scenes.Child(welding, "speedUpButtonTransform").transform;
+			panel.weldingTimer.transform.SetParent(welding, false);
+			panel.playerRingBox = Scenes.Child(info, "playerRingBox");
+			panel.salvageButton = Scenes.Part<tk2dButton>(panel.playerRingBox.transform, "salvageButton");
+			panel.salvageButtonText = Scenes.Part<SpriteText>(panel.salvageButton.transform, "salvageButtonText");
+			panel.slotsFullInfoText = Scenes.Part<SpriteText>(panel.playerRingBox.transform, "slotsFullInfoText");
+			panel.glowstoneBox = Scenes.Child(panel.transform, "glowstoneBox");
+			panel.glowstoneTimer.transform.SetParent(panel.glowstoneBox.transform, false);
+			panel.glowStoneButton = Scenes.Part<tk2dButton>(panel.glowstoneBox.transform, "glowStoneButton");
+			panel.glowStoneText = Scenes.Part<SpriteText>(panel.glowstoneBox.transform, "glowStoneText");
 		}
 	}
 }

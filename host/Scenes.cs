@@ -55,7 +55,13 @@ namespace Host
 			Part<FeedbackButtonScript>(hud, "FeedbackButton");
 			Part<ReplayButtonScript>(hud, "ReplayButton");
 			Account.BuildHUD(hud);
-			Part<FriendsPanel>(hud, "FriendsPanel");
+			// Each tab holds its own list; the chat's tab its title too.
+			FriendsPanel friendsPanel = Part<FriendsPanel>(hud, "FriendsPanel");
+			friendsPanel.friendsTab = Child(friendsPanel.transform, "friendsTab");
+			friendsPanel.friendsScrollList = Part<UIScrollList>(friendsPanel.friendsTab.transform, "friendsScrollList");
+			friendsPanel.chatTab = Child(friendsPanel.transform, "chatTab");
+			friendsPanel.chatScrollList = Part<UIScrollList>(friendsPanel.chatTab.transform, "chatScrollList");
+			friendsPanel.chatNameText = Part<SpriteText>(friendsPanel.chatTab.transform, "chatNameText");
 
 			RaceHUD raceHUD = Part<RaceHUD>(hud, "RaceHUD");
 			Transform r = raceHUD.transform;

@@ -6,6 +6,9 @@ namespace Host
 {
 	public static class Town
 	{
+		/// <summary>The achievements the server stand-in reports (README names them).</summary>
+		const int ACHIEVEMENTS = 5;
+
 		public static void Register()
 		{
 			Engine.RegisterPrefab("Prefabs/TownCharacter", root => root.AddComponent<TownCharacter>());
@@ -16,6 +19,13 @@ namespace Host
 				BuildingUpgradePanelScript panel = root.AddComponent<BuildingUpgradePanelScript>();
 				panel.upgradeButtonPrefab = Resources.Load("Prefabs/PurchaseButton") as GameObject;
 				panel.instantButtonPrefab = Resources.Load("Prefabs/PurchaseButton") as GameObject;
+			});
+			// The achievement building's panel: its title, close button and a bar for each achievement the server reports.
+			Engine.RegisterPrefab("Prefabs/AchievementsPanel", root => {
+				TownPanel panel = root.AddComponent<TownPanel>();
+				panel.panelLabel = Scenes.Part<SpriteText>(root.transform, "panelLabel");
+				panel.panelLabel.Text = LocalizationModel.instance.GetLocalizedString("BUILDING_TITLE_Achievement");
+				for (int i = 0; i < ACHIEVEMENTS; i++) Scenes.Part<AchievementBar>(root.transform, "achievementBar" + (i + 1));
 			});
 		}
 
@@ -48,7 +58,7 @@ namespace Host
 			starsBox.treasureChestPanel = Scenes.Part<TreasureChestPanel>(starsBox.transform, "TreasureChestPanel");
 		}
 
-		/// <summary>A building with its panel (on the HUD), bubble and timer.</summary>
+		/// <summary>A building with its panel (on the HUD), bubble, timer and buttons.</summary>
 		public static B Building<B, P>(Transform town, string name, BuildingID id, Transform hud) where B : TownBuilding where P : TownPanel
 		{
 			B building = Scenes.Part<B>(town, name + "Building");
@@ -56,6 +66,12 @@ namespace Host
 			building.townPanel = OffScreen(Scenes.Part<P>(hud, name + "Panel"));
 			building.bubble = Scenes.Part<FloatingBubbleScript>(building.transform, "bubble");
 			building.buildingTimer = Scenes.Part<UpgradeTimer>(building.transform, "buildingTimer").gameObject;
+			// The info, upgrade and enter buttons grow out of buttons, hidden until the building is tapped.
+			building.buttons = Scenes.Child(building.transform, "buttons");
+			building.infoButton = Scenes.Part<tk2dButton>(building.buttons.transform, "infoButton");
+			building.upgradeButton = Scenes.Part<tk2dButton>(building.buttons.transform, "upgradeButton");
+			building.enterButton = Scenes.Part<tk2dButton>(building.buttons.transform, "enterButton");
+			building.buttons.SetActive(false);
 			GameObject sprite = Scenes.Child(building.transform, "buildingSprite");
 			sprite.AddComponent<MeshRenderer>();
 			sprite.AddComponent<UpgradeBuildingScript>().child = new UpgradeBuildingScript[0];

@@ -24,9 +24,9 @@ public class EnergyController : MonoBehaviour
 
 	private float energyRechargeInterval = 450f;
 	/// <summary>
-	/// Seconds for one point of energy to come back.
+	/// Seconds for one point of energy to come back, shortened by the academy's Energy Recharge percent.
 	/// </summary>
-	public float EnergyRechargeInterval { get { return energyRechargeInterval; } }
+	public float EnergyRechargeInterval { get { return energyRechargeInterval * (1f - AcademyModel.instance.GetAcademyStat(AcademyType.EnergyRechargeBonus)); } }
 
 	private bool energySynced;
 

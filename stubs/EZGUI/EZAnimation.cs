@@ -1,5 +1,7 @@
 // Stand-in for EZ GUI's EZAnimation: moves, rotates, scales or fades an object over time with the easing named. Each
 // running animation is an EZAnimation component that the starting call adds to the object; it removes itself when done.
+// As EZ GUI's animation manager does, one kept object runs every queued animation each frame, whatever the active state
+// of the object it moves.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -57,7 +59,25 @@ public class EZAnimation : MonoBehaviour
 		EZAnimation a = go.AddComponent<EZAnimation>();
 		a.type = type; a.from = from; a.to = to; a.fromCurrent = fromCurrent; a.relative = relative;
 		a.duration = duration; a.delay = delay; a.easing = easing; a.onStart = onStart; a.onDone = onDone;
+		queued.Add(a);
+		if (manager == null) {
+			GameObject kept = new GameObject("EZAnimationManager");
+			DontDestroyOnLoad(kept);
+			manager = kept.AddComponent<Manager>();
+		}
 		return a;
+	}
+
+	static readonly List<EZAnimation> queued = new List<EZAnimation>();
+	static Manager manager;
+
+	class Manager : MonoBehaviour
+	{
+		void Update()
+		{
+			queued.RemoveAll(a => a == null || a.finished);
+			foreach (EZAnimation a in queued.ToArray()) a.Tick();
+		}
 	}
 
 	public static EZAnimation MoveTo(GameObject go, Vector3 position, float duration, float delay = 0f, EASING_TYPE easing = EASING_TYPE.Linear, CompletionDelegate onStart = null, CompletionDelegate onDone = null)
@@ -108,7 +128,7 @@ public class EZAnimation : MonoBehaviour
 
 	// ---- running ----
 
-	void Update()
+	void Tick()
 	{
 		if (finished) return;
 		if (delay > 0f) {

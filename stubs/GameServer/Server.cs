@@ -555,11 +555,29 @@ namespace GameServer
 					reply["rings"] = rings;
 					break;
 				case "player": reply["player"] = PlayerState(account); break;
-				case "achievements": reply["achievements"] = new List<object>(); break;
+				case "achievements": reply["achievements"] = Achievements(player); break;
 				case "thieves": reply["thieves"] = new List<object>(player.thieves); break;
 				}
 			}
 			return reply;
+		}
+
+		/// <summary>
+		/// The player's progress toward the goals the record can count, in this order: own 5 weapons, own 3 monsters,
+		/// own 3 rings, train 10 academy levels, raise the buildings 10 levels.
+		/// </summary>
+		static List<object> Achievements(Player player)
+		{
+			int trained = 0, raised = 0;
+			foreach (Item stat in player.stats) trained += stat.level;
+			foreach (Shop shop in player.shops.Values) raised += shop.level - 1;
+			int[,] goals = { { player.weapons.Count, 5 }, { player.monsters.Count, 3 }, { player.rings.Count, 3 }, { trained, 10 }, { raised, 10 } };
+			List<object> achievements = new List<object>();
+			for (int i = 0; i < goals.GetLength(0); i++)
+			{
+				achievements.Add(new Dictionary<string, object> { { "progress", goals[i, 0] }, { "goal", goals[i, 1] } });
+			}
+			return achievements;
 		}
 
 		Dictionary<string, object> PlayerState(Account account)

@@ -13,7 +13,7 @@ namespace Game.Tests
 		/// <summary>Enters the academy, taps a stat and its upgrade button.</summary>
 		static void PressStatUpgrade(TestGame game, string statButton)
 		{
-			if (TownPanel.currentPanel == null) game.Press("Town/AcademyBuilding/enterButton");
+			if (TownPanel.currentPanel == null) game.PressBuildingButton("AcademyBuilding", "enterButton");
 			game.Press("HUD/AcademyPanel/" + statButton + "/AcademyButton(Clone)");
 			game.Press("HUD/AcademyPanel/infoButtons/upgradeButton");
 		}
@@ -110,6 +110,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATrainedEnergyRechargeShortensTheRefillByItsPercent()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				// Level 5 gives 10%: a point comes back in 405 seconds rather than 450.
+				SyncStatLevels((int)AcademyType.EnergyRechargeBonus, 5);
+				EnergyController energy = EnergyController.instance;
+				energy.AddEnergyPacks(1);
+				energy.RefillEnergyWithPack();
+				Assert.True(energy.TrySpendEnergy(1));
+				Assert.Equal(405, (energy.nextEnergyAt - GameModel.instance.GetCurrentTime()).TotalSeconds, 0);
+			}
+		}
+
+		[Fact]
 		public void EachStatLevelReadsItsOwnValueCostMinutesXPAndAcademyLevel()
 		{
 			using (TestGame game = new TestGame()) {
@@ -143,7 +158,7 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => AcademyModel.instance.Busy));
 				Assert.Equal(before.Gold - 1000, PlayerModel.instance.playerCurrency.Gold);
 				Assert.Equal(before.Beans - 200, PlayerModel.instance.playerCurrency.Beans);
-				game.Press("Town/AcademyBuilding/upgradeButton");
+				game.PressBuildingButton("AcademyBuilding", "upgradeButton");
 				game.Press(Confirm);
 				Assert.True(game.RunUntil(() => AcademyModel.instance.Level == 2));
 				Assert.Contains("buildingTitleText: \"Academy Lv.2\"", HostConsole.Look());

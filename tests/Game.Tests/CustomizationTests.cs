@@ -8,7 +8,7 @@ namespace Game.Tests
 	/// <summary>Customization, player stats and the player's icon (issue #13).</summary>
 	public class CustomizationTests
 	{
-		const string Building = "Town/PlayerCustomizationBuilding/";
+		const string Building = "PlayerCustomizationBuilding";
 		const string Panel = "HUD/PlayerCustomizationPanel/";
 
 		static PlayerCustomizationModel Model { get { return PlayerCustomizationModel.instance; } }
@@ -44,7 +44,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				game.Press(Building + "enterButton");
+				game.PressBuildingButton(Building, "enterButton");
 				Assert.Same(PlayerCustomizationPanel.instance, TownPanel.currentPanel);
 				Assert.Equal("A fearless racer who never backs down.", PlayerCustomizationPanel.instance.descriptionText.Text);
 				CharacterShopButton cliff = In<CharacterShopButton>("character1");
@@ -66,7 +66,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				game.Press(Building + "enterButton");
+				game.PressBuildingButton(Building, "enterButton");
 				BuyCliffCostume2(game);
 				Assert.Equal(70, PlayerModel.instance.playerCurrency.Diamonds);
 				Assert.Equal(CharacterCustomization.CliffCostume2, Model.currentCharacterCustomization);
@@ -90,7 +90,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				game.Press(Building + "enterButton");
+				game.PressBuildingButton(Building, "enterButton");
 				BuyCliffCostume2(game);
 				PressIn(game, "customization1");
 				Assert.True(game.RunUntil(() => Model.currentCharacterCustomization == CharacterCustomization.CliffCostume1));
@@ -116,7 +116,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				game.Press(Building + "emoticonButton");
+				game.PressBuildingButton(Building, "emoticonButton");
 				Assert.True(game.RunUntil(() => TownPanel.currentPanel != null && TownPanel.currentPanel.name.StartsWith("EmoticonCustomizationPanel"), 3f));
 				Assert.True(TownPanel.currentPanel.closeButton.Press());
 				game.Run(0.5f);
@@ -132,7 +132,7 @@ namespace Game.Tests
 				// What the sync hands on from a record with star multiplier trained to level 5 and a star collection ring.
 				AcademyModel.instance.SyncAcademyStatLevels(new List<object> { new Dictionary<string, object> { { "type", (int)AcademyType.StarMultiplier }, { "level", 5 } } });
 				RingShopModel.instance.SyncRings(new List<object> { new Dictionary<string, object> { { "id", "ring1" }, { "gem_key", "red_1" }, { "StarCollection", 5 }, { "glowstone_expires", null } } });
-				game.Press(Building + "infoButton");
+				game.PressBuildingButton(Building, "infoButton");
 				Assert.Same(PlayerStatsPanel.instance, TownPanel.currentPanel);
 				Assert.Equal("Cliff", PlayerStatsPanel.instance.characterName.Text);
 				Assert.Equal("Lv.1", PlayerStatsPanel.instance.characterLevel.Text);
@@ -150,7 +150,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				game.Press(Building + "enterButton");
+				game.PressBuildingButton(Building, "enterButton");
 				BuyCliffCostume2(game);
 				game.Start();
 				Assert.True(game.RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced && Model.Synced && Model.currentCharacterCustomization == CharacterCustomization.CliffCostume2), "the second start did not sync the costume");

@@ -32,7 +32,7 @@ namespace Game.Tests
 		/// <summary>Into the shop from the town: the hatch panel while a monster can hatch (a new player's Camel), else the shop panel.</summary>
 		static void Enter(TestGame game)
 		{
-			Assert.True(MonsterShopBuilding.instance.enterButton.Press());
+			game.PressBuildingButton("MonsterShopBuilding", "enterButton");
 			game.Run(1f);
 		}
 

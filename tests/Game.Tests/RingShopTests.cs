@@ -15,7 +15,7 @@ namespace Game.Tests
 			TestGame game;
 			try { game = new TestGame(); } finally { Environment.SetEnvironmentVariable("GAME_SERVER_START_GEMS", null); }
 			game.StartAsNewPlayer();
-			game.Press("Town/RingShopBuilding/enterButton");
+			game.PressBuildingButton("RingShopBuilding", "enterButton");
 			return game;
 		}
 
@@ -158,7 +158,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = StartWithGems("")) {
 				Assert.Equal(1, Shop.CurrentRingSlot);
-				game.Press("Town/RingShopBuilding/upgradeButton");
+				game.PressBuildingButton("RingShopBuilding", "upgradeButton");
 				// What the upgrade panel's upgrade button does.
 				Assert.True(Shop.UpgradeBuilding());
 				Assert.True(game.RunUntil(() => Shop.Busy));

@@ -61,6 +61,13 @@ namespace Game.Tests
 			Run(0.5f);
 		}
 
+		/// <summary>Taps a town building, then one of the buttons that grow out of it (infoButton, upgradeButton, enterButton).</summary>
+		public void PressBuildingButton(string building, string button)
+		{
+			Press("Town/" + building + "/button");
+			Press("Town/" + building + "/buttons/" + button);
+		}
+
 		/// <summary>What a new player does: the intro, a starting character, then the synced game.</summary>
 		public void StartAsNewPlayer()
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -26,8 +27,7 @@ namespace Game.Tests
 		/// <summary>The vault's upgrade panel, opened from the vault's upgrade button.</summary>
 		static BuildingUpgradePanelScript OpenUpgradePanel(TestGame game)
 		{
-			game.Press(Vault + "button");
-			game.Press(Vault + "upgradeButton");
+			game.PressBuildingButton("GoldVaultBuilding", "upgradeButton");
 			return Shown<BuildingUpgradePanelScript>(game);
 		}
 
@@ -49,6 +49,21 @@ namespace Game.Tests
 				Assert.Equal("1000", bars.playerBeansBar.barText.Text);
 				Assert.Equal("5", bars.playerEnergyBar.barText.Text);
 				Assert.Equal(PlayerModel.instance.currentXP.ToString(), bars.playerEXPBar.barText.Text);
+			}
+		}
+
+		[Fact]
+		public void TheAchievementsPanelShowsABarForEachGoalAndCloses()
+		{
+			using (TestGame game = new TestGame()) {
+				game.StartAsNewPlayer();
+				game.PressBuildingButton("AchievementBuilding", "enterButton");
+				AchievementBar[] bars = Shown<AchievementBar>(game).transform.parent.GetComponentsInChildren<AchievementBar>();
+				// Weapons, monsters (the first one), rings, academy levels, building levels.
+				Assert.Equal(new[] { "0/5", "1/3", "0/3", "0/10", "0/10" }, Array.ConvertAll(bars, bar => bar.barText.Text));
+				Assert.Contains("panelLabel: \"Achievements\"", HostConsole.Look());
+				game.Press("HUD/AchievementsPanel(Clone)/closeButton");
+				Assert.DoesNotContain("panelLabel: \"Achievements\"", HostConsole.Look());
 			}
 		}
 
@@ -118,7 +133,7 @@ namespace Game.Tests
 				game.StartAsNewPlayer();
 				Tap(game, OpenUpgradePanel(game).upgradeButton);
 				Assert.True(game.RunUntil(() => GoldVaultModel.instance.Busy));
-				game.Press(Vault + "upgradeButton");
+				game.PressBuildingButton("GoldVaultBuilding", "upgradeButton");
 				int cost = Currency.CalculateSpeedUpCost(GoldVaultModel.instance.BusyEndTime).Diamonds;
 				Assert.Equal(1, cost);
 				AlertPanelScript offer = Shown<AlertPanelScript>(game);

@@ -16,8 +16,7 @@ namespace Game.Tests
 
 		static void OpenShop(TestGame game)
 		{
-			game.Press("Town/WeaponShopBuilding/button");
-			game.Press("Town/WeaponShopBuilding/enterButton");
+			game.PressBuildingButton("WeaponShopBuilding", "enterButton");
 		}
 
 		/// <summary>Taps the weapon in a slot of the shop (slots are named by category and place).</summary>
@@ -48,7 +47,7 @@ namespace Game.Tests
 		{
 			Shop.UpgradeBuilding();
 			Assert.True(game.RunUntil(() => Shop.Busy), "the shop upgrade did not start");
-			game.Press("Town/WeaponShopBuilding/upgradeButton");
+			game.PressBuildingButton("WeaponShopBuilding", "upgradeButton");
 			Confirm(game, "Speed Up");
 			Assert.True(game.RunUntil(() => Shop.Level == 2 && !Shop.Busy), "the shop upgrade did not finish");
 		}
@@ -196,8 +195,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				game.Press("Town/WeaponShopBuilding/button");
-				game.Press("Town/WeaponShopBuilding/upgradeButton");
+				game.PressBuildingButton("WeaponShopBuilding", "upgradeButton");
 				Assert.NotNull(GameObject.Find("HUD/BuildingUpgradePanel(Clone)"));
 				UpgradeShop(game);
 				Assert.Equal(0, Purse.Gold);
