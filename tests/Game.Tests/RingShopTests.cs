@@ -42,7 +42,7 @@ namespace Game.Tests
 			PressIn(game, gem);
 			Assert.True(game.RunUntil(() => Shop.weldingRing != null), "no weld");
 			Ring ring = Shop.weldingRing;
-			PressIn(game, "speedUpButtonTransform");
+			PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 			Confirm(game);
 			Assert.True(game.RunUntil(() => Shop.weldingRing == null && !Shop.Busy), "the weld did not finish");
 			return ring;
@@ -69,7 +69,7 @@ namespace Game.Tests
 				Assert.True(Shop.Busy);
 				Assert.True(RingShopPanel.instance.weldingTimer.gameObject.activeSelf);
 				Ring ring = Shop.weldingRing;
-				PressIn(game, "speedUpButtonTransform");
+				PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 				Confirm(game);
 				Assert.True(game.RunUntil(() => Shop.GetAllRings().Contains(ring)), "the welded ring was not collected");
 				Assert.Null(Shop.weldingRing);
@@ -85,7 +85,7 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Shop.weldingRing != null));
 				Ring ring = Shop.weldingRing;
 				Assert.Equal(0f, Bonus(ring));
-				PressIn(game, "speedUpButtonTransform");
+				PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 				Confirm(game);
 				Assert.True(game.RunUntil(() => Shop.GetAllRings().Contains(ring)));
 				Assert.Equal(0.05f, Bonus(ring), 4);
@@ -177,7 +177,7 @@ namespace Game.Tests
 				TimeSpan left = Shop.BusyEndTime - GameModel.instance.GetCurrentTime();
 				Assert.InRange(left.TotalHours, 3.99, 4.0);
 				Ring ring = Shop.weldingRing;
-				PressIn(game, "speedUpButtonTransform");
+				PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 				Confirm(game);
 				Assert.True(game.RunUntil(() => Shop.GetAllRings().Contains(ring)));
 				Assert.Equal(0.10f, Bonus(ring), 4);
