@@ -15,7 +15,7 @@ namespace Game.Tests
 			TestGame game;
 			try { game = new TestGame(); } finally { Environment.SetEnvironmentVariable("GAME_SERVER_START_GEMS", null); }
 			game.StartAsNewPlayer();
-			game.Press("Town/RingShopBuilding/enterButton");
+			game.PressBuildingButton("RingShopBuilding", "enterButton");
 			return game;
 		}
 
@@ -42,7 +42,7 @@ namespace Game.Tests
 			PressIn(game, gem);
 			Assert.True(game.RunUntil(() => Shop.weldingRing != null), "no weld");
 			Ring ring = Shop.weldingRing;
-			PressIn(game, "speedUpButtonTransform");
+			PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 			Confirm(game);
 			Assert.True(game.RunUntil(() => Shop.weldingRing == null && !Shop.Busy), "the weld did not finish");
 			return ring;
@@ -69,7 +69,7 @@ namespace Game.Tests
 				Assert.True(Shop.Busy);
 				Assert.True(RingShopPanel.instance.weldingTimer.gameObject.activeSelf);
 				Ring ring = Shop.weldingRing;
-				PressIn(game, "speedUpButtonTransform");
+				PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 				Confirm(game);
 				Assert.True(game.RunUntil(() => Shop.GetAllRings().Contains(ring)), "the welded ring was not collected");
 				Assert.Null(Shop.weldingRing);
@@ -85,7 +85,7 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => Shop.weldingRing != null));
 				Ring ring = Shop.weldingRing;
 				Assert.Equal(0f, Bonus(ring));
-				PressIn(game, "speedUpButtonTransform");
+				PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 				Confirm(game);
 				Assert.True(game.RunUntil(() => Shop.GetAllRings().Contains(ring)));
 				Assert.Equal(0.05f, Bonus(ring), 4);
@@ -159,7 +159,7 @@ namespace Game.Tests
 			using (TestGame game = StartWithGems("")) {
 				Assert.Equal(1, Shop.CurrentRingSlot);
 				Assert.Equal("1", RingShopBuilding.instance.buildingLevelText.Text);
-				game.Press("Town/RingShopBuilding/upgradeButton");
+				game.PressBuildingButton("RingShopBuilding", "upgradeButton");
 				Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<BuildingUpgradePanelScript>() != null, 2f), "no upgrade panel");
 				Assert.True(UnityEngine.Object.FindObjectOfType<BuildingUpgradePanelScript>().upgradeButton.GetComponentInChildren<tk2dButton>().Press());
 				Assert.True(game.RunUntil(() => Shop.Busy));
@@ -179,7 +179,7 @@ namespace Game.Tests
 				TimeSpan left = Shop.BusyEndTime - GameModel.instance.GetCurrentTime();
 				Assert.InRange(left.TotalHours, 3.99, 4.0);
 				Ring ring = Shop.weldingRing;
-				PressIn(game, "speedUpButtonTransform");
+				PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 				Confirm(game);
 				Assert.True(game.RunUntil(() => Shop.GetAllRings().Contains(ring)));
 				Assert.Equal(0.10f, Bonus(ring), 4);
