@@ -30,7 +30,7 @@ namespace Host
 			}
 			Mounts.Register();
 			Engine.RegisterPrefab("NetworkCharacter", NetworkCharacter);
-			Engine.RegisterPrefab("NetworkCharacterAI", NetworkCharacter);
+			Engine.RegisterPrefab("NetworkCharacterAI", root => { NetworkCharacter(root); root.AddComponent<CharacterAI>(); });
 			Engine.RegisterPrefab("LWFSprites/Pointer/PointerPrefab", root => root.AddComponent<PointerScript>());
 			Engine.RegisterPrefab("Prefabs/CharacterSoulPrefab", root => root.AddComponent<CharacterSoul>());
 			Engine.RegisterPrefab("PodiumCharacter", root => root.AddComponent<PodiumCharacter>());

@@ -91,6 +91,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ABotMountsOnceItsStarsReachItsMountsCost()
+		{
+			using (TestGame game = new TestGame()) {
+				Race(game);
+				CharacterDirector bot = RaceController.instance.characterList.Select(c => c.characterDirector).First(d => d.characterRaceInfo.isBot && d.characterState.characterLife == CharacterLife.Alive);
+				bot.AddStars(-bot.currentStars);
+				game.Run(0.1f);
+				Assert.Equal(CharacterLife.Alive, bot.characterState.characterLife);
+				bot.AddStars(bot.starsToUseMount);
+				game.Run(0.1f);
+				Assert.Equal(CharacterLife.Mounted, bot.characterState.characterLife);
+				Assert.True(bot.mount.gameObject.activeSelf);
+				Assert.Equal(0f, bot.currentStars);
+			}
+		}
+
+		[Fact]
 		public void AnAttackMountKnocksOutTheRunnersItReachesOncePerCooldownAndDismountsWhenItsTimeEnds()
 		{
 			using (TestGame game = new TestGame()) {

@@ -84,6 +84,43 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The first bot holding a weapon from an item box that runs on foot and can be hit (the bots mount as they fill their bars).</summary>
+		static CharacterDirector BotWithWeapon(TestGame game, RaceController race)
+		{
+			CharacterDirector bot = null;
+			System.Func<CharacterDirector, bool> running = b => b.heldWeapon != WeaponID.None && b.characterState.characterLife == CharacterLife.Alive && b.characterState.invincibilityTimer <= 0f;
+			Assert.True(game.RunUntil(() => (bot = Bots(race).FirstOrDefault(running)) != null, 10f), "no bot got a weapon");
+			return bot;
+		}
+
+		[Fact]
+		public void ABotFiresTheWeaponOfAnItemBoxAtItsOwnLevel()
+		{
+			using (TestGame game = new TestGame()) {
+				CharacterDirector bot = BotWithWeapon(game, Race(game));
+				WeaponID id = bot.heldWeapon;
+				Weapon weapon = null;
+				Assert.True(game.RunUntil(() => (weapon = Object.FindObjectsOfType<Weapon>().FirstOrDefault(w => w.ownerViewID == bot.photonView.viewID)) != null, 3f), "the bot did not fire its " + id);
+				Assert.Equal(WeaponID.None, bot.heldWeapon);
+				Assert.Equal(id, weapon.weaponID);
+				Assert.Equal(bot.characterRaceInfo.GetWeaponLevel(WeaponShopModel.instance.GetWeaponInfo(id).weaponType), weapon.weaponLevel);
+			}
+		}
+
+		[Fact]
+		public void ADownedBotKeepsItsWeaponUntilItIsUp()
+		{
+			using (TestGame game = new TestGame()) {
+				CharacterDirector bot = BotWithWeapon(game, Race(game));
+				WeaponID id = bot.heldWeapon;
+				bot.characterState.AttackCharacter(bot.transform.position, 3f, ReactionID.RagdollOnly, bot.transform.position);
+				Assert.Equal(CharacterLife.Dead, bot.characterState.characterLife);
+				game.Run(bot.characterState.deathTimer - 0.1f);
+				Assert.Equal(id, bot.heldWeapon);
+				Assert.True(game.RunUntil(() => bot.heldWeapon == WeaponID.None, 2f), "the bot did not fire once up");
+			}
+		}
+
 		[Fact]
 		public void TheSpeedBoostSpeedsItsRunnerUpForItsTimeThenBack()
 		{
