@@ -25,12 +25,13 @@ namespace Game.Tests
 			public float At(string what) { return events.First(e => e.what == what).x; }
 		}
 
-		/// <summary>A new player's race on a stage, from the level summary's single-player start.</summary>
+		/// <summary>A new player's race on a stage, from the level summary's single-player start; the bots only run.</summary>
 		static Watch Race(TestGame game, int stage)
 		{
 			game.StartAsNewPlayer();
 			GameController.instance.PlayCampaign(stage, true);
 			Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.CountingDown, 10f), "the race did not count down");
+			TestGame.StillBots();
 			return new Watch(RaceController.instance.localPlayerDirector);
 		}
 

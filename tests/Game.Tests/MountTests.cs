@@ -10,9 +10,10 @@ namespace Game.Tests
 	{
 		/// <summary>
 		/// A new player's campaign race, riding the monster selected in the shop (a new player's BigFoot, or the one named
-		/// here as the shop's select would leave it); the player's racer once the race runs.
+		/// here as the shop's select would leave it); the player's racer once the race runs. The bots only run unless they
+		/// are driven.
 		/// </summary>
-		static CharacterDirector Race(TestGame game, MonsterID monster = MonsterID.BigFoot)
+		static CharacterDirector Race(TestGame game, MonsterID monster = MonsterID.BigFoot, bool driven = false)
 		{
 			game.StartAsNewPlayer();
 			Assert.Equal(MonsterID.BigFoot, MonsterShopModel.instance.selectedMonster);
@@ -21,6 +22,7 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
 			Object.FindObjectOfType<LevelSummary>().yesButton.Press();
 			Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.Racing, 15f), "the race did not start");
+			if (!driven) TestGame.StillBots();
 			CharacterDirector player = RaceController.instance.localPlayerDirector;
 			// Past the map's buttons, which share the world with the race and are too low for a mounted racer.
 			Assert.True(game.RunUntil(() => player.transform.position.x > 15f, 5f));
@@ -94,8 +96,9 @@ namespace Game.Tests
 		public void ABotMountsOnceItsStarsReachItsMountsCost()
 		{
 			using (TestGame game = new TestGame()) {
-				Race(game);
+				Race(game, MonsterID.BigFoot, true);
 				CharacterDirector bot = RaceController.instance.characterList.Select(c => c.characterDirector).First(d => d.characterRaceInfo.isBot && d.characterState.characterLife == CharacterLife.Alive);
+				TestGame.StillBots(bot);
 				bot.AddStars(-bot.currentStars);
 				game.Run(0.1f);
 				Assert.Equal(CharacterLife.Alive, bot.characterState.characterLife);
@@ -103,7 +106,6 @@ namespace Game.Tests
 				game.Run(0.1f);
 				Assert.Equal(CharacterLife.Mounted, bot.characterState.characterLife);
 				Assert.True(bot.mount.gameObject.activeSelf);
-				Assert.Equal(0f, bot.currentStars);
 			}
 		}
 

@@ -73,6 +73,16 @@ namespace Game.Tests
 			Run(1f);
 		}
 
+		/// <summary>
+		/// Turns off the drivers of the race's bots (but the one named), so that they only run: for the tests where the bots
+		/// stand as targets and their weapons and mounts would befall the racers the test watches.
+		/// </summary>
+		public static void StillBots(CharacterDirector iDriven = null)
+		{
+			foreach (CharacterAI ai in UnityEngine.Object.FindObjectsOfType<CharacterAI>())
+				ai.enabled = ai.GetComponent<CharacterDirector>() == iDriven;
+		}
+
 		public void Dispose()
 		{
 			Engine.Reset();

@@ -7,14 +7,15 @@ namespace Game.Tests
 	/// <summary>Weapons in a race: the weapon button, each family's weapon, the hit racer's reaction, the cooldown (issue #15).</summary>
 	public class WeaponRaceTests
 	{
-		/// <summary>The first level from the map, until its racers run.</summary>
-		static RaceController Race(TestGame game)
+		/// <summary>The first level from the map, until its racers run; the bots only run unless they are driven.</summary>
+		static RaceController Race(TestGame game, bool driven = false)
 		{
 			game.StartAsNewPlayer();
 			game.Press("LevelButton0");
 			Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
 			Object.FindObjectOfType<LevelSummary>().yesButton.Press();
 			Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.Racing, 15f), "the race did not start");
+			if (!driven) TestGame.StillBots();
 			return RaceController.instance;
 		}
 
@@ -84,12 +85,17 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The first bot holding a weapon from an item box that runs on foot and can be hit (the bots mount as they fill their bars).</summary>
-		static CharacterDirector BotWithWeapon(TestGame game, RaceController race)
+		/// <summary>
+		/// The first bot of a race of driven bots to hold a weapon from an item box while it runs on foot and can be hit (the
+		/// bots mount as they fill their bars); the other bots are stilled, so that their weapons leave it be.
+		/// </summary>
+		static CharacterDirector BotWithWeapon(TestGame game)
 		{
+			RaceController race = Race(game, true);
 			CharacterDirector bot = null;
 			System.Func<CharacterDirector, bool> running = b => b.heldWeapon != WeaponID.None && b.characterState.characterLife == CharacterLife.Alive && b.characterState.invincibilityTimer <= 0f;
 			Assert.True(game.RunUntil(() => (bot = Bots(race).FirstOrDefault(running)) != null, 10f), "no bot got a weapon");
+			TestGame.StillBots(bot);
 			return bot;
 		}
 
@@ -97,7 +103,7 @@ namespace Game.Tests
 		public void ABotFiresTheWeaponOfAnItemBoxAtItsOwnLevel()
 		{
 			using (TestGame game = new TestGame()) {
-				CharacterDirector bot = BotWithWeapon(game, Race(game));
+				CharacterDirector bot = BotWithWeapon(game);
 				WeaponID id = bot.heldWeapon;
 				Weapon weapon = null;
 				Assert.True(game.RunUntil(() => (weapon = Object.FindObjectsOfType<Weapon>().FirstOrDefault(w => w.ownerViewID == bot.photonView.viewID)) != null, 3f), "the bot did not fire its " + id);
@@ -111,7 +117,7 @@ namespace Game.Tests
 		public void ADownedBotKeepsItsWeaponUntilItIsUp()
 		{
 			using (TestGame game = new TestGame()) {
-				CharacterDirector bot = BotWithWeapon(game, Race(game));
+				CharacterDirector bot = BotWithWeapon(game);
 				WeaponID id = bot.heldWeapon;
 				bot.characterState.AttackCharacter(bot.transform.position, 3f, ReactionID.RagdollOnly, bot.transform.position);
 				Assert.Equal(CharacterLife.Dead, bot.characterState.characterLife);
