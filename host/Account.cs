@@ -27,6 +27,8 @@ namespace Host
 			Engine.RegisterPrefab("Prefabs/AccountSettingsPanel", root => {
 				AccountSettingsPanelScript panel = root.AddComponent<AccountSettingsPanelScript>();
 				panel.facebookSprite = Scenes.Part<MeshRenderer>(root.transform, "facebookSprite").gameObject;
+				panel.realNameButton = Scenes.Part<tk2dButton>(root.transform, "realNameButton");
+				panel.realNameButtonText = Scenes.Part<SpriteText>(panel.realNameButton.transform, "realNameButtonText");
 			});
 			// A button's label sits on the button, hidden with it.
 			Engine.RegisterPrefab("Prefabs/UserLoginPanel", root => {
@@ -35,11 +37,6 @@ namespace Host
 				panel.facebookButtonText = Scenes.Part<SpriteText>(panel.facebookButton.transform, "facebookButtonText");
 				panel.createButton = Scenes.Part<tk2dButton>(root.transform, "createButton");
 				panel.createButtonText = Scenes.Part<SpriteText>(panel.createButton.transform, "createButtonText");
-			});
-			Engine.RegisterPrefab("Prefabs/AccountSettingsPanel", root => {
-				AccountSettingsPanelScript panel = root.AddComponent<AccountSettingsPanelScript>();
-				panel.realNameButton = Scenes.Part<tk2dButton>(root.transform, "realNameButton");
-				panel.realNameButtonText = Scenes.Part<SpriteText>(panel.realNameButton.transform, "realNameButtonText");
 			});
 			Engine.RegisterPrefab("Prefabs/OptionsPrefab", root => {
 				OptionsPanelScript panel = root.AddComponent<OptionsPanelScript>();

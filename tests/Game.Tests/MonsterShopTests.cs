@@ -182,10 +182,10 @@ namespace Game.Tests
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
 				Assert.Equal("1", MonsterShopBuilding.instance.buildingLevelText.Text);
-				Assert.True(MonsterShopBuilding.instance.upgradeButton.Press());
+				game.PressBuildingButton("MonsterShopBuilding", "upgradeButton");
 				Yes(game, "Upgrade");
 				Hatch(game, MonsterID.Camel);
-				Assert.True(MonsterShopBuilding.instance.upgradeButton.Press());
+				game.PressBuildingButton("MonsterShopBuilding", "upgradeButton");
 				game.Run(0.5f);
 				Assert.True(UnityEngine.Object.FindObjectOfType<BuildingUpgradePanelScript>().instantButton.GetComponentInChildren<tk2dButton>().Press());
 				Yes(game, "Instant Upgrade");

@@ -7,14 +7,15 @@ namespace Game.Tests
 	/// <summary>Weapons in a race: the weapon button, each family's weapon, the hit racer's reaction, the cooldown (issue #15).</summary>
 	public class WeaponRaceTests
 	{
-		/// <summary>The first level from the map, until its racers run.</summary>
-		static RaceController Race(TestGame game)
+		/// <summary>The first level from the map, until its racers run; the bots only run unless they are driven.</summary>
+		static RaceController Race(TestGame game, bool driven = false)
 		{
 			game.StartAsNewPlayer();
 			game.Press("LevelButton0");
 			Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
 			Object.FindObjectOfType<LevelSummary>().yesButton.Press();
 			Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.Racing, 15f), "the race did not start");
+			if (!driven) TestGame.StillBots();
 			return RaceController.instance;
 		}
 
@@ -81,6 +82,48 @@ namespace Game.Tests
 				GooWeapon goo = Object.FindObjectOfType<GooWeapon>();
 				Assert.Equal(bot.characterRaceInfo.GetWeaponLevel(WeaponType.Trap), goo.weaponLevel);
 				Assert.True(goo.isSlowWeapon);
+			}
+		}
+
+		/// <summary>
+		/// The first bot of a race of driven bots to hold a weapon from an item box while it runs on foot and can be hit (the
+		/// bots mount as they fill their bars); the other bots are stilled, so that their weapons leave it be.
+		/// </summary>
+		static CharacterDirector BotWithWeapon(TestGame game)
+		{
+			RaceController race = Race(game, true);
+			CharacterDirector bot = null;
+			System.Func<CharacterDirector, bool> running = b => b.heldWeapon != WeaponID.None && b.characterState.characterLife == CharacterLife.Alive && b.characterState.invincibilityTimer <= 0f;
+			Assert.True(game.RunUntil(() => (bot = Bots(race).FirstOrDefault(running)) != null, 10f), "no bot got a weapon");
+			TestGame.StillBots(bot);
+			return bot;
+		}
+
+		[Fact]
+		public void ABotFiresTheWeaponOfAnItemBoxAtItsOwnLevel()
+		{
+			using (TestGame game = new TestGame()) {
+				CharacterDirector bot = BotWithWeapon(game);
+				WeaponID id = bot.heldWeapon;
+				Weapon weapon = null;
+				Assert.True(game.RunUntil(() => (weapon = Object.FindObjectsOfType<Weapon>().FirstOrDefault(w => w.ownerViewID == bot.photonView.viewID)) != null, 3f), "the bot did not fire its " + id);
+				Assert.Equal(WeaponID.None, bot.heldWeapon);
+				Assert.Equal(id, weapon.weaponID);
+				Assert.Equal(bot.characterRaceInfo.GetWeaponLevel(WeaponShopModel.instance.GetWeaponInfo(id).weaponType), weapon.weaponLevel);
+			}
+		}
+
+		[Fact]
+		public void ADownedBotKeepsItsWeaponUntilItIsUp()
+		{
+			using (TestGame game = new TestGame()) {
+				CharacterDirector bot = BotWithWeapon(game);
+				WeaponID id = bot.heldWeapon;
+				bot.characterState.AttackCharacter(bot.transform.position, 3f, ReactionID.RagdollOnly, bot.transform.position);
+				Assert.Equal(CharacterLife.Dead, bot.characterState.characterLife);
+				game.Run(bot.characterState.deathTimer - 0.1f);
+				Assert.Equal(id, bot.heldWeapon);
+				Assert.True(game.RunUntil(() => bot.heldWeapon == WeaponID.None, 2f), "the bot did not fire once up");
 			}
 		}
 
