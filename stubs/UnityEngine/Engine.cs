@@ -68,6 +68,16 @@ namespace UnityEngine
 			for (float t = 0; t < seconds - 1e-4f; t += step) Step(step);
 		}
 
+		/// <summary>
+		/// Waits, up to the timeout, until every WWW request has its reply: a test's frames then do not outrun the
+		/// replies of a loopback server on a busy machine.
+		/// </summary>
+		public static void AwaitRequests(int timeoutMilliseconds = 5000)
+		{
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			while (WWW.inFlight > 0 && watch.ElapsedMilliseconds < timeoutMilliseconds) System.Threading.Thread.Sleep(1);
+		}
+
 		/// <summary>One frame.</summary>
 		public static void Step(float dt)
 		{

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -33,6 +34,8 @@ namespace UnityEngine
 		byte[] body = new byte[0];
 		string err;
 		public readonly string url;
+		/// <summary>The requests whose reply is not in yet.</summary>
+		internal static int inFlight;
 		public Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
@@ -42,6 +45,7 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			Interlocked.Increment(ref inFlight);
 			task = Send(url, postData, headers);
 		}
 
@@ -71,6 +75,8 @@ namespace UnityEngine
 				if (!res.IsSuccessStatusCode) err = (int)res.StatusCode + " " + res.ReasonPhrase;
 			} catch (Exception e) {
 				err = e.InnerException != null ? e.InnerException.Message : e.Message;
+			} finally {
+				Interlocked.Decrement(ref inFlight);
 			}
 		}
 

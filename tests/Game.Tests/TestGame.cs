@@ -33,14 +33,24 @@ namespace Game.Tests
 			Engine.LoadScene("LoadingScene");
 		}
 
-		public void Run(float seconds) { Engine.Run(seconds, HostConsole.Step); }
+		/// <summary>Runs that many seconds of frames, each once the server has answered what the last one asked.</summary>
+		public void Run(float seconds)
+		{
+			for (float t = 0; t < seconds - 1e-4f; t += HostConsole.Step) Step();
+		}
+
+		static void Step()
+		{
+			Engine.AwaitRequests();
+			Engine.Step(HostConsole.Step);
+		}
 
 		/// <summary>Runs frames until the condition holds; false if it did not within the time.</summary>
 		public bool RunUntil(Func<bool> condition, float seconds = 20f)
 		{
 			for (float t = 0; t < seconds; t += HostConsole.Step) {
 				if (condition()) return true;
-				Engine.Step(HostConsole.Step);
+				Step();
 			}
 			return condition();
 		}
