@@ -368,7 +368,7 @@ public class ServerController : MonoBehaviour {
 	// Buildings: upgrade, upgrade complete, instant upgrade, speed-up             //
 	/////////////////////////////////////////////////////////////////////////////////
 	public void UpgradeWeaponShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeWeaponShop", CostParameters(WeaponShopModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeWeaponShop", CostParameters(WeaponShopModel.instance), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeWeaponShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -376,7 +376,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeWeaponShopInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
-		SendDiamondCall("UpgradeWeaponShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendDiamondCall("UpgradeWeaponShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, WeaponShopModel.instance.CurrentUpgradeXPReward);
 	}
 	
 	public void SpeedUpWeaponShop(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
@@ -384,7 +384,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeMonsterShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeMonsterShop", CostParameters(MonsterShopModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeMonsterShop", CostParameters(MonsterShopModel.instance), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeMonsterShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -392,7 +392,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeMonsterShopInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
-		SendDiamondCall("UpgradeMonsterShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendDiamondCall("UpgradeMonsterShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, MonsterShopModel.instance.CurrentUpgradeXPReward);
 	}
 	
 	public void SpeedUpMonsterShop(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
@@ -400,7 +400,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeGoldVault(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeGoldVault", CostParameters(GoldVaultModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeGoldVault", CostParameters(GoldVaultModel.instance), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeGoldVaultComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -408,7 +408,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeGoldVaultInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
-		SendDiamondCall("UpgradeGoldVaultInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendDiamondCall("UpgradeGoldVaultInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, GoldVaultModel.instance.CurrentUpgradeXPReward);
 	}
 	
 	public void SpeedUpGoldVault(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
@@ -434,7 +434,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeRingShop(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeRingShop", CostParameters(RingShopModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeRingShop", CostParameters(RingShopModel.instance), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeRingShopComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -442,7 +442,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeRingShopInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
-		SendDiamondCall("UpgradeRingShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendDiamondCall("UpgradeRingShopInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, RingShopModel.instance.CurrentUpgradeXPReward);
 	}
 	
 	public void SpeedUpRingShop(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
@@ -450,7 +450,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeAcademy(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendServerCall("UpgradeAcademy", CostParameters(AcademyModel.instance.CurrentUpgradeCost), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendServerCall("UpgradeAcademy", CostParameters(AcademyModel.instance), iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void UpgradeAcademyComplete(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -458,7 +458,7 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	public void UpgradeAcademyInstant(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
-		SendDiamondCall("UpgradeAcademyInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		SendDiamondCall("UpgradeAcademyInstant", iDiamondCost, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID, AcademyModel.instance.CurrentUpgradeXPReward);
 	}
 	
 	public void SpeedUpAcademy(int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
@@ -466,19 +466,34 @@ public class ServerController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The gold and beans the player pays for the call, by the client's own tables (the cost it charges once the call
-	/// succeeds), for the server to charge too.
+	/// What a purchase or an upgrade on the timer is by the client's own tables, for the server to keep too: the gold and
+	/// beans the player pays (charged once the call succeeds), the XP it gives (a purchase's at once, an upgrade's when it
+	/// completes) and how long the upgrade runs, in minutes as the client times it.
 	/// </summary>
-	private static Dictionary<string, object> CostParameters(Currency iCost) {
+	private static Dictionary<string, object> CostParameters(Currency iCost, float iMinutes, int iXP) {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["gold_cost"] = iCost.Gold;
 		parameters["bean_cost"] = iCost.Beans;
+		parameters["minutes"] = iMinutes;
+		parameters["xp"] = iXP;
 		return parameters;
 	}
 	
-	private void SendDiamondCall(string iCallName, int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID) {
+	private static Dictionary<string, object> CostParameters(Upgradables iItem) {
+		return CostParameters(iItem.CurrentUpgradeCost, iItem.CurrentUpgradeDuration, iItem.CurrentUpgradeXPReward);
+	}
+	
+	private static Dictionary<string, object> CostParameters(UpgradableBuildings iBuilding) {
+		return CostParameters(iBuilding.CurrentUpgradeCost, iBuilding.CurrentUpgradeDuration, iBuilding.CurrentUpgradeXPReward);
+	}
+	
+	/// <summary>
+	/// iXP is the XP an instant upgrade gives by the client's tables.
+	/// </summary>
+	private void SendDiamondCall(string iCallName, int iDiamondCost, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler, object iSenderID, int iXP = 0) {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["diamond_cost"] = iDiamondCost;
+		parameters["xp"] = iXP;
 		SendServerCall(iCallName, parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
@@ -486,7 +501,7 @@ public class ServerController : MonoBehaviour {
 	// Weapons                                                                     //
 	/////////////////////////////////////////////////////////////////////////////////
 	public void BuyWeapon(WeaponID iWeaponID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = CostParameters(WeaponShopModel.instance.GetWeaponInfo(iWeaponID).CurrentUpgradeCost);
+		Dictionary<string, object> parameters = CostParameters(WeaponShopModel.instance.GetWeaponInfo(iWeaponID));
 		parameters["weapon_type"] = (int)iWeaponID;
 		SendServerCall("BuyWeapon", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
@@ -495,7 +510,7 @@ public class ServerController : MonoBehaviour {
 	/// The sender is the weapon's WeaponID, whose upgrade cost the server charges.
 	/// </summary>
 	public void UpgradeWeapon(string iWeaponUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = CostParameters(WeaponShopModel.instance.GetWeaponInfo((WeaponID)iSenderID).CurrentUpgradeCost);
+		Dictionary<string, object> parameters = CostParameters(WeaponShopModel.instance.GetWeaponInfo((WeaponID)iSenderID));
 		parameters["weapon_id"] = iWeaponUUID;
 		SendServerCall("UpgradeWeapon", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
@@ -514,6 +529,7 @@ public class ServerController : MonoBehaviour {
 		if(weapon != null) {
 			parameters["weapon_type"] = (int)weapon.weaponID;
 			parameters["weapon_id"] = weapon.Level == 0 ? null : WeaponShopModel.instance.GetWeaponUUID(weapon.weaponID);
+			parameters["xp"] = weapon.CurrentUpgradeXPReward;
 		}
 		SendServerCall("UpgradeWeaponInstant", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
@@ -544,13 +560,13 @@ public class ServerController : MonoBehaviour {
 	// Monsters                                                                    //
 	/////////////////////////////////////////////////////////////////////////////////
 	public void BuyMonster(MonsterID iMonsterID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo(iMonsterID).CurrentUpgradeCost);
+		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo(iMonsterID));
 		parameters["monster_type"] = (int)iMonsterID;
 		SendServerCall("BuyMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void HatchMonster(MonsterID iMonsterID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo(iMonsterID).CurrentUpgradeCost);
+		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo(iMonsterID));
 		parameters["monster_type"] = (int)iMonsterID;
 		SendServerCall("HatchMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
@@ -559,7 +575,7 @@ public class ServerController : MonoBehaviour {
 	/// The sender is the monster's MonsterID, whose upgrade cost the server charges.
 	/// </summary>
 	public void UpgradeMonster(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo((MonsterID)iSenderID).CurrentUpgradeCost);
+		Dictionary<string, object> parameters = CostParameters(MonsterShopModel.instance.GetMonsterInfo((MonsterID)iSenderID));
 		parameters["monster_id"] = iMonsterUUID;
 		SendServerCall("UpgradeMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
@@ -572,11 +588,25 @@ public class ServerController : MonoBehaviour {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["monster_id"] = iMonsterUUID;
 		parameters["diamond_cost"] = iDiamondCost;
+		parameters["xp"] = ((MonsterInfo)iSenderID).CurrentUpgradeXPReward;
 		SendServerCall("UpgradeMonsterInstant", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
+	/// <summary>
+	/// The sender is the monster's MonsterID: the server takes the gems of its evolve cost (keyed as the gem counts are)
+	/// and gives the XP, as the client does.
+	/// </summary>
 	public void EvolveMonster(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		SendItemCall("EvolveMonster", "monster_id", iMonsterUUID, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+		MonsterInfo monster = MonsterShopModel.instance.GetMonsterInfo((MonsterID)iSenderID);
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters["xp"] = monster.CurrentUpgradeXPReward;
+		Dictionary<string, int> gems = new Dictionary<string, int>();
+		foreach(KeyValuePair<Gem, int> gem in monster.CurrentEvolveCost) {
+			gems[GemKey(gem.Key.color, gem.Key.level)] = gem.Value;
+		}
+		parameters["gem_cost"] = gems;
+		parameters["monster_id"] = iMonsterUUID;
+		SendServerCall("EvolveMonster", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
 	public void SelectMonster(string iMonsterUUID, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
@@ -597,7 +627,7 @@ public class ServerController : MonoBehaviour {
 	// Academy stats                                                               //
 	/////////////////////////////////////////////////////////////////////////////////
 	public void UpgradeStat(AcademyType iAcademyType, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
-		Dictionary<string, object> parameters = CostParameters(AcademyModel.instance.GetAcademyInfo(iAcademyType).CurrentUpgradeCost);
+		Dictionary<string, object> parameters = CostParameters(AcademyModel.instance.GetAcademyInfo(iAcademyType));
 		parameters["stat_type"] = (int)iAcademyType;
 		SendServerCall("UpgradeStat", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
@@ -612,6 +642,7 @@ public class ServerController : MonoBehaviour {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["stat_type"] = (int)iAcademyType;
 		parameters["diamond_cost"] = iDiamondCost;
+		parameters["xp"] = ((AcademyInfo)iSenderID).CurrentUpgradeXPReward;
 		SendServerCall("UpgradeStatInstant", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
 	}
 	
@@ -619,12 +650,20 @@ public class ServerController : MonoBehaviour {
 	// Rings                                                                       //
 	/////////////////////////////////////////////////////////////////////////////////
 	/// <summary>
-	/// The gem is sent as its key, "red_1" for a level 1 red gem, as the gem counts are keyed.
+	/// The gem is sent as its key, and the weld's duration (the gem level's weld time, in hours) in minutes.
 	/// </summary>
 	public void WeldRing(GemColor iGemColor, int iGemLevel, ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
-		parameters["gem_key"] = iGemColor.ToString().ToLowerInvariant() + "_" + iGemLevel;
+		parameters["gem_key"] = GemKey(iGemColor, iGemLevel);
+		parameters["minutes"] = RingShopModel.instance.weldTimes[iGemLevel - 1] * 60;
 		SendServerCall("WeldRing", parameters, iConnectionSuccessfulHandler, iConnectionFailedHandler, iSenderID);
+	}
+	
+	/// <summary>
+	/// "red_1" for a level 1 red gem, as the gem counts are keyed.
+	/// </summary>
+	private static string GemKey(GemColor iGemColor, int iGemLevel) {
+		return iGemColor.ToString().ToLowerInvariant() + "_" + iGemLevel;
 	}
 	
 	public void CollectRing(ConnectionSuccessfulDelegate iConnectionSuccessfulHandler, ConnectionFailedDelegate iConnectionFailedHandler = null, object iSenderID = null) {

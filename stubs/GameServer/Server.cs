@@ -26,7 +26,7 @@ namespace GameServer
 
 	/// <summary>
 	/// A bought weapon or monster, or an academy stat. upgrading is true between the upgrade call
-	/// and its completion.
+	/// and its completion; upgradedAt is when the upgrade ends and upgradeXP what its completion gives.
 	/// </summary>
 	public class Item
 	{
@@ -34,18 +34,23 @@ namespace GameServer
 		public int type;
 		public int level;
 		public bool upgrading;
+		public DateTime upgradedAt;
+		public int upgradeXP;
 	}
 
 	public class Shop
 	{
 		public int level = 1;
 		public bool upgrading;
+		public DateTime upgradedAt;
+		public int upgradeXP;
 		public DateTime lastCollected = DateTime.UtcNow;
 		public int collectedAmount;
 		public bool hatchedMonsterThisLevel;
-		// Ring shop: the ring welding or waiting in the shop slot, and whether it is still welding.
+		// Ring shop: the ring welding or waiting in the shop slot, whether it is still welding, and until when.
 		public string weldingRing;
 		public bool welding;
+		public DateTime weldedAt;
 	}
 
 	public class Ring
@@ -222,11 +227,11 @@ namespace GameServer
 			case "ReportRaceResult": return ReportRaceResult(player, request);
 
 			// Buildings
-			case "UpgradeWeaponShop": return Charge(player, request, UpgradeShop(player, "weapon_shop"));
-			case "UpgradeMonsterShop": return Charge(player, request, UpgradeShop(player, "monster_shop"));
-			case "UpgradeRingShop": return Charge(player, request, UpgradeShop(player, "ring_shop"));
-			case "UpgradeAcademy": return Charge(player, request, UpgradeShop(player, "academy"));
-			case "UpgradeGoldVault": return Charge(player, request, UpgradeShop(player, "gold_vault"));
+			case "UpgradeWeaponShop": return Charge(player, request, UpgradeShop(player, "weapon_shop", request));
+			case "UpgradeMonsterShop": return Charge(player, request, UpgradeShop(player, "monster_shop", request));
+			case "UpgradeRingShop": return Charge(player, request, UpgradeShop(player, "ring_shop", request));
+			case "UpgradeAcademy": return Charge(player, request, UpgradeShop(player, "academy", request));
+			case "UpgradeGoldVault": return Charge(player, request, UpgradeShop(player, "gold_vault", request));
 			case "UpgradeWeaponShopComplete": return UpgradeShopComplete(player, "weapon_shop");
 			case "UpgradeMonsterShopComplete": return UpgradeShopComplete(player, "monster_shop");
 			case "UpgradeRingShopComplete": return UpgradeShopComplete(player, "ring_shop");
@@ -246,8 +251,8 @@ namespace GameServer
 
 			// Weapons
 			case "BuyWeapon": return Charge(player, request, BuyItem(player.weapons, Int(request, "weapon_type"), "weapon_id"));
-			case "UpgradeWeapon": return Charge(player, request, UpgradeItem(FindItem(player.weapons, Str(request, "weapon_id"))));
-			case "UpgradeWeaponComplete": return UpgradeItemComplete(FindItem(player.weapons, Str(request, "weapon_id")));
+			case "UpgradeWeapon": return Charge(player, request, UpgradeItem(FindItem(player.weapons, Str(request, "weapon_id")), request));
+			case "UpgradeWeaponComplete": return UpgradeItemComplete(player, FindItem(player.weapons, Str(request, "weapon_id")));
 			case "UpgradeWeaponInstant": return UpgradeWeaponInstant(player, request);
 			case "EquipWeapon":
 				FindItem(player.weapons, Str(request, "weapon_id"));
@@ -266,18 +271,24 @@ namespace GameServer
 			case "HatchMonster":
 				player.shops["monster_shop"].hatchedMonsterThisLevel = true;
 				return Charge(player, request, BuyItem(player.monsters, Int(request, "monster_type"), "monster_id"));
-			case "UpgradeMonster": return Charge(player, request, UpgradeItem(FindItem(player.monsters, Str(request, "monster_id"))));
-			case "UpgradeMonsterComplete": return UpgradeItemComplete(FindItem(player.monsters, Str(request, "monster_id")));
+			case "UpgradeMonster": return Charge(player, request, UpgradeItem(FindItem(player.monsters, Str(request, "monster_id")), request));
+			case "UpgradeMonsterComplete": return UpgradeItemComplete(player, FindItem(player.monsters, Str(request, "monster_id")));
 			case "UpgradeMonsterInstant":
 				Item instant = FindItem(player.monsters, Str(request, "monster_id"));
 				instant.upgrading = true;
-				UpgradeItemComplete(instant);
+				instant.upgradeXP = Int(request, "xp");
+				UpgradeItemComplete(player, instant);
 				Dictionary<string, object> instantReply = ChargeDiamonds(player, request);
 				instantReply["level"] = instant.level;
 				return instantReply;
 			case "EvolveMonster":
 				Item monster = FindItem(player.monsters, Str(request, "monster_id"));
 				monster.level++;
+				foreach (KeyValuePair<string, object> gem in (Dictionary<string, object>)request["gem_cost"])
+				{
+					player.gems[gem.Key] = Math.Max(player.gems[gem.Key] - Convert.ToInt32(gem.Value), 0);
+				}
+				AddXP(player, Int(request, "xp"));
 				return Reply("level", monster.level);
 			case "SelectMonster":
 				FindItem(player.monsters, Str(request, "monster_id"));
@@ -293,8 +304,8 @@ namespace GameServer
 				return new Dictionary<string, object>();
 
 			// Academy stats
-			case "UpgradeStat": return Charge(player, request, UpgradeItem(FindStat(player, Int(request, "stat_type"))));
-			case "UpgradeStatComplete": return UpgradeItemComplete(FindStat(player, Int(request, "stat_type")));
+			case "UpgradeStat": return Charge(player, request, UpgradeItem(FindStat(player, Int(request, "stat_type")), request));
+			case "UpgradeStatComplete": return UpgradeItemComplete(player, FindStat(player, Int(request, "stat_type")));
 			case "UpgradeStatInstant": return UpgradeStatInstant(player, request);
 
 			// Rings
@@ -612,14 +623,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// upgraded_at is null: the server does not know how long an upgrade takes (the client's
-		/// tables do), so it never reports an end time.
+		/// upgraded_at is the end of the running upgrade, else null.
 		/// </summary>
 		Dictionary<string, object> ShopState(string name, Shop shop)
 		{
 			Dictionary<string, object> state = new Dictionary<string, object>();
 			state["level"] = shop.level;
-			state["upgraded_at"] = null;
+			state["upgraded_at"] = shop.upgrading ? Time(shop.upgradedAt) : null;
 			if (name == "monster_shop" || name == "gold_vault")
 			{
 				state["last_collected"] = Time(shop.lastCollected);
@@ -632,7 +642,7 @@ namespace GameServer
 			if (name == "ring_shop")
 			{
 				state["welding_ring"] = shop.weldingRing;
-				state["welded_at"] = null;
+				state["welded_at"] = shop.welding ? Time(shop.weldedAt) : null;
 			}
 			return state;
 		}
@@ -646,7 +656,7 @@ namespace GameServer
 				state["id"] = item.id;
 				state["type"] = item.type;
 				state["level"] = item.level;
-				state["upgraded_at"] = null;
+				state["upgraded_at"] = item.upgrading ? Time(item.upgradedAt) : null;
 				states.Add(state);
 			}
 			return states;
@@ -677,12 +687,14 @@ namespace GameServer
 		/// <summary>
 		/// Once the call's answer is made (a refused call charges nothing), takes the gold and beans the request names: the
 		/// cost the client charges by its own tables. Neither stops at zero, as a purchase may come in before the diamond
-		/// purchase (SpendDiamonds) that buys its gold.
+		/// purchase (SpendDiamonds) that buys its gold. A purchase gives its XP at once; an upgrade on the timer (its
+		/// answer has upgraded_at) keeps it for its completion.
 		/// </summary>
 		static Dictionary<string, object> Charge(Player player, Dictionary<string, object> request, Dictionary<string, object> reply)
 		{
 			player.gold -= Int(request, "gold_cost");
 			player.beans -= Int(request, "bean_cost");
+			AddXP(player, reply.ContainsKey("upgraded_at") ? 0 : Int(request, "xp"));
 			return reply;
 		}
 
@@ -746,13 +758,15 @@ namespace GameServer
 		// Buildings and items
 		/////////////////////////////////////////////////////////////////////////
 		/// <summary>
-		/// An empty upgraded_at tells the client to time the upgrade from its own tables.
+		/// The upgrade ends after the minutes the request names (the client's tables time it) and keeps its XP.
 		/// </summary>
-		static Dictionary<string, object> UpgradeShop(Player player, string name)
+		static Dictionary<string, object> UpgradeShop(Player player, string name, Dictionary<string, object> request)
 		{
 			Shop shop = player.shops[name];
 			shop.upgrading = true;
-			Dictionary<string, object> reply = Reply("upgraded_at", "");
+			shop.upgradedAt = EndTime(request);
+			shop.upgradeXP = Int(request, "xp");
+			Dictionary<string, object> reply = Reply("upgraded_at", Time(shop.upgradedAt));
 			reply["level"] = shop.level;
 			return reply;
 		}
@@ -765,6 +779,7 @@ namespace GameServer
 			Shop shop = player.shops[name];
 			if (shop.upgrading)
 			{
+				AddXP(player, shop.upgradeXP);
 				LevelUp(shop);
 			}
 			return Reply("level", shop.level);
@@ -774,6 +789,7 @@ namespace GameServer
 		{
 			Shop shop = player.shops[name];
 			LevelUp(shop);
+			AddXP(player, Int(request, "xp"));
 			Dictionary<string, object> reply = ChargeDiamonds(player, request);
 			reply["level"] = shop.level;
 			return reply;
@@ -825,20 +841,26 @@ namespace GameServer
 			return stat;
 		}
 
-		static Dictionary<string, object> UpgradeItem(Item item)
+		/// <summary>
+		/// The upgrade ends after the minutes the request names (the client's tables time it) and keeps its XP.
+		/// </summary>
+		static Dictionary<string, object> UpgradeItem(Item item, Dictionary<string, object> request)
 		{
 			item.upgrading = true;
-			Dictionary<string, object> reply = Reply("upgraded_at", "");
+			item.upgradedAt = EndTime(request);
+			item.upgradeXP = Int(request, "xp");
+			Dictionary<string, object> reply = Reply("upgraded_at", Time(item.upgradedAt));
 			reply["level"] = item.level;
 			return reply;
 		}
 
-		static Dictionary<string, object> UpgradeItemComplete(Item item)
+		static Dictionary<string, object> UpgradeItemComplete(Player player, Item item)
 		{
 			if (item.upgrading)
 			{
 				item.level++;
 				item.upgrading = false;
+				AddXP(player, item.upgradeXP);
 			}
 			return Reply("level", item.level);
 		}
@@ -855,12 +877,14 @@ namespace GameServer
 			{
 				weapon = FindItem(player.weapons, Str(request, "weapon_id"));
 				weapon.upgrading = true;
-				UpgradeItemComplete(weapon);
+				weapon.upgradeXP = Int(request, "xp");
+				UpgradeItemComplete(player, weapon);
 			}
 			else
 			{
 				boughtID = (string)BuyItem(player.weapons, Int(request, "weapon_type"), "weapon_id")["weapon_id"];
 				weapon = FindItem(player.weapons, boughtID);
+				AddXP(player, Int(request, "xp"));
 			}
 			Dictionary<string, object> reply = ChargeDiamonds(player, request);
 			reply["level"] = weapon.level;
@@ -875,6 +899,7 @@ namespace GameServer
 		{
 			Item stat = FindStat(player, Int(request, "stat_type"));
 			stat.level++;
+			AddXP(player, Int(request, "xp"));
 			Dictionary<string, object> reply = ChargeDiamonds(player, request);
 			reply["level"] = stat.level;
 			return reply;
@@ -929,8 +954,7 @@ namespace GameServer
 		// Rings
 		/////////////////////////////////////////////////////////////////////////
 		/// <summary>
-		/// Uses seven gems of the key and makes a ring with one stat. welded_at is empty, so the
-		/// client times the weld itself.
+		/// Uses seven gems of the key and makes a ring with one stat; the weld ends after the minutes the request names.
 		/// </summary>
 		Dictionary<string, object> WeldRing(Player player, Dictionary<string, object> request)
 		{
@@ -951,9 +975,10 @@ namespace GameServer
 			Shop shop = player.shops["ring_shop"];
 			shop.weldingRing = ring.id;
 			shop.welding = true;
+			shop.weldedAt = EndTime(request);
 
 			Dictionary<string, object> reply = Reply("ring", RingState(ring));
-			reply["welded_at"] = "";
+			reply["welded_at"] = Time(shop.weldedAt);
 			return reply;
 		}
 
@@ -1017,6 +1042,14 @@ namespace GameServer
 		static string Time(DateTime time)
 		{
 			return time.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// The end of an upgrade or weld that runs the minutes the request names.
+		/// </summary>
+		static DateTime EndTime(Dictionary<string, object> request)
+		{
+			return DateTime.UtcNow.AddMinutes(request.ContainsKey("minutes") ? Convert.ToDouble(request["minutes"], CultureInfo.InvariantCulture) : 0);
 		}
 
 		static Dictionary<string, object> Reply(string key, object value)

@@ -45,7 +45,8 @@ namespace Game.Tests
 				Assert.True(game.RunUntil(() => AcademyModel.instance.upgradingStat == AcademyType.TopSpeed));
 				Assert.Equal(before.Gold - 200, PlayerModel.instance.playerCurrency.Gold);
 				Assert.Equal(before.Beans - 50, PlayerModel.instance.playerCurrency.Beans);
-				Assert.Contains("timerText: \"5", HostConsole.Look());
+				// The end is the server's, whose clock the game's reads a moment behind or ahead.
+				Assert.Matches("timerText: \"(5\\d|1m 0)s\"", HostConsole.Look());
 
 				game.Run(55f);
 				Assert.Equal(0, AcademyModel.instance.GetAcademyLevel(AcademyType.TopSpeed));

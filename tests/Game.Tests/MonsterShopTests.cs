@@ -140,11 +140,14 @@ namespace Game.Tests
 		[Fact]
 		public void AMonsterEvolvesAtItsStageCapWithItsGemsAndNotBefore()
 		{
-			using (TestGame game = new TestGame()) {
+			// The server's record holds the gems (its start setting).
+			Environment.SetEnvironmentVariable("GAME_SERVER_START_GEMS", "red_1=3");
+			TestGame game;
+			try { game = new TestGame(); } finally { Environment.SetEnvironmentVariable("GAME_SERVER_START_GEMS", null); }
+			using (game) {
 				game.StartAsNewPlayer();
 				Hatch(game, MonsterID.Camel);
 				MonsterInfo bigFoot = Shop.GetMonsterInfo(MonsterID.BigFoot);
-				RingShopModel.instance.AddGem(GemColor.Red, 1, 3);
 				Assert.False(Shop.EvolveMonster(MonsterID.BigFoot));
 				while (bigFoot.Level < 10) InstantUpgrade(game, MonsterID.BigFoot);
 				Assert.Equal(0, bigFoot.Evolution);
@@ -157,6 +160,14 @@ namespace Game.Tests
 				Assert.Equal(0, RingShopModel.instance.GetGemCount(GemColor.Red, 1));
 				Assert.Equal(10, bigFoot.CurrentEvolutionStarRequired);
 				Assert.Equal(20, bigFoot.CurrentEvolutionMaxLevel);
+
+				// A second start takes the server's record: the gems spent, the XP of the hatch, the upgrades and the evolve.
+				int xp = PlayerModel.instance.currentXP;
+				game.Start();
+				Assert.True(game.RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced && Shop.MonsterSynced), "no second start");
+				Assert.Equal(11, Shop.GetMonsterLevel(MonsterID.BigFoot));
+				Assert.Equal(0, RingShopModel.instance.GetGemCount(GemColor.Red, 1));
+				Assert.Equal(xp, PlayerModel.instance.currentXP);
 			}
 		}
 

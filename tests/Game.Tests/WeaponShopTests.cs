@@ -137,8 +137,15 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A start with the same save, which takes the server's record.</summary>
+		static void StartAgain(TestGame game)
+		{
+			game.Start();
+			Assert.True(game.RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced), "no second start");
+		}
+
 		[Fact]
-		public void ThePurchaseAndTheUpgradeAreChargedOnTheServerToo()
+		public void ThePurchaseAndTheRunningUpgradeAreKeptOnTheServerToo()
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
@@ -146,11 +153,17 @@ namespace Game.Tests
 				Choose(game, "WeakProjectile1", "upgradeButton");
 				game.Press(UpgradePanel + "upgradeButton/UpgradeButton(Clone)");
 				Assert.True(game.RunUntil(() => Shop.upgradingWeapon == WeaponID.Spear), "the upgrade did not start");
-				// A second start with the same save takes the server's record.
-				game.Start();
-				Assert.True(game.RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced), "no second start");
+				StartAgain(game);
 				Assert.Equal(700, Purse.Gold);
 				Assert.Equal(940, Purse.Beans);
+				Assert.Equal(5, PlayerModel.instance.currentXP);
+				// The upgrade still runs, and completes on its timer.
+				Assert.True(game.RunUntil(() => Shop.upgradingWeapon == WeaponID.Spear && Shop.Busy, 5f), "the upgrade does not run after the second start");
+				Assert.True(game.RunUntil(() => Spear.Level == 2, 15f), "the upgrade did not complete");
+				Assert.Equal(15, PlayerModel.instance.currentXP);
+				StartAgain(game);
+				Assert.Equal(2, Spear.Level);
+				Assert.Equal(15, PlayerModel.instance.currentXP);
 			}
 		}
 
