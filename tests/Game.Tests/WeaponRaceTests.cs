@@ -105,8 +105,10 @@ namespace Game.Tests
 			using (TestGame game = new TestGame()) {
 				CharacterDirector bot = BotWithWeapon(game);
 				WeaponID id = bot.heldWeapon;
+				// A weapon it fired before (a boost lives on while it lasts) is not this one.
+				Weapon[] before = Object.FindObjectsOfType<Weapon>();
 				Weapon weapon = null;
-				Assert.True(game.RunUntil(() => (weapon = Object.FindObjectsOfType<Weapon>().FirstOrDefault(w => w.ownerViewID == bot.photonView.viewID)) != null, 3f), "the bot did not fire its " + id);
+				Assert.True(game.RunUntil(() => (weapon = Object.FindObjectsOfType<Weapon>().FirstOrDefault(w => w.ownerViewID == bot.photonView.viewID && !before.Contains(w))) != null, 3f), "the bot did not fire its " + id);
 				Assert.Equal(WeaponID.None, bot.heldWeapon);
 				Assert.Equal(id, weapon.weaponID);
 				Assert.Equal(bot.characterRaceInfo.GetWeaponLevel(WeaponShopModel.instance.GetWeaponInfo(id).weaponType), weapon.weaponLevel);
