@@ -17,6 +17,7 @@ namespace Host
 		{
 			Engine.RegisterPrefab("Prefabs/ChangeAvatarPanel", root => {
 				ChangeAvatarPanelScript panel = root.AddComponent<ChangeAvatarPanelScript>();
+				CreationButtons(panel);
 				panel.avatars = new tk2dButton[AVATAR_COUNT];
 				for (int i = 0; i < AVATAR_COUNT; i++) {
 					panel.avatars[i] = Scenes.Part<tk2dButton>(root.transform, "avatar" + (i + 1));
@@ -24,6 +25,8 @@ namespace Host
 				// The Facebook picture's sprite is shown and hidden, and its material takes the picture.
 				panel.fbSprite = Scenes.Part<MeshRenderer>(root.transform, "fbSprite").gameObject;
 			});
+			Engine.RegisterPrefab("Prefabs/ChangeEmailPanel", root => CreationButtons(root.AddComponent<ChangeEmailPanelScript>()));
+			Engine.RegisterPrefab("Prefabs/ChangePasswordPanel", root => CreationButtons(root.AddComponent<ChangePasswordPanelScript>()));
 			Engine.RegisterPrefab("Prefabs/AccountSettingsPanel", root => {
 				AccountSettingsPanelScript panel = root.AddComponent<AccountSettingsPanelScript>();
 				panel.facebookSprite = Scenes.Part<MeshRenderer>(root.transform, "facebookSprite").gameObject;
@@ -68,6 +71,17 @@ namespace Host
 				panel.facebookLabel = Scenes.Part<SpriteText>(row, "facebookLabel");
 				panel.facebookText = Scenes.Part<SpriteText>(row, "facebookText");
 			});
+		}
+
+		/// <summary>Back and Skip belong to account creation: hidden until SetAccountCreationMode shows them, each with its label on it.</summary>
+		static void CreationButtons(AlertPanelScript panel)
+		{
+			foreach (string name in new[] { "backButton", "skipButton" }) {
+				tk2dButton button = Scenes.Part<tk2dButton>(panel.transform, name);
+				panel.GetType().GetField(name).SetValue(panel, button);
+				panel.GetType().GetField(name + "Text").SetValue(panel, Scenes.Part<SpriteText>(button.transform, name + "Text"));
+				button.gameObject.SetActive(false);
+			}
 		}
 
 		/// <summary>The replay button is a button itself; the feedback button sits in a container that slides out.</summary>

@@ -23,9 +23,6 @@ namespace Host
 			// #7 account and options
 			{ "Prefabs/AccountSettingsPanel", typeof(AccountSettingsPanelScript) },
 			{ "Prefabs/ChangeUsernamePanel", typeof(ChangeUsernamePanelScript) },
-			{ "Prefabs/ChangePasswordPanel", typeof(ChangePasswordPanelScript) },
-			{ "Prefabs/ChangeEmailPanel", typeof(ChangeEmailPanelScript) },
-			{ "Prefabs/ChangeAvatarPanel", typeof(ChangeAvatarPanelScript) },
 			{ "Prefabs/OptionsPrefab", typeof(OptionsPanelScript) },
 			// #8 town
 			{ "Prefabs/EnergyPackEarnedPanel", typeof(EnergyPackEarnedPanelScript) },

@@ -200,7 +200,8 @@ namespace Game.Tests
 				Assert.Equal("racer_one", GameObject.Find("HUD/AccountSettingsPanel(Clone)/usernameText").GetComponent<SpriteText>().Text);
 				Press(game, "AccountSettingsPanel", "avatarButton");
 				Assert.Equal(1, ChangeAvatarPanelScript.tempAvatarID);
-				Assert.Null(GameObject.Find("HUD/ChangeAvatarPanel(Clone)/fbButton"));
+				// Back and Skip belong to account creation, not to a change from the settings.
+				foreach (string button in new[] { "fbButton", "backButton", "skipButton" }) Assert.Null(GameObject.Find("HUD/ChangeAvatarPanel(Clone)/" + button));
 				Press(game, "ChangeAvatarPanel", "yesButton");
 				Assert.True(game.RunUntil(() => GameObject.Find("HUD/ChangeAvatarPanel(Clone)") == null));
 				Assert.Equal(1, ServerPlayer(game).GetProperty("avatar_id").GetInt32());
