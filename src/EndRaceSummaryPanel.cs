@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// given: XP for each star collected and, for a win on a campaign stage, the stage's prize. The
 /// result goes to the game server, which keeps it with the place's league points; its answer shows
 /// the points and fills the HUD's star chest and energy pack boxes.
-/// Continue goes back to the map; retry runs the same race again.
+/// Continue goes back to the map; retry runs the same race again (the summary stays when it is refused).
 /// </summary>
 public class EndRaceSummaryPanel : MonoBehaviour
 {
@@ -165,7 +165,7 @@ public class EndRaceSummaryPanel : MonoBehaviour
 	private void RetryButtonHandler(tk2dButton iButton)
 	{
 		SoundController.instance.PlaySound(SoundEnum.TapButton1);
-		gameObject.SetActive(false);
-		GameController.instance.ReplayRace();
+		// Refused (not enough energy), the race's summary stays with its Continue.
+		gameObject.SetActive(!GameController.instance.ReplayRace());
 	}
 }

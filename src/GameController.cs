@@ -164,29 +164,26 @@ public class GameController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The race just run, once more.
+	/// The race just run, once more; false when it was not started.
 	/// </summary>
-	public void ReplayRace()
+	public bool ReplayRace()
 	{
-		if (lastRaceSettings != null)
-		{
-			StartRace(lastRaceSettings);
-		}
+		return lastRaceSettings != null && StartRace(lastRaceSettings);
 	}
 
 	/// <summary>
-	/// Refused when the player lacks the energy the race costs (spent when its countdown starts).
+	/// Refused (false) when the player lacks the energy the race costs (spent when its countdown starts).
 	/// A race still showing is ended first (back to the map); RoomController then loads the new
 	/// one, offline or through a room.
 	/// </summary>
-	private void StartRace(RaceSettings iRaceSettings)
+	private bool StartRace(RaceSettings iRaceSettings)
 	{
 		if (EnergyController.instance.CurrentEnergy < EnergyController.GetEnergyRequired(iRaceSettings.type))
 		{
 			LocalizationModel localizationModel = LocalizationModel.instance;
 			PanelModel.instance.CreateAlertPanel(localizationModel.GetLocalizedString("NOT_ENOUGH_RESOURCES"),
 				localizationModel.GetLocalizedString("NOT_ENOUGH_ENERGY"));
-			return;
+			return false;
 		}
 		if (GameModel.isTestMode)
 		{
@@ -199,5 +196,6 @@ public class GameController : MonoBehaviour
 		currentRaceSettings = iRaceSettings;
 		lastRaceSettings = iRaceSettings;
 		RoomController.instance.JoinRace(iRaceSettings);
+		return true;
 	}
 }

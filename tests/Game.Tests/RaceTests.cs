@@ -185,7 +185,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ContinueReturnsToTheMapWhereNextRaceOpensTheLevelAndRetryRunsTheRaceAgain()
+		public void ContinueReturnsToTheMapWhereNextRaceOpensTheLevelAndRetryRunsTheRaceAgainOrWithoutEnergyKeepsTheSummary()
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
@@ -196,6 +196,10 @@ namespace Game.Tests
 				Assert.Equal(4, RaceController.instance.characterList.Count);
 
 				Assert.True(RaceToSummary(game));
+				Assert.True(EnergyController.instance.TrySpendEnergy(EnergyController.instance.CurrentEnergy));
+				EndRaceSummaryPanel.instance.retryButton.Press();
+				game.Run(0.5f);
+				Assert.True(EndRaceSummaryPanel.instance.gameObject.activeSelf, "a refused retry hid the summary");
 				EndRaceSummaryPanel.instance.continueButton.Press();
 				Assert.True(game.RunUntil(() => GameController.currentGameState == GameState.Map, 2f), "continue did not return to the map");
 				Assert.Null(StageController.instance.currentStage);
