@@ -132,8 +132,10 @@ namespace Host
 			EndRaceSummaryPanel summary = Scenes.Part<EndRaceSummaryPanel>(hud, "EndRaceSummaryPanel");
 			summary.continueButton = Scenes.Part<tk2dButton>(summary.transform, "raceContinueButton");
 			summary.retryButton = Scenes.Part<tk2dButton>(summary.transform, "raceRetryButton");
-			summary.starsRewardBox = hud.Find("StarsRewardBox").GetComponent<StarsRewardBoxScript>();
-			summary.energyPackRewardBox = hud.Find("EnergyPackRewardBox").GetComponent<EnergyPackRewardBoxScript>();
+			// Its reward boxes, shown and hidden with it: the energy pack parts and the star bar with its chest.
+			summary.energyPackRewardBox = Scenes.Part<EnergyPackRewardBoxScript>(summary.transform, "EnergyPackRewardBox");
+			summary.starsRewardBox = Scenes.Part<StarsRewardBoxScript>(summary.transform, "StarsRewardBox");
+			summary.starsRewardBox.treasureChestPanel = Scenes.Part<TreasureChestPanel>(summary.starsRewardBox.transform, "TreasureChestPanel");
 			Scenes.Part<NextRaceButton>(hud, "NextRaceButton");
 			Scenes.Part<RespawnTime>(models, "RespawnTime");
 

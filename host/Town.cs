@@ -51,11 +51,6 @@ namespace Host
 			Customization.Wire(customization);
 			Building<AchievementBuilding, TownPanel>(town.transform, "Achievement", BuildingID.Achievement, hud);
 			Scenes.Part<WalkingCharacters>(town.transform, "WalkingCharacters").townCharacterPrefab = Resources.Load("Prefabs/TownCharacter") as GameObject;
-
-			// The race summary's reward boxes: the energy pack parts and the star bar with its chest.
-			Scenes.Part<EnergyPackRewardBoxScript>(hud, "EnergyPackRewardBox");
-			StarsRewardBoxScript starsBox = Scenes.Part<StarsRewardBoxScript>(hud, "StarsRewardBox");
-			starsBox.treasureChestPanel = Scenes.Part<TreasureChestPanel>(starsBox.transform, "TreasureChestPanel");
 		}
 
 		/// <summary>A building with its panel (on the HUD), bubble, timer and buttons.</summary>

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// it crossed in; once the podium has settled the final place (FinalizePosition) the rewards are
 /// given: XP for each star collected and, for a win on a campaign stage, the stage's prize. The
 /// result goes to the game server, which keeps it with the place's league points; its answer shows
-/// the points and fills the HUD's star chest and energy pack boxes.
+/// the points and fills its star chest and energy pack boxes.
 /// Continue goes back to the map; retry runs the same race again (the summary stays when it is refused).
 /// </summary>
 public class EndRaceSummaryPanel : MonoBehaviour

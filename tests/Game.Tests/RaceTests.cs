@@ -203,6 +203,7 @@ namespace Game.Tests
 				EndRaceSummaryPanel.instance.continueButton.Press();
 				Assert.True(game.RunUntil(() => GameController.currentGameState == GameState.Map, 2f), "continue did not return to the map");
 				Assert.Null(StageController.instance.currentStage);
+				Assert.False(EndRaceSummaryPanel.instance.starsRewardBox.gameObject.activeInHierarchy || EndRaceSummaryPanel.instance.energyPackRewardBox.gameObject.activeInHierarchy, "the reward boxes stay after the summary");
 
 				Object.FindObjectOfType<NextRaceButton>().button.Press();
 				Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null, 2f), "next race did not open the level");

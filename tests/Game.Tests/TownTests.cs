@@ -191,7 +191,8 @@ namespace Game.Tests
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
 				// A race summary: 50 parts on top of 80 make a pack and leave 30.
-				EnergyPackRewardBoxScript box = UnityEngine.Object.FindObjectOfType<EnergyPackRewardBoxScript>();
+				EndRaceSummaryPanel.instance.ShowRaceSummaryPanel(1, 0);
+				EnergyPackRewardBoxScript box = EndRaceSummaryPanel.instance.energyPackRewardBox;
 				box.StartCoroutine(box.DoPartsRewardsAnimation(80, 30, 50));
 				game.Press("collectButton");
 				Assert.Equal(1, EnergyController.instance.energyPack);
@@ -212,7 +213,8 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				StarsRewardBoxScript box = UnityEngine.Object.FindObjectOfType<StarsRewardBoxScript>();
+				EndRaceSummaryPanel.instance.ShowRaceSummaryPanel(1, 5);
+				StarsRewardBoxScript box = EndRaceSummaryPanel.instance.starsRewardBox;
 				int full = PlayerModel.instance.GetRolloverStarsRequiredForChest();
 				bool done = false;
 				box.StartCoroutine(Then(box.DoStarRewardsAnimation(full - 2, 3, 5, new List<object> { "red_2" }), () => done = true));
