@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name;
+		public virtual string name { get; set; }
 		internal bool destroyed;
 		static int lastID;
 		internal readonly int id = ++lastID;
@@ -209,7 +209,9 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		GameObject owner;
-		internal void Attach(GameObject go) { owner = go; name = go.name; }
+		internal void Attach(GameObject go) { owner = go; }
+		// As in Unity, a component's name is its object's (a clone's "(Clone)" too).
+		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
