@@ -185,7 +185,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ContinueReturnsToTheMapWhereNextRaceOpensTheLevelAndRetryRunsTheRaceAgain()
+		public void ContinueReturnsToTheMapWhereNextRaceOpensTheLevelAndRetryRunsTheRaceAgainOrWithoutEnergyKeepsTheSummary()
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
@@ -196,9 +196,14 @@ namespace Game.Tests
 				Assert.Equal(4, RaceController.instance.characterList.Count);
 
 				Assert.True(RaceToSummary(game));
+				Assert.True(EnergyController.instance.TrySpendEnergy(EnergyController.instance.CurrentEnergy));
+				EndRaceSummaryPanel.instance.retryButton.Press();
+				game.Run(0.5f);
+				Assert.True(EndRaceSummaryPanel.instance.gameObject.activeSelf, "a refused retry hid the summary");
 				EndRaceSummaryPanel.instance.continueButton.Press();
 				Assert.True(game.RunUntil(() => GameController.currentGameState == GameState.Map, 2f), "continue did not return to the map");
 				Assert.Null(StageController.instance.currentStage);
+				Assert.False(EndRaceSummaryPanel.instance.starsRewardBox.gameObject.activeInHierarchy || EndRaceSummaryPanel.instance.energyPackRewardBox.gameObject.activeInHierarchy, "the reward boxes stay after the summary");
 
 				Object.FindObjectOfType<NextRaceButton>().button.Press();
 				Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null, 2f), "next race did not open the level");
