@@ -135,7 +135,15 @@ namespace Host
 			// Its reward boxes, shown and hidden with it: the energy pack parts and the star bar with its chest.
 			summary.energyPackRewardBox = Scenes.Part<EnergyPackRewardBoxScript>(summary.transform, "EnergyPackRewardBox");
 			summary.starsRewardBox = Scenes.Part<StarsRewardBoxScript>(summary.transform, "StarsRewardBox");
-			summary.starsRewardBox.treasureChestPanel = Scenes.Part<TreasureChestPanel>(summary.starsRewardBox.transform, "TreasureChestPanel");
+			TreasureChestPanel chest = Scenes.Part<TreasureChestPanel>(summary.starsRewardBox.transform, "TreasureChestPanel");
+			summary.starsRewardBox.treasureChestPanel = chest;
+			// The chest's parts sit in its panel, hidden with it.
+			chest.panel = Scenes.Child(chest.transform, "panel");
+			chest.chestSprite = Scenes.Part<tk2dSprite>(chest.panel.transform, "chestSprite");
+			chest.titleText = Scenes.Part<SpriteText>(chest.panel.transform, "titleText");
+			chest.rewardText = Scenes.Part<SpriteText>(chest.panel.transform, "rewardText");
+			chest.gemIcon = Scenes.Part<tk2dSprite>(chest.panel.transform, "gemIcon");
+			chest.closeButton = Scenes.Part<tk2dButton>(chest.panel.transform, "closeButton");
 			Scenes.Part<NextRaceButton>(hud, "NextRaceButton");
 			Scenes.Part<RespawnTime>(models, "RespawnTime");
 

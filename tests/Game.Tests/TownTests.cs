@@ -223,6 +223,7 @@ namespace Game.Tests
 				Assert.Equal("Red Gem Lv.2", chest.rewardText.Text);
 				Tap(game, chest.closeButton);
 				Assert.False(chest.panel.activeSelf);
+				Assert.False(chest.rewardText.gameObject.activeInHierarchy);
 				Assert.True(game.RunUntil(() => done, 1f));
 			}
 		}
