@@ -45,6 +45,8 @@ namespace Game.Tests
 			PressIn(game, "ringInfoBox/weldingRingBox/speedUpButtonTransform");
 			Confirm(game);
 			Assert.True(game.RunUntil(() => Shop.weldingRing == null && !Shop.Busy), "the weld did not finish");
+			// The game drops a call repeated within ServerVarsModel.minSecondToMakeSameServerCall of real time, as a next weld's would be.
+			System.Threading.Thread.Sleep((int)(ServerVarsModel.minSecondToMakeSameServerCall * 1000) + 50);
 			return ring;
 		}
 
