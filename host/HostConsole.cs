@@ -155,7 +155,7 @@ namespace Host
 		{
 			if (!t.gameObject.activeInHierarchy || !OnScreen(t.position)) return;
 			SpriteText text = t.GetComponent<SpriteText>();
-			if (text != null && text.enabled && !string.IsNullOrEmpty(text.Text)) lines.Add(t.name + ": \"" + text.PlainText.Replace("\n", " / ") + "\"");
+			if (text != null && text.enabled && text.color.a > 0f && !string.IsNullOrEmpty(text.Text)) lines.Add(t.name + ": \"" + text.PlainText.Replace("\n", " / ") + "\"");
 			tk2dUITextInput input = t.GetComponent<tk2dUITextInput>();
 			if (input != null && input.enabled) lines.Add("input " + t.name + ": \"" + input.Text + "\"");
 			tk2dButton button = t.GetComponent<tk2dButton>();
