@@ -77,11 +77,30 @@ namespace UnityEngine
 		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
 		public Vector3 velocity { get; private set; }
 
-		/// <summary>Moves by motion, stopping at the faces of solid colliders: x first, then y, then z.</summary>
+		bool Blocks(Collider other) { return !other.isTrigger && other.gameObject != gameObject && other.Active && !Physics.Ignored(this, other); }
+
+		/// <summary>
+		/// Moves by motion, stopping at the faces of solid colliders: x first, then y, then z. A controller that starts
+		/// inside a solid collider (put there, as a respawn may put it a little into the ground) is first pushed out of it
+		/// the shortest way, as the engine's controller recovers from an overlap, not stopped at a far face of it.
+		/// </summary>
 		public CollisionFlags Move(Vector3 motion)
 		{
 			Vector3 start = transform.position;
 			CollisionFlags flags = CollisionFlags.None;
+			foreach (Collider other in Physics.All()) {
+				Bounds mine = bounds, b = other.bounds;
+				if (!Blocks(other) || !Physics.Overlap(mine, b)) continue;
+				Vector3 p = transform.position;
+				int least = 0;
+				float push = float.MaxValue;
+				for (int i = 0; i < 3; i++) {
+					float up = b.max[i] - mine.min[i], down = b.min[i] - mine.max[i], d = up < -down ? up : down;
+					if (Math.Abs(d) < Math.Abs(push)) { push = d; least = i; }
+				}
+				p[least] += push;
+				transform.position = p;
+			}
 			for (int axis = 0; axis < 3; axis++) {
 				if (motion[axis] == 0f) continue;
 				Vector3 step = Vector3.zero;
@@ -89,7 +108,7 @@ namespace UnityEngine
 				transform.position += step;
 				Bounds mine = bounds;
 				foreach (Collider other in Physics.All()) {
-					if (other.isTrigger || other.gameObject == gameObject || !other.Active || Physics.Ignored(this, other)) continue;
+					if (!Blocks(other)) continue;
 					Bounds b = other.bounds;
 					if (!Physics.Overlap(mine, b)) continue;
 					Vector3 p = transform.position;

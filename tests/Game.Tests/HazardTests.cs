@@ -98,14 +98,18 @@ namespace Game.Tests
 			using (TestGame game = new TestGame()) {
 				Watch watch = Race(game, 4);
 				Assert.True(game.RunUntil(() => watch.events.Count(e => e.what == "Respawn") == 2, 30f));
-				// Still invincible from the fire, the player is put at the hole.
+				// Still invincible from the fire, the player is put at the hole, in the air as in a jump.
 				FallHazard hole = Object.FindObjectOfType<FallHazard>();
-				watch.player.transform.position = hole.transform.position + Vector3.left * 2f;
+				watch.player.transform.position = hole.transform.position + new Vector3(-2f, 1f, 0f);
 				Assert.True(game.RunUntil(() => watch.events.Last().what == "FallHole", 1f), "an invincible racer does not fall");
 				float fell = Time.time;
 				Assert.True(game.RunUntil(() => watch.events.Last().what == "Respawn", 3f));
 				Assert.Equal(1.5f, Time.time - fell, 1);
 				Assert.Equal(hole.respawnPosition.position.x, watch.player.transform.position.x, 0);
+				// Brought down from the air, a frame's step past the respawn place puts it a little into the ground: it stands on it and races on.
+				game.Run(0.5f);
+				Assert.Equal(hole.respawnPosition.position.y, watch.player.transform.position.y, 3);
+				Assert.True(watch.player.transform.position.x > hole.respawnPosition.position.x + 2f, "the player did not race on");
 			}
 		}
 
