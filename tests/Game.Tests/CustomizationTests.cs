@@ -103,10 +103,7 @@ namespace Game.Tests
 				// The race: the player's racer wears it.
 				Assert.True(PlayerCustomizationPanel.instance.closeButton.Press());
 				game.Press("mapButton");
-				game.Press("LevelButton0");
-				Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
-				Object.FindObjectOfType<LevelSummary>().yesButton.Press();
-				Assert.True(game.RunUntil(() => RaceController.instance.localPlayerDirector != null, 10f), "no race");
+				Assert.True(game.PlayFirstLevel(), "no race");
 				Assert.Equal(CharacterCustomization.CliffCostume2, RaceController.instance.localPlayerDirector.characterCustomization);
 			}
 		}

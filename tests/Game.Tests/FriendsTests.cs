@@ -212,10 +212,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				game.Press("LevelButton0");
-				Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
-				Object.FindObjectOfType<LevelSummary>().yesButton.Press();
-				Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.Racing, 15f), "no race");
+				Assert.True(game.PlayFirstLevel(RaceState.Racing), "no race");
 				Transform player = RaceController.instance.localPlayerDirector.transform;
 
 				// The top slot holds the first emoticon of the starting pack.

@@ -59,10 +59,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				game.Press("LevelButton0");
-				Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
-				Object.FindObjectOfType<LevelSummary>().yesButton.Press();
-				Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.Racing, 15f), "no race");
+				Assert.True(game.PlayFirstLevel(RaceState.Racing), "no race");
 				Assert.DoesNotContain("emoticon Happy", Console(game, "look"));
 				Vector2 p = HUD.instance.hudCamera.WorldToScreenPoint(RaceHUD.instance.playerQuickChat.transform.position);
 				Assert.Contains("emoticon Happy", Console(game, string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {0} {2}", p.x, p.y, p.y + 150f), "look"));

@@ -18,10 +18,7 @@ namespace Game.Tests
 			game.StartAsNewPlayer();
 			Assert.Equal(MonsterID.BigFoot, MonsterShopModel.instance.selectedMonster);
 			typeof(MonsterShopModel).GetProperty("selectedMonster").SetValue(MonsterShopModel.instance, monster);
-			game.Press("LevelButton0");
-			Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
-			Object.FindObjectOfType<LevelSummary>().yesButton.Press();
-			Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.Racing, 15f), "the race did not start");
+			Assert.True(game.PlayFirstLevel(RaceState.Racing), "the race did not start");
 			if (!driven) TestGame.StillBots();
 			CharacterDirector player = RaceController.instance.localPlayerDirector;
 			// Past the map's buttons, which share the world with the race and are too low for a mounted racer.

@@ -8,15 +8,6 @@ namespace Game.Tests
 	/// <summary>The campaign race against bots: map, countdown, race, finish, podium, summary (issue #14).</summary>
 	public class RaceTests
 	{
-		/// <summary>From the map: the first level's button, then Play on its summary; true once the race counts down.</summary>
-		static bool PlayFirstLevel(TestGame game)
-		{
-			game.Press("LevelButton0");
-			Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
-			Object.FindObjectOfType<LevelSummary>().yesButton.Press();
-			return game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.CountingDown, 10f);
-		}
-
 		static bool RaceToSummary(TestGame game)
 		{
 			return game.RunUntil(() => EndRaceSummaryPanel.instance.gameObject.activeSelf, 30f);
@@ -28,7 +19,7 @@ namespace Game.Tests
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
 				Assert.Equal(GameState.Map, GameController.currentGameState);
-				Assert.True(PlayFirstLevel(game), "the race did not count down");
+				Assert.True(game.PlayFirstLevel(), "the race did not count down");
 				RaceController race = RaceController.instance;
 				Assert.Equal(4, race.characterList.Count);
 				Assert.Equal(3, race.characterList.Count(c => c.characterDirector.characterRaceInfo.isBot));
@@ -58,7 +49,7 @@ namespace Game.Tests
 				game.StartAsNewPlayer();
 				int energy = EnergyController.instance.CurrentEnergy;
 				int gold = PlayerModel.instance.playerCurrency.Gold;
-				Assert.True(PlayFirstLevel(game));
+				Assert.True(game.PlayFirstLevel());
 				Assert.Equal(energy - 1, EnergyController.instance.CurrentEnergy);
 				Assert.True(RaceToSummary(game));
 				game.Run(3f);
@@ -80,7 +71,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Assert.True(PlayFirstLevel(game));
+				Assert.True(game.PlayFirstLevel());
 				EndRaceSummaryPanel summary = EndRaceSummaryPanel.instance;
 				Currency before = PlayerModel.instance.playerCurrency;
 				int gold = before.Gold, beans = before.Beans, xp = PlayerModel.instance.currentXP;
@@ -122,7 +113,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Assert.True(PlayFirstLevel(game));
+				Assert.True(game.PlayFirstLevel());
 				Assert.True(RaceToSummary(game));
 				Assert.True(game.RunUntil(() => EndRaceSummaryPanel.instance.pointsText.Text != ""), "the result was not kept");
 				int place = RaceController.instance.localPlayerDirector.characterState.characterFinishPosition;
@@ -148,7 +139,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Assert.True(PlayFirstLevel(game));
+				Assert.True(game.PlayFirstLevel());
 				Finish(game, 1, 1);
 				Finish(game, 1, 2);
 				Assert.Equal(8, PlayerModel.instance.leaguePoints);
@@ -167,7 +158,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Assert.True(PlayFirstLevel(game));
+				Assert.True(game.PlayFirstLevel());
 				StarsRewardBoxScript stars = EndRaceSummaryPanel.instance.starsRewardBox;
 				// The campaign's chest takes 2500 stars: 3 are left toward the next, and a 1st place's chest holds a red gem.
 				Finish(game, 1, 2503);
@@ -189,7 +180,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Assert.True(PlayFirstLevel(game));
+				Assert.True(game.PlayFirstLevel());
 				Assert.True(RaceToSummary(game));
 				EndRaceSummaryPanel.instance.retryButton.Press();
 				Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.CountingDown, 10f), "retry did not race again");
@@ -216,7 +207,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Assert.True(PlayFirstLevel(game));
+				Assert.True(game.PlayFirstLevel());
 				RaceController race = RaceController.instance;
 				Assert.True(game.RunUntil(() => race.currentRaceState == RaceState.Racing, 5f), "the countdown did not end");
 				game.Run(1f);
@@ -241,7 +232,7 @@ namespace Game.Tests
 		{
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
-				Assert.True(PlayFirstLevel(game));
+				Assert.True(game.PlayFirstLevel());
 				game.Run(5f);
 				RaceHUD.instance.pauseButton.button.Press();
 				RaceHUD.instance.pauseButton.pausePanel.quitbutton.Press();
@@ -259,7 +250,7 @@ namespace Game.Tests
 				game.StartAsNewPlayer();
 				Assert.True(EnergyController.instance.TrySpendEnergy(EnergyController.instance.CurrentEnergy));
 				Assert.False(EnergyController.instance.TrySpendEnergy(1));
-				Assert.False(PlayFirstLevel(game));
+				Assert.False(game.PlayFirstLevel());
 				Assert.Equal(GameState.Map, GameController.currentGameState);
 				Assert.Null(GameController.currentRaceSettings);
 				Assert.Contains(Object.FindObjectsOfType<AlertPanelScript>(), a => a.description.Text == LocalizationModel.instance.GetLocalizedString("NOT_ENOUGH_ENERGY"));

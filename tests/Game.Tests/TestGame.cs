@@ -78,6 +78,15 @@ namespace Game.Tests
 			Press("Town/" + building + "/buttons/" + button);
 		}
 
+		/// <summary>From the map: the first level's button, then Play on its summary; true once the race is in that state.</summary>
+		public bool PlayFirstLevel(RaceState until = RaceState.CountingDown)
+		{
+			Press("LevelButton0");
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
+			UnityEngine.Object.FindObjectOfType<LevelSummary>().yesButton.Press();
+			return RunUntil(() => RaceController.instance.currentRaceState == until, 15f);
+		}
+
 		/// <summary>What a new player does: the intro, a starting character, then the synced game.</summary>
 		public void StartAsNewPlayer()
 		{

@@ -11,10 +11,7 @@ namespace Game.Tests
 		static RaceController Race(TestGame game, bool driven = false)
 		{
 			game.StartAsNewPlayer();
-			game.Press("LevelButton0");
-			Assert.True(game.RunUntil(() => Object.FindObjectOfType<LevelSummary>() != null), "no level summary");
-			Object.FindObjectOfType<LevelSummary>().yesButton.Press();
-			Assert.True(game.RunUntil(() => RaceController.instance.currentRaceState == RaceState.Racing, 15f), "the race did not start");
+			Assert.True(game.PlayFirstLevel(RaceState.Racing), "the race did not start");
 			if (!driven) TestGame.StillBots();
 			return RaceController.instance;
 		}
