@@ -108,7 +108,7 @@ public class ChatController : MonoBehaviour
 	
 	/// <summary>
 	/// Tells the listeners how many chats now hold messages not opened (after a message comes or a
-	/// chat is read).
+	/// chat is read), and saves the chat.
 	/// </summary>
 	public void NewNotificationUpdate()
 	{
@@ -124,5 +124,6 @@ public class ChatController : MonoBehaviour
 		{
 			onNewNotificationUpdated(newNotifications);
 		}
+		SaveModel.instance.SaveGame();
 	}
 }

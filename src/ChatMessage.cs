@@ -27,4 +27,16 @@ public class ChatMessage
 		chatMessageText = iMessageData["text"].ToString();
 		chatMessageTime = DateTime.Parse(iMessageData["time"].ToString(), CultureInfo.InvariantCulture);
 	}
+	
+	/// <summary>
+	/// The message as the chat save holds it.
+	/// </summary>
+	public Dictionary<string, object> GetSaveData()
+	{
+		Dictionary<string, object> messageData = new Dictionary<string, object>();
+		messageData["sender"] = sender;
+		messageData["text"] = chatMessageText;
+		messageData["time"] = chatMessageTime.ToString("o", CultureInfo.InvariantCulture);
+		return messageData;
+	}
 }

@@ -66,4 +66,29 @@ public class FriendsInfo
 			friendsInfoUpdatedDelegate(this);
 		}
 	}
+	
+	/// <summary>
+	/// The player as the chat save holds it, read back by LoadInfo.
+	/// </summary>
+	public Dictionary<string, object> GetSaveInfo()
+	{
+		Dictionary<string, object> info = new Dictionary<string, object>();
+		info["playerID"] = playerID;
+		info["playerName"] = playerName;
+		info["facebookID"] = facebookID;
+		info["avatarID"] = avatarID;
+		info["isFriend"] = isFriend;
+		info["characterCustomization"] = (int)playerCustomization;
+		info["playerLevel"] = playerLevel;
+		info["rank"] = rank;
+		info["status"] = status;
+		info["newChat"] = newChat;
+		List<object> messages = new List<object>();
+		foreach (ChatMessage message in chatMessages)
+		{
+			messages.Add(message.GetSaveData());
+		}
+		info["chatMessages"] = messages;
+		return info;
+	}
 }

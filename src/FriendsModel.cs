@@ -89,6 +89,23 @@ public class FriendsModel : MonoBehaviour
 		return friendsInfo;
 	}
 	
+	/// <summary>
+	/// The chat save as LoadChatSave reads it (SaveModel.SaveGame writes it).
+	/// </summary>
+	public string GetChatSaveString()
+	{
+		List<object> friends = new List<object>();
+		foreach (FriendsInfo friendsInfo in friendsInfoList)
+		{
+			friends.Add(friendsInfo.GetSaveInfo());
+		}
+		Dictionary<string, object> chatSave = new Dictionary<string, object>();
+		chatSave["friends"] = friends;
+		chatSave["pinnedFriends"] = pinnedFriendsList.ConvertAll(friendsInfo => (object)friendsInfo.playerID);
+		chatSave["raceFriends"] = raceFriendsList.ConvertAll(friendsInfo => (object)friendsInfo.playerID);
+		return MiniJSON2.Json.Serialize(chatSave);
+	}
+	
 	// IDs that name no known player are dropped.
 	private List<FriendsInfo> GetFriendsByID(Dictionary<string, object> iChatSave, string iKey)
 	{

@@ -223,6 +223,7 @@ public class FriendsPanel : MonoBehaviour
 		{
 			FriendsModel.instance.pinnedFriendsList.Add(iFriend);
 		}
+		SaveModel.instance.SaveGame();
 		if (currentTab == FriendsTabID.Friends)
 		{
 			RefreshFriendsList();
@@ -232,6 +233,7 @@ public class FriendsPanel : MonoBehaviour
 	public void UnpinButton(FriendsInfo iFriend)
 	{
 		FriendsModel.instance.pinnedFriendsList.Remove(iFriend);
+		SaveModel.instance.SaveGame();
 		if (currentTab == FriendsTabID.Friends)
 		{
 			RefreshFriendsList();

@@ -74,5 +74,6 @@ public class PlayerInfoPanelScript : AlertPanelScript
 		FriendsInfo friend = FriendsModel.instance.LoadFriend(iResult);
 		// Passed on as a status update, so the friends panel and the town show the new friend.
 		ChatController.instance.FriendStatusUpdate(friend.playerID, friend.status, null);
+		SaveModel.instance.SaveGame();
 	}
 }

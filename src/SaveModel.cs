@@ -61,7 +61,7 @@ public class SaveModel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Writes the player as it is now; the chat save string stays as it was.
+	/// Writes the player and the chat (friends, their messages, pins) as they are now.
 	/// </summary>
 	public void SaveGame()
 	{
@@ -70,6 +70,10 @@ public class SaveModel : MonoBehaviour
 			masterSaveFile.lastLoginName = PlayerModel.instance.loginName;
 		}
 		masterSaveFile.playerInfoSaveString = PlayerModel.instance.GetPlayerSaveString();
+		if (FriendsModel.instance != null)
+		{
+			masterSaveFile.playerChatSaveString = FriendsModel.instance.GetChatSaveString();
+		}
 		masterSaveFile.Write();
 		currentSaveFile = masterSaveFile;
 	}

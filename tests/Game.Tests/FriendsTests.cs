@@ -187,6 +187,30 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void AFriendTheirChatAndThePinAreThereAtTheNextStart()
+		{
+			using (TestGame game = new TestGame()) {
+				string buddyToken = OtherPlayer(game, "Buddy");
+				game.StartAsNewPlayer();
+				AddFriend(game, "Buddy");
+				Call(game, "SendChatMessage", new { auth_token = buddyToken, login_name = PlayerModel.instance.loginName, text = "race me" });
+				Assert.True(game.RunUntil(() => FriendsModel.instance.GetFriendsInfo("buddy").chatMessages.Count == 1), "no message");
+				game.Press("friendsButton");
+				Hold(game, ChatButtons()[0], 2.2f);
+
+				game.Start();
+				Assert.True(game.RunUntil(() => PlayerModel.instance != null && PlayerModel.instance.playerSynced), "no second start");
+				game.Run(1f);
+				game.Press("friendsButton");
+				Assert.Equal("Buddy", ChatButtons()[0].playerName.Text);
+				Assert.True(ChatButtons()[0].isPinned);
+				Assert.True(ChatButtons()[0].chatButton.Press());
+				game.Run(0.5f);
+				Assert.EndsWith("): race me", FriendsPanel.instance.chatScrollList.GetComponentInChildren<ChatContainer>().containerText.PlainText);
+			}
+		}
+
 		/// <summary>
 		/// A finger put on the quick chat over the racer, held until the icons show, dragged up to the top emoticon and
 		/// lifted; the emoticons then over the player, showing which one.
