@@ -237,6 +237,8 @@ namespace Game.Tests
 			using (TestGame game = new TestGame()) {
 				game.StartAsNewPlayer();
 				Assert.True(game.PlayFirstLevel(RaceState.Racing), "no race");
+				// A bot's weapon would down the player, who then gets no emoticon.
+				TestGame.StillBots();
 				Transform player = RaceController.instance.localPlayerDirector.transform;
 
 				// The top slot holds the first emoticon of the starting pack.
