@@ -398,7 +398,7 @@ public class AccountSettingsPanelScript : AlertPanelScript
 		{
 			Debug.LogError( "Update Geo Loc Error " + iErrorCode + ": " + iErrorMessage );
 		}
-        bool showFlag = (bool)iSenderID;
+        bool showFlag = PlayerModel.instance.showFlag;
         PlayerModel.instance.SetShowFlag(showFlag);
         if (PlayerModel.instance.showFlag)
         {
