@@ -66,34 +66,31 @@ public class BallAndChainWeapon : Weapon
   {
     if (collideOwner || Extensions.GetPhotonView(characterGO.gameObject).viewID != ownerViewID)
     {
+      animatedSprite.SetActive(true);
+      weaponVisualsGO.GetComponent<tk2dSprite>().SetSprite("BallAndChainFlying");
+
+      GameObject psGO = (GameObject)Instantiate(attackPSPrefab, transform.position+Vector3.up+Vector3.back, Quaternion.identity);
+      psGO.transform.parent = characterGO.transform;
+
+      CharacterDirector cd = RaceController.instance.playerList[Extensions.GetPhotonView(characterGO).viewID];
       // Only the client owning the victim applies the hit, so it is applied once across the
       // network.
-      if (Extensions.GetPhotonView(characterGO).isMine)
+      if (cd != null && Extensions.GetPhotonView(characterGO).isMine)
       {
-        animatedSprite.SetActive(true);
-        weaponVisualsGO.GetComponent<tk2dSprite>().SetSprite("BallAndChainFlying");
-
-        GameObject psGO = (GameObject)Instantiate(attackPSPrefab, transform.position+Vector3.up+Vector3.back, Quaternion.identity);
-        psGO.transform.parent = characterGO.transform;
-
-        CharacterDirector cd = RaceController.instance.playerList[Extensions.GetPhotonView(characterGO).viewID];
-        if (cd != null)
-        {
-          cd.characterState.AttackCharacter(this, 1.0f);
-        }
-
-        characterConnection.SetActive(true);
-        characterConnection.transform.parent = characterGO.transform;
-        characterConnection.transform.localPosition = characterGO.GetComponent<CharacterDirector>().centerPoint.transform.localPosition+.1f*Vector3.forward;
-
-        // Switches from trigger to a solid gravity body so the random impulses below make it
-        // bounce.
-        weaponCollider.isTrigger = false;
-        this.rigidbody.useGravity = true;
-        StartCoroutine(DoPhysicsAndDestroyTimer(slowDuration));
-
-        PlayAttackCharacterPS(characterGO, transform.position);
+        cd.characterState.AttackCharacter(this, 1.0f);
       }
+
+      characterConnection.SetActive(true);
+      characterConnection.transform.parent = characterGO.transform;
+      characterConnection.transform.localPosition = characterGO.GetComponent<CharacterDirector>().centerPoint.transform.localPosition+.1f*Vector3.forward;
+
+      // Switches from trigger to a solid gravity body so the random impulses below make it
+      // bounce.
+      weaponCollider.isTrigger = false;
+      this.rigidbody.useGravity = true;
+      StartCoroutine(DoPhysicsAndDestroyTimer(slowDuration));
+
+      PlayAttackCharacterPS(characterGO, transform.position);
     }
   }
 
