@@ -21,6 +21,7 @@ public class BoomerangWeapon : Weapon
   protected float goTimer;
   protected float goDistance;
   protected Vector3 posAtStart;
+  private bool destroying;
 
   public override void Activate(GameObject characterGO)
   {
@@ -32,7 +33,7 @@ public class BoomerangWeapon : Weapon
 
   protected override void Update()
   {
-    if (!simulate)
+    if (!simulate || destroying)
     {
       return;
     }
@@ -80,8 +81,8 @@ public class BoomerangWeapon : Weapon
 
       if (goTimer <= 0)
       {
-        // goTimer keeps falling below zero afterwards and Update keeps running while simulate is
-        // true.
+        // Update stops moving the boomerang once the fall animation has started.
+        destroying = true;
         StartCoroutine(DoDestroyAnimation());
       }
     }
