@@ -164,8 +164,8 @@ public class CharacterAnimationController : Photon.MonoBehaviour
 		    {
 		      framesAtTeleportDistance++;
 
-		      // Only snaps after the gap lasts several frames. The counter is not reset here, so
-		      // the snap repeats while the gap stays large.
+		      // Only snaps after the gap lasts several frames. The snap itself resets the counter
+		      // and the saved world position.
 		      if(framesAtTeleportDistance > framesToCauseTeleport)
 		      {
 		    	DoTeleport();
@@ -234,6 +234,8 @@ public class CharacterAnimationController : Photon.MonoBehaviour
 	protected void DoTeleport()
 	{
 		centerPoint.transform.localPosition = localPositionAtStart;
+		lastWorldPositionWhileInterpolating = centerPoint.transform.position;
+		framesAtTeleportDistance = 0;
 	}
 	
 	protected virtual void MainRaceUpdate()
