@@ -123,7 +123,8 @@ public class CharacterDirector : Photon.MonoBehaviour
 
 		ragdollPool = new Queue<GameObject>();
 
-		ragdollPrefab = Resources.Load("Prefabs/Ragdolls/" + this.characterRaceInfo.characterCustomization + "/Ragdoll") as GameObject;
+		if (this.characterRaceInfo != null)
+			ragdollPrefab = Resources.Load("Prefabs/Ragdolls/" + this.characterRaceInfo.characterCustomization + "/Ragdoll") as GameObject;
 		InitializeRagdollPool();
 
 		heldWeapon = WeaponID.None;
