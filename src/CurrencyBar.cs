@@ -76,6 +76,7 @@ public class CurrencyBar : MonoBehaviour {
 			// pulse arrives.
 			if (newCurrentCurrency <= currentCurrency) {
 				//Immediate update
+				isWaitingUpdate = false;
 				UpdateCurrencyBarNow(newCurrentCurrency, newMaxCurrency);
 			}
 			else {
