@@ -152,7 +152,7 @@ public class AnimatedHazard : Hazard
 		{
 			// Frames cycle only within 100 units of the main camera on x; further away it waits
 			// playSpeed and checks again.
-			if(Mathf.Abs(camTran.position.x-transform.position.x)<100)
+			if(images.Count>0 && Mathf.Abs(camTran.position.x-transform.position.x)<100)
 			{
 				foreach(string imageName in images)
 				{
