@@ -63,6 +63,7 @@ public class FriendIconSelector : MonoBehaviour
 		// read.
 		if (isSelecting && state != GameState.Map)
 		{
+			lastCameraPosition = Camera.main.transform.position;
 			ExitButtonPressedHandler(null);
 		}
 	}
