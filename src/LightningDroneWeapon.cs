@@ -63,11 +63,11 @@ public class LightningDroneWeapon : Weapon
 			{
 				if (vector2.y > 0f)
 				{
-					base.transform.localEulerAngles = new Vector3(0f, 0f, (0f - Vector3.Angle(base.transform.position, vector)) * 57.29578f);
+					base.transform.localEulerAngles = new Vector3(0f, 0f, 0f - Vector3.Angle(Vector3.right, -vector2));
 				}
 				else
 				{
-					base.transform.localEulerAngles = new Vector3(0f, 0f, Vector3.Angle(base.transform.position, vector) * 57.29578f);
+					base.transform.localEulerAngles = new Vector3(0f, 0f, Vector3.Angle(Vector3.right, -vector2));
 				}
 			}
 			base.transform.position = vector;
