@@ -540,7 +540,7 @@ public class LoadingModel : MonoBehaviour
 		ParseShopState(shopState, out level, out busyUntil);
 		
 		lastCollected = new System.DateTime();
-		if(shopState.ContainsKey("last_collected"))
+		if(shopState.ContainsKey("last_collected") && shopState["last_collected"] != null)
 		{
 			lastCollected = System.DateTime.Parse(shopState["last_collected"].ToString());
 		}
