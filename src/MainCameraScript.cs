@@ -342,7 +342,7 @@ public class MainCameraScript : MonoBehaviour {
 				// offsets never accumulate into drift.
 				this.transform.position -= currentShakeVector;
 				currentShakeVector = UnityEngine.Random.insideUnitSphere * shakeIntensity;
-				currentShakeVector.z = this.transform.position.z;
+				currentShakeVector.z = 0;
 				this.transform.position += currentShakeVector;
 				// Decay is subtracted once per frame, not scaled by deltaTime. Shake length
 				// therefore depends on the frame rate: intensity 1 with decay 0.1 lasts 10 frames.
@@ -354,6 +354,9 @@ public class MainCameraScript : MonoBehaviour {
 		
 		if(parallaxObjects != null){
 			foreach(ParallaxObject parallaxObject in parallaxObjects){
+				if(parallaxObject == null)
+					continue;
+
 				parallaxObject.updateCameraMove(this.transform.position - lastCameraPosition);
 				
 				// get the zoom changes.
@@ -381,7 +384,7 @@ public class MainCameraScript : MonoBehaviour {
 	protected void GetCameraGoodPositionAndZoom(GameObject trackedGO, out Vector3 goodPosition, out float goodZoom){
 		Vector3 cameraGoodPosition = Vector3.zero;
 		float cameraGoodZoom = originalZoom;
-		for(int i=1; i<cameraZoomTransforms.Count; i++){
+		for(int i=1; cameraZoomTransforms != null && i<cameraZoomTransforms.Count; i++){
 			if(trackedGO == null || cameraZoomTransforms == null)
 				break;
 			//find where along this stretch of camera the character is on.
