@@ -47,10 +47,11 @@ public class MonsterUpgradePanelScript : AlertPanelScript
     {
         MonsterInfo panelMonsterInfo = MonsterShopModel.instance.GetMonsterInfo(panelMonsterID);
         
-        // Hide does not stop execution; a null info still throws on the next line.
+        // Hide does not stop execution, so return after hiding.
         if (panelMonsterInfo == null)
         {
             Hide();
+            return;
         }
         
         // A max-level creature is hidden, but the panel still builds below and would show the
