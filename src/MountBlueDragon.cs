@@ -79,12 +79,12 @@ public class MountBlueDragon : Mount
 
     protected override void AttackCharacter(CharacterDirector player)
     {
-        if (player == null)
+        if (player == null || !player.photonView.isMine)
         {
             return;
         }
 
-        // Disabling actions runs on the client that detected the hit; the freeze and tint are sent
+        // Disabling actions runs on the client that owns the hit racer; the freeze and tint are sent
         // to all clients.
         player.DisableActions(mountAttackDuration, true, true, true);
 
