@@ -81,7 +81,11 @@ public class MountGriffin : Mount
         if (player != null)
         {
             // The slow goes through the RPC variant so all clients see it.
-            player.characterState.AddSpeedModifierRPC(ModifierType.Debuff, mountSlowAttackAmount, mountSlowAttackDecceleration, mountSlowAttackDuration);
+            // Only the client that owns the hit racer sends it, so the slow is applied once.
+            if (player.photonView.isMine)
+            {
+                player.characterState.AddSpeedModifierRPC(ModifierType.Debuff, mountSlowAttackAmount, mountSlowAttackDecceleration, mountSlowAttackDuration);
+            }
 
             SoundController.instance.PlaySound(attackCharacterSound, gameObject);
         }
