@@ -17,6 +17,9 @@ public class PlayerInfo
         // Replaces the field default with a new offset for each instance, so stored values are
         // only meaningful through the Get/Set pairs of the same instance.
         GOODS_OFFSET = UnityEngine.Random.Range(12341, 113410);
+        coins = -GOODS_OFFSET;
+        diamonds = -GOODS_OFFSET;
+        level = -GOODS_OFFSET;
         
 		if(iJSONString != null && iJSONString.Length > 0)
 		{
