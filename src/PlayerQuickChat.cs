@@ -68,6 +68,7 @@ public class PlayerQuickChat : MonoBehaviour {
       // through that handler.
       TouchModel.instance.touchBeginEvent -= PlayerTouchHandler;
       selectedTouchId = touchId;
+      selectedDirection = Direction.NONE;
       // The short delay means a quick tap on the character does not flash the icons; the release
       // handler cancels this pending call if the touch ends first.
       Invoke("ShowIcons", 0.1f);
@@ -367,6 +368,9 @@ public class PlayerQuickChat : MonoBehaviour {
   }
 
   protected void OnDestroy() {
+    TouchModel.instance.touchBeginEvent -= PlayerTouchHandler;
+    TouchModel.instance.touchMoveEvent -= PlayerHoldTouchHandler;
+    TouchModel.instance.touchEndEvent -= PlayerReleasedTouchHandler;
     if (characterToFollow != null) {
       characterToFollow.characterDeathDelegate -= CharacterDeathHandler;
     }
