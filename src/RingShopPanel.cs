@@ -156,6 +156,7 @@ public class RingShopPanel : TownPanel {
 						// An earlier button in this slot is destroyed before a new one is made, so
 						// reloading leaves one button per slot. Destroy only takes effect at the
 						// end of the frame.
+						existingRingButton.transform.parent = null;
 						Destroy(existingRingButton.gameObject);
 					}
 					
@@ -575,8 +576,11 @@ public class RingShopPanel : TownPanel {
 			// rebuilt only after the gem has finished leaving.
 			yield return new WaitForSeconds(salvageTime);
 			
-			// gemSalvagePS is null-checked before Play but not here.
-			gemSalvagePS.Stop();
+			// gemSalvagePS is null-checked before Play and here.
+			if (gemSalvagePS != null)
+			{
+				gemSalvagePS.Stop();
+			}
 			
 			ringPanelBlocker.SetActive(false);
 			salvagingRing = false;
