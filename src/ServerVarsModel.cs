@@ -232,9 +232,11 @@ public class ServerVarsModel : MonoBehaviour {
 		String strServerTime = ServerController.GetStringFromResponseData(GHConst.field_server_time, iResult);
 		DateTime serverTime;
 		
-		// The parse result is not checked. A string that fails to parse leaves serverTime at
-		// DateTime.MinValue, and that value is then used as is.
-		DateTime.TryParse(strServerTime, out serverTime);
+		// A string that fails to parse is handled as a failed sync, and the offset is left as is.
+		if(!DateTime.TryParse(strServerTime, out serverTime)) {
+			SyncServerTimeFailedHandler("invalid_server_time", strServerTime, iResult, iSenderID);
+			return;
+		}
 		
 		TimeSpan loadTime = DateTime.UtcNow - syncServerTimeStartTime;
 		
