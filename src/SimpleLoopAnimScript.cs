@@ -11,6 +11,7 @@ public class SimpleLoopAnimScript : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
+		StopCoroutine("LoopAnimation");
 		StartCoroutine("LoopAnimation");
 	}
 	
