@@ -101,7 +101,7 @@ public class StarsRewardBoxScript : MonoBehaviour
 		starCountText.Text = ("" + totalStars + "");
 
 		// animate second bar using bar scale and counter, if any
-		if(starsInNextWrap != 0)
+		if(starsAtStart + totalStars >= PlayerModel.instance.GetRolloverStarsRequiredForChest())
 		{
 			barText.Text = "" + PlayerModel.instance.GetRolloverStarsRequiredForChest() + "/" + PlayerModel.instance.GetRolloverStarsRequiredForChest() + "";
 			barFilledPS.Play();
