@@ -773,6 +773,9 @@ public void ZoomCameraTo(float toScale, float zoomTime)
         if(parallaxObjects != null)
             foreach(ParallaxObject parallaxObject in parallaxObjects)
             {
+                if(parallaxObject == null)
+                    continue;
+
                 parallaxObject.updateCameraMove(newCameraPosition - lastCameraPosition);
                 
                 float orthographicSizeDiff  = (mainCamera.orthographicSize / initialOrthographicSize) -
