@@ -404,8 +404,9 @@ public class TownBuilding : MonoBehaviour
 	
 	protected void CheckAndShowUpgradeBubble()
 	{
-		// bubble is not null-checked here, unlike in SetBuildingImage.
-		bubble.SetBubble(BubbleType.CanUpgrade, BuildingCanUpgrade);
+		// bubble is null-checked here, as in SetBuildingImage.
+		if(bubble != null)
+			bubble.SetBubble(BubbleType.CanUpgrade, BuildingCanUpgrade);
 	}
 	
 	protected IEnumerator PlayScaleAnim() {
