@@ -50,9 +50,9 @@ public class TownPanel : PanelScript
 
 		// Make sure only one of this panel is going to be opened at a single time
 			if(isBasePanel) {
-				// If this panel is already current it calls Hide on itself first, then becomes
-				// current again.
-				if(currentPanel != null)
+				// If this panel is already current it is not hidden, and it stays
+				// current.
+				if(currentPanel != null && currentPanel != this)
 					currentPanel.Hide();
 				
 				currentPanel = this;
