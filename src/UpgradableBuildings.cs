@@ -397,6 +397,16 @@ public abstract class UpgradableBuildings : MonoBehaviour
 
         level = ServerController.GetIntFromResponseData("level", iResult);
 
+        if (isUpgradingSelf)
+        {
+            CancelInvoke("UpgradeBuildingComplete");
+            CancelInvoke("CheckBuildingUpgradeFinished");
+            upgradeWaitingToFinish = false;
+            isUpgradingSelf = false;
+            BusyEndTime = DateTime.MinValue;
+            RefreshTownTimer();
+        }
+
         if (buildingUpdateDelegate != null)
         {
             buildingUpdateDelegate();
