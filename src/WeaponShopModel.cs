@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 public class WeaponShopModel : UpgradableBuildings {
 	
@@ -98,7 +99,7 @@ public class WeaponShopModel : UpgradableBuildings {
             
             // 3: DamageDisplayFactor 
             float weaponDisplayFactor = 0;
-            if(!float.TryParse(columns[columnCounter], out weaponDisplayFactor))
+            if(!float.TryParse(columns[columnCounter], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out weaponDisplayFactor))
             {
                 UnityEngine.Debug.LogError(weaponID.ToString() + " parsing failed at DamageDisplayFactor");
                 continue;
@@ -109,7 +110,7 @@ public class WeaponShopModel : UpgradableBuildings {
             float[] starBonusMultipliers = new float[starLevel];
             for(int i=0;i<starLevel;i++)
             {
-                if(!float.TryParse(columns[i+columnCounter], out starBonusMultipliers[i]))
+                if(!float.TryParse(columns[i+columnCounter], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out starBonusMultipliers[i]))
                 {
                     UnityEngine.Debug.LogError(weaponID.ToString() + " parsing failed at WeaponStarBonuses" + i);
                     continue;
@@ -146,7 +147,7 @@ public class WeaponShopModel : UpgradableBuildings {
             float[] upgradeDurations = new float[starLevel];
             for(int i=0;i<starLevel;i++)
             {
-                if(!float.TryParse(columns[i+columnCounter],out upgradeDurations[i]))
+                if(!float.TryParse(columns[i+columnCounter], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out upgradeDurations[i]))
                 {
                     UnityEngine.Debug.LogError(weaponID.ToString() + " parsing failed at upgradeDurations" + i);        
                     continue;
