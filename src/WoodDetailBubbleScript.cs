@@ -27,7 +27,7 @@ public class WoodDetailBubbleScript : GoldDetailBubbleScript
 		count.Text=ownedMonsterCount.ToString();
 		// The per-monster rate is the hourly total divided by monsters owned, to one decimal; the
 		// total is rounded. Example: 122 per hour with 4 monsters gives 30.5 and 122.
-		rate.Text=GHTool.ReplaceStringInString(LocalizationModel.instance.GetLocalizedString("PER_HOUR"), "[XXX]", (beanPerHour/ownedMonsterCount).ToString("F1"));
+		rate.Text=GHTool.ReplaceStringInString(LocalizationModel.instance.GetLocalizedString("PER_HOUR"), "[XXX]", (ownedMonsterCount>0 ? beanPerHour/ownedMonsterCount : 0f).ToString("F1"));
 		total.Text=GHTool.ReplaceStringInString(LocalizationModel.instance.GetLocalizedString("PER_HOUR"), "[XXX]", Mathf.RoundToInt(beanPerHour).ToString());
 	}
 }
