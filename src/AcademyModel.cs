@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Singleton model for the training building: holds the per-stat levels and parsed per-level data,
@@ -179,7 +180,7 @@ public class AcademyModel : UpgradableBuildings {
             iParseCounter = 1; // skip type and range
 
             for (int i = 0; i < numLevels; i++)
-                if (!float.TryParse(parsedValues[i + iParseCounter], out stats[i]))
+                if (!float.TryParse(parsedValues[i + iParseCounter], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out stats[i]))
                     Debug.LogError(type + " parsing failed at AcademyType" + i);
             
             // Parse costs at each level
@@ -218,7 +219,7 @@ public class AcademyModel : UpgradableBuildings {
             // Upgrade times begin after 1 + 20 + 40 = 61 columns.
             iParseCounter += numLevels * 2;
             for (int i = 0; i < numLevels; i++)
-                if (!float.TryParse(parsedValues[i + iParseCounter], out upgradeTimes[i]))
+                if (!float.TryParse(parsedValues[i + iParseCounter], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out upgradeTimes[i]))
                     Debug.LogError(type + " parsing failed at AcademyType" + i);
             
             //Parse XP gained

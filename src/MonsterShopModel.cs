@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using System.Globalization;
 
 public class MonsterShopModel : UpgradableBuildings
 {
@@ -185,7 +186,7 @@ public class MonsterShopModel : UpgradableBuildings
             float damageDisplayFactor = 0;
             // A bad damage factor drops the whole row. In the evolution, star, XP and cost blocks,
             // a bad cell only logs an error, leaves that entry at 0 and keeps the row.
-            if (!float.TryParse(tokens[tokenCount], out damageDisplayFactor))
+            if (!float.TryParse(tokens[tokenCount], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out damageDisplayFactor))
             {
                 Debug.LogError(monsterID.ToString() + " parsing failed at DamageDisplayFactor");
                 continue;
@@ -326,7 +327,7 @@ public class MonsterShopModel : UpgradableBuildings
             float[] upgradeDurations = new float[MaxLevel];
             for (int i = 0; i < MaxLevel; i++)
             {
-                if (!float.TryParse(tokens[i + tokenCount], out upgradeDurations[i]))
+                if (!float.TryParse(tokens[i + tokenCount], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out upgradeDurations[i]))
                 {
                     Debug.LogError(monsterID.ToString() + " parsing failed at upgradeDurations" + i);
                     continue;
@@ -338,7 +339,7 @@ public class MonsterShopModel : UpgradableBuildings
             float[] BeanProductionRates = new float[MaxLevel];
             for (int i = 0; i < MaxLevel; i++)
             {
-                if (!float.TryParse(tokens[i + tokenCount], out BeanProductionRates[i]))
+                if (!float.TryParse(tokens[i + tokenCount], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out BeanProductionRates[i]))
                 {
                     Debug.LogError(monsterID.ToString() + " parsing failed at BeanProductionRates" + i);
                     continue;

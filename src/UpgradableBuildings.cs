@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -607,7 +608,7 @@ public abstract class UpgradableBuildings : MonoBehaviour
                 columnIndex += myMaxLevel * 2;
                 for (int iRow = 0; iRow < myMaxLevel; iRow++)
                 {
-                    if (!float.TryParse(row[iRow + columnIndex], out upgradeDurations[iRow]))
+                    if (!float.TryParse(row[iRow + columnIndex], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out upgradeDurations[iRow]))
                     {
                         Debug.LogError(thisType.ToString() + " parsing failed at upgradeDurations" + iRow);
                     }
