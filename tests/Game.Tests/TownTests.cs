@@ -225,6 +225,11 @@ namespace Game.Tests
 				Assert.False(chest.panel.activeSelf);
 				Assert.False(chest.rewardText.gameObject.activeInHierarchy);
 				Assert.True(game.RunUntil(() => done, 1f));
+
+				// Stars that fill the chest exactly open it too, and leave none toward the next.
+				box.StartCoroutine(box.DoStarRewardsAnimation(full - 2, 0, 2, new List<object> { "red_2" }));
+				Assert.True(game.RunUntil(() => chest.panel.activeSelf, 10f), "the exactly filled chest did not open");
+				Assert.Equal("000/" + full, box.barText.Text);
 			}
 		}
 
