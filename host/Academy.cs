@@ -1,4 +1,4 @@
-// Academy (issue #12): the building's panel parts and the prefabs it loads, as the editor would have set them.
+// Academy: the building's panel parts and the prefabs it loads, as the editor would have set them.
 using UnityEngine;
 
 namespace Host

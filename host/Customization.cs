@@ -1,4 +1,4 @@
-// Customization, player stats and the player's icon (issue #13): the building's panel parts and the prefabs it loads, as the editor would have set them.
+// Customization, player stats and the player's icon: the building's panel parts and the prefabs it loads, as the editor would have set them.
 using UnityEngine;
 
 namespace Host

@@ -1,4 +1,4 @@
-// Friends, chat and quick chat (issue #19) in the scene and prefab table: the friends panel's list items, the search
+// Friends, chat and quick chat in the scene and prefab table: the friends panel's list items, the search
 // and player info panels, the friends' map markers and their selector, the emoticon, and the HUD parts the editor set
 // (the friends button's count badge, the quick chat's touch area).
 using UnityEngine;

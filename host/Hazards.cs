@@ -1,4 +1,4 @@
-// The stage hazards and scenery (issue #17): their places in the plainest working stage (host/Race.cs builds the ground,
+// The stage hazards and scenery: their places in the plainest working stage (host/Race.cs builds the ground,
 // the start, the finish and the podium, then calls Place). Every stage has the background layer, its props and the
 // moving scenery; the hazards follow the stage's theme (a set stage's number is its theme). The numbers are the
 // plainest working values where the code's own initialisers cannot run (a move time of 0, no quake within a race).

@@ -1,4 +1,4 @@
-// Monster shop (issue #10): the building's panel parts and the prefabs it loads, as the editor would have set them.
+// Monster shop: the building's panel parts and the prefabs it loads, as the editor would have set them.
 using UnityEngine;
 
 namespace Host

@@ -1,4 +1,4 @@
-// Mounts in a race (issue #16): the mount prefab of each monster and evolution, the objects the mounts spawn (goo, bombs,
+// Mounts in a race: the mount prefab of each monster and evolution, the objects the mounts spawn (goo, bombs,
 // fire patches, ice patches) and the stars on the stage that fill the mount bar, as the editor would have set them.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Multiplayer races, thief races and the league (issue #18): the multiplayer interface on the map (public race,
+// Multiplayer races, thief races and the league: the multiplayer interface on the map (public race,
 // friendly match, back), the bandits notice of the HUD, and the thief prefabs the map loads (the alert, the marker
 // above a thief's stage), as the editor would have set them. The rooms (PhotonController, RoomController, Lobby) are
 // the race's (host/Race.cs).

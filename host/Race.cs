@@ -1,4 +1,4 @@
-// The race of the play scene (issue #14): the level map, the race's own objects, and the prefabs it loads (characters,
+// The race of the play scene: the level map, the race's own objects, and the prefabs it loads (characters,
 // networked racers, ragdolls, stages, podium, countdown, flag robots), as the editor would have set them.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Ring shop (issue #11): the building's panel parts and the prefabs it loads, as the editor would have set them.
+// Ring shop: the building's panel parts and the prefabs it loads, as the editor would have set them.
 using UnityEngine;
 
 namespace Host

@@ -1,4 +1,4 @@
-// Weapon shop (issue #9): the building's panel parts and the prefabs it loads, as the editor would have set them.
+// Weapon shop: the building's panel parts and the prefabs it loads, as the editor would have set them.
 using UnityEngine;
 
 namespace Host

@@ -1,4 +1,4 @@
-// Weapons in a race (issue #15): each weapon's manager prefab (WeaponID + "Manager", the manager class of that weapon)
+// Weapons in a race: each weapon's manager prefab (WeaponID + "Manager", the manager class of that weapon)
 // and the weapons, projectiles and effects the managers instantiate, as the editor would have set them; and the item
 // boxes of a stage, which hand out the equipped weapons.
 using System;

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The academy: train the racing stats (issue #12).</summary>
+	/// <summary>The academy: train the racing stats.</summary>
 	public class AcademyTests
 	{
 		const string UpgradePanel = "HUD/AcademyUpgradePanel(Clone)/";

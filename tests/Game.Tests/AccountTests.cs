@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Account, options and the service buttons (issue #7), through the panels as the game opens them.</summary>
+	/// <summary>Account, options and the service buttons, through the panels as the game opens them.</summary>
 	public class AccountTests
 	{
 		const string PASSWORD = "secret1";

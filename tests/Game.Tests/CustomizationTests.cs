@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Customization, player stats and the player's icon (issue #13).</summary>
+	/// <summary>Customization, player stats and the player's icon.</summary>
 	public class CustomizationTests
 	{
 		const string Building = "PlayerCustomizationBuilding";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Friends, chat and quick chat (issue #19): search and add, the friends panel and map markers, the chat count, pins.</summary>
+	/// <summary>Friends, chat and quick chat: search and add, the friends panel and map markers, the chat count, pins.</summary>
 	public class FriendsTests
 	{
 		/// <summary>A call to the server stand-in as another player's client makes it; the reply as JSON.</summary>

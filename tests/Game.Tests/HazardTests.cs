@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Stage hazards and scenery (issue #17), met by the player's racer in a race from the start.</summary>
+	/// <summary>Stage hazards and scenery, met by the player's racer in a race from the start.</summary>
 	public class HazardTests
 	{
 		/// <summary>What befell the player's racer: its reaction or "Respawn", and where.</summary>

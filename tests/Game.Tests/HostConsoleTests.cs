@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The host's console (issue #23): typing, holding, dragging, and a wait that keeps the game's clock.</summary>
+	/// <summary>The host's console: typing, holding, dragging, and a wait that keeps the game's clock.</summary>
 	public class HostConsoleTests
 	{
 		/// <summary>Runs the console's commands; what they printed.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Monster shop (issue #10): hatch, buy, select, upgrade, evolve, harvest, upgrade the shop.</summary>
+	/// <summary>Monster shop: hatch, buy, select, upgrade, evolve, harvest, upgrade the shop.</summary>
 	public class MonsterShopTests
 	{
 		static MonsterShopModel Shop { get { return MonsterShopModel.instance; } }

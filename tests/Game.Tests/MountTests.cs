@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Mounts in a race: the mount bar, the mount button, each mount family's ability and the dismount (issue #16).</summary>
+	/// <summary>Mounts in a race: the mount bar, the mount button, each mount family's ability and the dismount.</summary>
 	public class MountTests
 	{
 		/// <summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Multiplayer races, thief races and the league (issue #18).</summary>
+	/// <summary>Multiplayer races, thief races and the league.</summary>
 	public class MultiplayerTests
 	{
 		/// <summary>A new player whose server record holds these thieves (the server stand-in's setting), on the map.</summary>

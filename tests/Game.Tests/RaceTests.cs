@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The campaign race against bots: map, countdown, race, finish, podium, summary (issue #14).</summary>
+	/// <summary>The campaign race against bots: map, countdown, race, finish, podium, summary.</summary>
 	public class RaceTests
 	{
 		static bool RaceToSummary(TestGame game)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Ring shop: weld, collect, equip, glowstone, salvage, refusals, upgrade (issue #11).</summary>
+	/// <summary>Ring shop: weld, collect, equip, glowstone, salvage, refusals, upgrade.</summary>
 	public class RingShopTests
 	{
 		/// <summary>A new player whose server record holds these gems (the server stand-in's start setting).</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The game's server client, ServerController, against the server stand-in (issue #5).</summary>
+	/// <summary>The game's server client, ServerController, against the server stand-in.</summary>
 	public class ServerTests
 	{
 		[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Start-up: from the loading scene into the game (issue #6).</summary>
+	/// <summary>Start-up: from the loading scene into the game.</summary>
 	public class StartUpTests
 	{
 		/// <summary>The active panels of a class that show this text in their title.</summary>

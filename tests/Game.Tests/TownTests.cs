@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The town (issue #8): buildings, HUD bars, collecting, upgrading, energy packs and star chests.</summary>
+	/// <summary>The town: buildings, HUD bars, collecting, upgrading, energy packs and star chests.</summary>
 	public class TownTests
 	{
 		const string Vault = "Town/GoldVaultBuilding/";

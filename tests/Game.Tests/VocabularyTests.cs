@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The shared vocabulary (issue #4) as the game's models use it.</summary>
+	/// <summary>The shared vocabulary as the game's models use it.</summary>
 	public class VocabularyTests
 	{
 		[Fact]

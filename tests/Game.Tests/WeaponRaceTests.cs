@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Weapons in a race: the weapon button, each family's weapon, the hit racer's reaction, the cooldown (issue #15).</summary>
+	/// <summary>Weapons in a race: the weapon button, each family's weapon, the hit racer's reaction, the cooldown.</summary>
 	public class WeaponRaceTests
 	{
 		/// <summary>The first level from the map, until its racers run; the bots only run unless they are driven.</summary>

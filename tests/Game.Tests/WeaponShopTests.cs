@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Weapon shop: buy, upgrade, equip, weapon info (issue #9).</summary>
+	/// <summary>Weapon shop: buy, upgrade, equip, weapon info.</summary>
 	public class WeaponShopTests
 	{
 		const string Panel = "HUD/WeaponShopPanel/";
