@@ -44,33 +44,33 @@ public class LightningDroneWeapon : Weapon
 		{
 			return;
 		}
-		if ((UnityEngine.Object)characterToAttack != (UnityEngine.Object)null)
+		if (characterToAttack != null)
 		{
-			CharacterDirector value = RaceController.instance.playerList[characterToAttack.GetPhotonView().viewID];
-			if (value != null && (value.characterState.characterLife == CharacterLife.Dead || value.characterState.hasCrossedFinishLine))
+			CharacterDirector targetDirector = RaceController.instance.playerList[characterToAttack.GetPhotonView().viewID];
+			if (targetDirector != null && (targetDirector.characterState.characterLife == CharacterLife.Dead || targetDirector.characterState.hasCrossedFinishLine))
 			{
 				DestroyNow();
 			}
-			Vector3 vector = Vector3.MoveTowards(base.transform.position, characterToAttack.transform.position + heightAboveTargetVec, speed * Time.deltaTime);
+			Vector3 nextPosition = Vector3.MoveTowards(base.transform.position, characterToAttack.transform.position + heightAboveTargetVec, speed * Time.deltaTime);
 			// Clamping x keeps the drone from passing the target, so the reach check below is
 			// always met.
-			if (vector.x > characterToAttack.transform.position.x)
+			if (nextPosition.x > characterToAttack.transform.position.x)
 			{
-				vector.x = characterToAttack.transform.position.x;
+				nextPosition.x = characterToAttack.transform.position.x;
 			}
-			Vector3 vector2 = base.transform.position - vector;
-			if (vector2 != Vector3.zero)
+			Vector3 stepBack = base.transform.position - nextPosition;
+			if (stepBack != Vector3.zero)
 			{
-				if (vector2.y > 0f)
+				if (stepBack.y > 0f)
 				{
-					base.transform.localEulerAngles = new Vector3(0f, 0f, 0f - Vector3.Angle(Vector3.right, -vector2));
+					base.transform.localEulerAngles = new Vector3(0f, 0f, 0f - Vector3.Angle(Vector3.right, -stepBack));
 				}
 				else
 				{
-					base.transform.localEulerAngles = new Vector3(0f, 0f, Vector3.Angle(Vector3.right, -vector2));
+					base.transform.localEulerAngles = new Vector3(0f, 0f, Vector3.Angle(Vector3.right, -stepBack));
 				}
 			}
-			base.transform.position = vector;
+			base.transform.position = nextPosition;
 			// shouldShock makes both coroutines start only once. They are started by name so
 			// DestroyNow can stop ShockPeriodically by name.
 			if (!shouldShock && base.transform.position.x >= characterToAttack.transform.position.x - 0.1)

@@ -40,9 +40,9 @@ public class LightningWeapon : Weapon
 		}
 		if (this.characterToAttack != null)
 		{
-			CharacterDirector value = RaceController.instance.playerList[this.characterToAttack.GetPhotonView().viewID];
+			CharacterDirector targetDirector = RaceController.instance.playerList[this.characterToAttack.GetPhotonView().viewID];
 			// Destroying the object also ends the ShockDaPlaya coroutine.
-			if (value != null && value.characterState.characterLife == CharacterLife.Dead)
+			if (targetDirector != null && targetDirector.characterState.characterLife == CharacterLife.Dead)
 			{
 				Object.Destroy(base.gameObject);
 			}

@@ -99,14 +99,14 @@ public class MineWeapon : Weapon
 				{
 					// The arc rises over the first half of arcTime to arcDistance above the start,
 					// then falls back symmetrically.
-					float num = (timeAtStartArc - upArcTime - (this.activationTimer - upArcTime)) / (timeAtStartArc - upArcTime);
-					newPosition.y += arcDistance * Mathf.Sqrt(num);
+					float fallLeft = (timeAtStartArc - upArcTime - (this.activationTimer - upArcTime)) / (timeAtStartArc - upArcTime);
+					newPosition.y += arcDistance * Mathf.Sqrt(fallLeft);
 				}
 				else
 				{
-					float num2 = distance.y / idealSpeed;
-					float num3 = (this.activationTimer - num2) / (upArcTime - num2);
-					newPosition.y += arcDistance * Mathf.Sqrt(num3);
+					float climbTime = distance.y / idealSpeed;
+					float riseDone = (this.activationTimer - climbTime) / (upArcTime - climbTime);
+					newPosition.y += arcDistance * Mathf.Sqrt(riseDone);
 				}
 			}
 			base.transform.position = newPosition;
@@ -120,7 +120,6 @@ public class MineWeapon : Weapon
 		this.weaponVisualsGO.GetComponent<tk2dSprite>().SetSprite("LandMineActive");
 		base.transform.position = properPosition;
 		this.weaponCollider.enabled = true;
-		int layerMask = 2048;
 		// Starting 0.25 above the mine finds ground at its own height. With no ground within 50
 		// units it stays where it is.
 		Ray ray = new Ray(properPosition + Vector3.up * 0.25f, Vector3.down);
@@ -128,11 +127,11 @@ public class MineWeapon : Weapon
 		Physics.Raycast(ray, out hitInfo, 50f, layerMask);
 		if ((bool)hitInfo.collider)
 		{
-			Vector3 vector = base.transform.position - new Vector3(0f, 100f, 0f);
+			Vector3 groundPoint = base.transform.position - new Vector3(0f, 100f, 0f);
 			if ((bool)hitInfo.collider)
 			{
-				vector = hitInfo.point;
-				StartCoroutine(SecondChanceToHitGround(vector, hitInfo.collider.gameObject));
+				groundPoint = hitInfo.point;
+				StartCoroutine(SecondChanceToHitGround(groundPoint, hitInfo.collider.gameObject));
 			}
 		}
 	}

@@ -47,9 +47,9 @@ public class SpearWeapon : Weapon
 			// downSpeed builds up only after the level phase. At gravity 20, one second of falling
 			// gives 20 against the horizontal 55.
 			this.downSpeed += Time.deltaTime * this.gravity;
-			Vector3 vector = this.horizontalSpeed * Vector3.right + this.downSpeed * Vector3.down;
-			base.transform.position += Time.deltaTime * vector;
-			Quaternion quaternion = Quaternion.LookRotation(vector, new Vector3(0f, 0f, -1f));
+			Vector3 velocity = this.horizontalSpeed * Vector3.right + this.downSpeed * Vector3.down;
+			base.transform.position += Time.deltaTime * velocity;
+			Quaternion quaternion = Quaternion.LookRotation(velocity, new Vector3(0f, 0f, -1f));
 			// Only the z part of the rotation is kept, so the spear tilts within the 2D plane.
 			quaternion.x = 0f;
 			quaternion.y = 0f;
@@ -136,10 +136,10 @@ public class SpearWeapon : Weapon
 	{
 		this.weaponCollider.enabled = false;
 		this.simulate = false;
-		Vector3 vector = this.horizontalSpeed * Vector3.right + this.downSpeed * Vector3.down;
+		Vector3 velocity = this.horizontalSpeed * Vector3.right + this.downSpeed * Vector3.down;
 		// One more step of movement pushes the tip into the ground before it is parented there, so
 		// it follows moving ground.
-		base.transform.position += Time.deltaTime * vector;
+		base.transform.position += Time.deltaTime * velocity;
 		base.transform.parent = groundGO.transform;
 	}
 

@@ -66,11 +66,11 @@ public class TarBombWeapon : Weapon
 	{
 		if (this.attachToCharacterPSPrefab != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.attachToCharacterPSPrefab, characterGO.transform.position + 2f * Vector3.up + new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
-			CharacterDirector component = characterGO.GetComponent<CharacterDirector>();
-			component.AttachPS(gameObject, false);
+			GameObject slowPS = UnityEngine.Object.Instantiate(this.attachToCharacterPSPrefab, characterGO.transform.position + 2f * Vector3.up + new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+			CharacterDirector characterDirector = characterGO.GetComponent<CharacterDirector>();
+			characterDirector.AttachPS(slowPS, false);
 			// Tints the victim grey for the slow duration.
-			component.characterColor.ChangeColor(new Color(0.48828125f, 0.48828125f, 0.48828125f), this.slowDuration, 1f, true);
+			characterDirector.characterColor.ChangeColor(new Color(0.48828125f, 0.48828125f, 0.48828125f), this.slowDuration, 1f, true);
 		}
 		base.AttackCharacter(characterGO);
 	}

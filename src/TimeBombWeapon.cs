@@ -54,12 +54,12 @@ public class TimeBombWeapon : Weapon
 		}
 		// The fuse runs whether or not the bomb has landed.
 		this.blowUpTimer -= Time.deltaTime;
-		float num = (this.blowUpTime - this.blowUpTimer) / this.blowUpTime;
+		float fuseBurnt = (this.blowUpTime - this.blowUpTimer) / this.blowUpTime;
 		// The fuse's y drops from 1.18 to 0.18 as time runs out.
-		this.fuse.transform.localPosition = new Vector3(0.15f, 1f - num + 0.18f, 0.3f);
+		this.fuse.transform.localPosition = new Vector3(0.15f, 1f - fuseBurnt + 0.18f, 0.3f);
 		// Red overlay alpha is the square of the progress, so it is 0.25 at half time and ramps up
 		// late.
-		this.bombRedSprite.color = new Color(1f, 1f, 1f, num * num);
+		this.bombRedSprite.color = new Color(1f, 1f, 1f, fuseBurnt * fuseBurnt);
 		if (this.blowUpTimer <= 0f)
 		{
 			this.DoAOEAttack();
