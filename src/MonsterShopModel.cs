@@ -714,8 +714,8 @@ public class MonsterShopModel : UpgradableBuildings
         PlayerModel.instance.AddXP(monsterInfo.CurrentUpgradeXPReward);
         monsterLevels[monsterID] = ServerController.GetIntFromResponseData("level", iResult);
 
-        // The evolution panel is given the stage numbers from before the level updates, as the
-        // current stage and the one after it.
+        // Read after the level update: the new stage's index is the old stage's number as the
+        // panels show it (index + 1), so the panel reads from that number to the next.
         PanelModel.instance.CreateMonsterEvolutionPanel(monsterID, monsterInfo.Evolution, monsterInfo.Evolution + 1);
         if (monsterUpdateDelegate != null) monsterUpdateDelegate();
 
