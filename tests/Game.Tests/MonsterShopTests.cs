@@ -157,6 +157,8 @@ namespace Game.Tests
 				Yes(game, "Big Foot");
 				Assert.True(game.RunUntil(() => bigFoot.Level == 11), "not evolved");
 				Assert.Equal(1, bigFoot.Evolution);
+				// The panels number the stages from 1 (the monster panel's "Evolve" + Evolution + 1).
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<AlertPanelScript>(), p => p.description.Text == "Big Foot evolved from evolution 1 to 2!");
 				Assert.Equal(0, RingShopModel.instance.GetGemCount(GemColor.Red, 1));
 				Assert.Equal(10, bigFoot.CurrentEvolutionStarRequired);
 				Assert.Equal(20, bigFoot.CurrentEvolutionMaxLevel);
