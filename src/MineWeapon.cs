@@ -214,8 +214,8 @@ public class MineWeapon : Weapon
 		{
 			Object.Instantiate(this.explosionPrefab, base.transform.position, Quaternion.identity);
 		}
-		Collider[] array = Physics.OverlapSphere(base.transform.position, this.attackRadius);
-		foreach (Collider collider in array)
+		Collider[] collidersInRadius = Physics.OverlapSphere(base.transform.position, this.attackRadius);
+		foreach (Collider collider in collidersInRadius)
 		{
 			if (collider.gameObject.tag == "Character")
 			{

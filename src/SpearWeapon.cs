@@ -95,10 +95,10 @@ public class SpearWeapon : Weapon
 			characterDirector.characterState.AttackCharacter(this, 1f);
 			if (this.creatingWeaponManager != null)
 			{
-				SpearManager component = this.creatingWeaponManager.GetComponent<SpearManager>();
-				if (component != null)
+				SpearManager spearManager = this.creatingWeaponManager.GetComponent<SpearManager>();
+				if (spearManager != null)
 				{
-					component.DisableSpear(this);
+					spearManager.DisableSpear(this);
 				}
 			}
 		}

@@ -75,8 +75,8 @@ public class TimeBombWeapon : Weapon
 		}
 		// Every collider tagged Character inside the radius is attacked, and the override's empty
 		// contact handlers are bypassed.
-		Collider[] array = Physics.OverlapSphere(base.transform.position, this.attackRadius);
-		foreach (Collider collider in array)
+		Collider[] collidersInRadius = Physics.OverlapSphere(base.transform.position, this.attackRadius);
+		foreach (Collider collider in collidersInRadius)
 		{
 			if (collider.gameObject.tag == "Character")
 			{
