@@ -17,7 +17,7 @@ public class AnimatedSlowHazard : SlowHazard {
 	IEnumerator Animate() {
 		while(true) {
 			// Frames cycle only while the camera is within 100 horizontal units.
-			if(Mathf.Abs(camTran.position.x-transform.position.x) < 100.0f) {
+			if(images.Count > 0 && Mathf.Abs(camTran.position.x-transform.position.x) < 100.0f) {
 				foreach(string imageName in images) {
 					GHTool.ChangeSprite(gameObject, imageName);
 					yield return new WaitForSeconds(playSpeed);
