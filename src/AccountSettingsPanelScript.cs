@@ -398,8 +398,6 @@ public class AccountSettingsPanelScript : AlertPanelScript
 		{
 			Debug.LogError( "Update Geo Loc Error " + iErrorCode + ": " + iErrorMessage );
 		}
-        bool showFlag = PlayerModel.instance.showFlag;
-        PlayerModel.instance.SetShowFlag(showFlag);
         if (PlayerModel.instance.showFlag)
         {
 			activeFlagSprite.color = Color.white;
